@@ -1,0 +1,56 @@
+using System.Collections;
+using UnityEngine;
+
+public class InterludeController : MonoBehaviour
+{
+	public UIRoot uiRoot;
+
+	public UISlider progressBar;
+
+	public UILabel txtTips;
+
+	private AsyncOperation async;
+
+	private void Start()
+	{
+		int num = 800;
+		int num2 = 480;
+		if (uiRoot != null)
+		{
+			if (Screen.height / (float)Screen.width > (float)num2 / (float)num)
+			{
+				uiRoot.manualHeight = Mathf.RoundToInt((float)num / (float)Screen.width * (float)Screen.height);
+			}
+			else
+			{
+				uiRoot.manualHeight = num2;
+			}
+		}
+		if (GlobalData.interludeType == InterludeDestinationType.Game)
+		{
+			NGUITools.SetActive(progressBar.gameObject, true);
+			txtTips.text = GlobalStringManager.tips.Next;
+			StartCoroutine(LoadGameScene());
+		}
+		else
+		{
+			Application.LoadLevel("main");
+		}
+		GlobalData.firstOpenGame = false;
+		PlayerPrefs.SetInt("FirstOpen", 0);
+	}
+
+	private void Update()
+	{
+		if (async != null)
+		{
+			progressBar.value = async.progress * 0.2f;
+		}
+	}
+
+	private IEnumerator LoadGameScene()
+	{
+		async = Application.LoadLevelAsync("game");
+		yield return async;
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+public class UIEquipTypeSelectEvent : MonoBehaviour
+{
+    public NewUITabEquip uiTabEquip;
+
+    private NewUIItemPackageEntry itemEntry;
+
+    void Start()
+    {
+        itemEntry = transform.parent.GetComponent<NewUIItemPackageEntry>();
+        GetComponent<UIEventListener>().onClick = this.ButtonClick;
+    }
+
+    void ButtonClick(GameObject go)
+    {
+        uiTabEquip.SelectArmorType(itemEntry);
+    }
+}
