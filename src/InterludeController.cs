@@ -26,7 +26,7 @@ public class InterludeController : MonoBehaviour
 				uiRoot.manualHeight = num2;
 			}
 		}
-		if (GlobalData.interludeType == InterludeDestinationType.Game)
+		if (GlobalData.interludeType == GlobalData.InterludeType.ToGame)
 		{
 			NGUITools.SetActive(progressBar.gameObject, true);
 			txtTips.text = GlobalStringManager.tips.Next;

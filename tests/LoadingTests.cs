@@ -1,0 +1,46 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LoadingTests : GameRun
+{
+	[Fact]
+	public void LoadingReadsTheDataAndGoesOnToTheInterlude()
+	{
+		Start(new HostOptions { worldID = 0 });
+		Host.Run(-1);
+
+		Assert.Equal("Your package is full.", GlobalStringManager.dict["error_package_full"]);
+		Assert.NotNull(GlobalStringManager.tips.Current);
+		Assert.Equal("SWORDSMITH", GlobalData.achievementManager.achievementArray[0].name);
+		Assert.IsType<AchievementKill>(GlobalData.achievementManager.achievementArray[2]);
+		Assert.Equal(MoneyType.Gem, GlobalData.drawingArray[2].moneyType);
+		Assert.Equal(15, GlobalData.reviveMoney[1]);
+		Assert.True(File.Exists(Path.Combine(dataPath, "GlobalData.dat")));
+		Assert.Equal(GlobalData.InterludeType.ToGame, GlobalData.interludeType);
+		Assert.False(GlobalData.firstOpenGame);
+		Assert.Equal(0, PlayerPrefs.GetInt("FirstOpen", 1));
+		Assert.Equal("game", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ABadRowMakesTheReaderFailAndTheStartQuit()
+	{
+		string data = Path.Combine(dataPath, "Resources");
+		Directory.CreateDirectory(data);
+		foreach (string file in Directory.GetFiles(Resources.dataFolder))
+		{
+			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+		}
+		File.AppendAllText(Path.Combine(data, "Achievement.txt"), "\nBroken,0,no id here");
+		Resources.dataFolder = data;
+		GlobalData.achievementManager = null;
+
+		Start(new HostOptions { worldID = 0 });
+		Host.Run(-1);
+
+		Assert.Null(GlobalData.achievementManager);
+		Assert.True(EngineLoop.quitRequested);
+		Assert.Equal("loading", Application.loadedLevelName);
+	}
+}
