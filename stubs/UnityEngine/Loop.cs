@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (Unity's engine): the frame loop that Unity's player runs (EngineLoop, driven by the
-// host), Time with a fixed step, coroutines and their yield instructions, Invoke timers, Destroy and Debug.
+// host), Time with a fixed step, coroutines and their yield instructions, Destroy and Debug.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -58,16 +58,13 @@ namespace UnityEngine
         public static void LogException(Exception exception) => Console.Error.WriteLine("Exception: " + exception);
     }
 
-    // One frame: pending Starts, Update, coroutines, Invoke timers, animations, LateUpdate, end-of-frame coroutines,
+    // One frame: pending Starts, Update, coroutines, animations, LateUpdate, end-of-frame coroutines,
     // pending Destroys, then a pending scene load.
     public static class EngineLoop
     {
-        internal sealed class Invocation { internal MonoBehaviour owner; internal MethodInfo method; internal double due; internal float rate; internal bool done; }
-
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Behaviour> behaviours = new List<Behaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly List<Component> pendingWake = new List<Component>();
         internal static readonly List<AsyncOperation> asyncOps = new List<AsyncOperation>();
@@ -106,7 +103,6 @@ namespace UnityEngine
                 for (int i = 0; i < behaviours.Count; i++)
                     if (behaviours[i] is MonoBehaviour b && b.started && b.live && !b.destroyed) Call(b.msgs.update, b);
                 ResumeCoroutines(false);
-                RunInvokes();
                 for (int i = 0; i < behaviours.Count; i++)
                     if (behaviours[i] is Animation a && a.live && !a.destroyed) a.Advance(Time.deltaTime);
                 for (int i = 0; i < behaviours.Count; i++)
@@ -140,7 +136,6 @@ namespace UnityEngine
             lock (objects) objects.RemoveAll(g => g.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
             coroutines.RemoveAll(c => c.done);
-            invokes.RemoveAll(v => v.done);
             Camera.all.RemoveAll(c => c.destroyed);
         }
 
@@ -151,7 +146,7 @@ namespace UnityEngine
             foreach (GameObject g in all)
                 if (!g.destroyed && g.transform.parentT == null) DestroyTree(g);
             lock (objects) objects.Clear();
-            behaviours.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); pendingWake.Clear(); asyncOps.Clear();
+            behaviours.Clear(); coroutines.Clear(); pendingDestroy.Clear(); pendingWake.Clear(); asyncOps.Clear();
             Camera.all.Clear();
             deferring = 0; inFrame = false; loading = false; phase = Outside;
             pendingLevel = null; pendingOp = null;
@@ -305,20 +300,6 @@ namespace UnityEngine
             c.wait = w;
             if (w is WaitForSeconds s) c.waitUntil = Time.now + s.seconds;
             if (w is Coroutine child && !child.done) child.waiter = c;
-        }
-
-        static void RunInvokes()
-        {
-            for (int i = 0; i < invokes.Count; i++)
-            {
-                Invocation v = invokes[i];
-                if (v.done) continue;
-                if (Object.Dead(v.owner)) { v.done = true; continue; }
-                if (Time.now < v.due - 1e-6 || !v.owner.gameObject.activeInHierarchy) continue;
-                if (v.rate > 0f) v.due += v.rate;
-                else v.done = true;
-                Call(v.method, v.owner);
-            }
         }
 
         // Reflection helpers: message methods of game types, and calls that log what they throw, as Unity does.

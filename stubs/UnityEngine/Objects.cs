@@ -217,19 +217,6 @@ namespace UnityEngine
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object value) => BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!Broadcast(transform, methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        static bool Broadcast(Transform t, string methodName, object value)
-        {
-            bool any = t.go.Deliver(methodName, value);
-            foreach (Transform c in t.children.ToArray()) any |= Broadcast(c, methodName, value);
-            return any;
-        }
         bool Deliver(string methodName, object value)
         {
             if (destroyed || !activeInHierarchy) return false;
@@ -270,7 +257,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(methodName, value, options);
 
         public Animation animation => GetComponent<Animation>();
         public Renderer renderer => GetComponent<Renderer>();
@@ -450,15 +436,5 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in EngineLoop.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true; }
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName, false);
-            if (m == null) { Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called."); return; }
-            EngineLoop.invokes.Add(new EngineLoop.Invocation { owner = this, method = m, due = Time.now + time, rate = repeatRate });
-        }
-        public void CancelInvoke() { foreach (var v in EngineLoop.invokes) if (ReferenceEquals(v.owner, this)) v.done = true; }
-        public void CancelInvoke(string methodName) { foreach (var v in EngineLoop.invokes) if (ReferenceEquals(v.owner, this) && v.method.Name == methodName) v.done = true; }
     }
 }
