@@ -192,7 +192,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
                         blocked = true;
                         break;
                     }
-                    if (block.IsLiquid22() || block.IsCollideWithEntity()) {
+                    if (block.IsLiquid() || block.IsCollideWithEntity()) {
                         spawnY++;
                         continue;
                     }

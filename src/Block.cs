@@ -7,7 +7,7 @@ public class Block {
     // Predefined block types.
     public static Block air = new BlockAir(BlockType.Air);
     public static Block grassland = new BlockGrassLand(BlockType.GrassLand, DiggingType.Hand);
-    public static Block farmland = new BlockFarmLand(BlockType.FramLand, DiggingType.Hand);
+    public static Block farmland = new BlockFarmLand(BlockType.FarmLand, DiggingType.Hand);
     public static Block dirt = new BlockDirt(BlockType.Dirt, DiggingType.Hand);
     public static Block water = new BlockWater(BlockType.Water);
     public static Block leaves = new BlockLeaves(BlockType.Leaves, DiggingType.Sword);

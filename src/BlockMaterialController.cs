@@ -154,7 +154,7 @@ public class BlockMaterialController : MonoInstance<BlockMaterialController>
 		});
 		BlockMaterialController.SetBlock(BlockType.LavaFlow, 6, new int[3]);
 		BlockMaterialController.SetBlock(BlockType.LavaStill, 6, new int[3]);
-		BlockMaterialController.SetBlock(BlockType.BedRock, 2, new int[]
+		BlockMaterialController.SetBlock(BlockType.Bedrock, 2, new int[]
 		{
 			8,
 			8,
@@ -166,7 +166,7 @@ public class BlockMaterialController : MonoInstance<BlockMaterialController>
 			13,
 			11
 		});
-		BlockMaterialController.SetBlock(BlockType.SandStone, 2, new int[]
+		BlockMaterialController.SetBlock(BlockType.Sandstone, 2, new int[]
 		{
 			7,
 			7,

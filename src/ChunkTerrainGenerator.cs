@@ -35,7 +35,7 @@ public class ChunkTerrainGenerator
     {
         rand = new System.Random(seed);
 
-        blockIDList = new byte[Chunk.WIDTH * Chunk.HEIGHT * Chunk.WIDTH];
+        blockIDList = new byte[Chunk.SIZE_X * Chunk.SIZE_Y * Chunk.SIZE_Z];
 
         temperatureNoise = new NoiseGenerator(rand.Next(), 8, new Vector2(0.0015f, 0.0015f), 8);
         humidityNoise = new NoiseGenerator(rand.Next(), 4, new Vector2(0.0015f, 0.0015f), 8);
@@ -47,15 +47,15 @@ public class ChunkTerrainGenerator
 
         erosionNoise = new ErosionNoise();
 
-        surfaceHeight = new float[Chunk.WIDTH * Chunk.WIDTH];
-        topHeight = new float[Chunk.WIDTH * Chunk.WIDTH];
-        biomeList = new int[Chunk.WIDTH * Chunk.WIDTH];
-        baseNoiseArray = new float[Chunk.WIDTH * Chunk.WIDTH];
-        riverNoiseArray = new float[Chunk.WIDTH * Chunk.WIDTH];
-        temperatureNoiseArray = new float[Chunk.WIDTH * Chunk.WIDTH];
-        humidityNoiseArray = new float[Chunk.WIDTH * Chunk.WIDTH];
-        heightNoiseArray = new float[Chunk.WIDTH * Chunk.WIDTH];
-        caveNoiseArray = new float[Chunk.WIDTH * Chunk.HEIGHT * Chunk.WIDTH];
+        surfaceHeight = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        topHeight = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        biomeList = new int[Chunk.SIZE_X * Chunk.SIZE_Z];
+        baseNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        riverNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        temperatureNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        humidityNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        heightNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Z];
+        caveNoiseArray = new float[Chunk.SIZE_X * Chunk.SIZE_Y * Chunk.SIZE_Z];
     }
 
     public byte[] Generate(Chunk chunk)
@@ -88,9 +88,9 @@ public class ChunkTerrainGenerator
             chunk.biomeList[i % 16 * 16 + i / 16] = biomeList[i];
         }
 
-        for (int x = 0; x < Chunk.WIDTH; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < Chunk.WIDTH; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 int localPosition = x + z * 16;
 
@@ -100,7 +100,7 @@ public class ChunkTerrainGenerator
 
                 int decorationSelect = LCG.RandomDepth(chunkX, chunkZ, x, z) % 3;
 
-                for (int y = 0; y < Chunk.HEIGHT; y++)
+                for (int y = 0; y < Chunk.SIZE_Y; y++)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
 
@@ -283,9 +283,9 @@ public class ChunkTerrainGenerator
 
         lastBiome.Populate(chunk, rand);
 
-        for (int x = 0; x < Chunk.WIDTH; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < Chunk.WIDTH; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 int precipitationHeight = chunk.UpdateAndGetPrecipitationHeight(x, z);
                 Biome biome = Biome.biomeList[chunk.GetBiomeAt(x, z)];

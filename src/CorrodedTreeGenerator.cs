@@ -67,8 +67,8 @@ public class CorrodedTreeGenerator : DecorationGenerator, ITreeGenerator
     /// <param name="rand"></param>
     public override void Decorate(Chunk chunk, System.Random rand)
     {
-        int blockX = chunk.chunkX * Chunk.size + Chunk.size / 2;
-        int blockZ = chunk.chunkZ * Chunk.size + Chunk.size / 2;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 2;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 2;
 
         for (int i = 0; i < countPerChunk; i++)
         {
@@ -76,8 +76,8 @@ public class CorrodedTreeGenerator : DecorationGenerator, ITreeGenerator
             if (rand.Next(100) >= probabilityPercentage) { continue; }
 
             // 木の位置
-            int posX = blockX + rand.Next(Chunk.size);
-            int posZ = blockZ + rand.Next(Chunk.size);
+            int posX = blockX + rand.Next(Chunk.SIZE_X);
+            int posZ = blockZ + rand.Next(Chunk.SIZE_Z);
             int height = World.instance.map.GetPrecipitationHeight(posX, posZ);
 
             // 木の形状

@@ -349,7 +349,7 @@ public class EntityLiving : Entity
         bevInputData.deltaTime = Time.deltaTime;
         if (bevRoot.Evaluate(bevInputData))
         {
-            bevRoot.Tick(bevInputData);
+            bevRoot.Tick(bevInputData, null);
         }
 #endif
 
@@ -406,7 +406,7 @@ public class EntityLiving : Entity
 		}
 		
 		// ignore fall damage
-		if(damageType == Entity.DamageType.Fall)
+		if(damageType == DamageType.Fall)
 		{
 			return;
 		}
@@ -417,7 +417,7 @@ public class EntityLiving : Entity
 		}
 
 		// if the entity is ridable, then attack the entity will decrease favorability.
-		if(damageType == Entity.DamageType.Entity)
+		if(damageType == DamageType.Entity)
 		{
 			if(isRidable)
 			{
@@ -433,12 +433,12 @@ public class EntityLiving : Entity
 			return;
 		}
 
-		if(damageType == Entity.DamageType.Fall ||
-			(damageType & Entity.DamageType.Entity) == Entity.DamageType.Entity ||
-            damageType == Entity.DamageType.Cactus)
+		if(damageType == DamageType.Fall ||
+			(damageType & DamageType.Entity) == DamageType.Entity ||
+            damageType == DamageType.Cactus)
 		{
 			// When hatred is full, rage attack can't cause hit action
-			if(maxRage > 0 && rage >= maxRage && (damageType & Entity.DamageType.Entity) == Entity.DamageType.Entity)
+			if(maxRage > 0 && rage >= maxRage && (damageType & DamageType.Entity) == DamageType.Entity)
 			{
 				bevInputData.isHited = false;
 			}
@@ -448,11 +448,11 @@ public class EntityLiving : Entity
 			}
 			lastDamageTime = TimeManager.instance.time;
 
-			if((damageType & Entity.DamageType.Frozen) == Entity.DamageType.Frozen)
+			if((damageType & DamageType.Frozen) == DamageType.Frozen)
 			{
 				buffController.SetBuff(BuffType.Frozen, buffLevel);
 			}
-			else if((damageType & Entity.DamageType.Burning) == Entity.DamageType.Burning)
+			else if((damageType & DamageType.Burning) == DamageType.Burning)
 			{
 				buffController.SetBuff(BuffType.Burning, buffLevel);
 			}
@@ -474,13 +474,13 @@ public class EntityLiving : Entity
 			}
 		}
 
-		if((damageType & Entity.DamageType.Entity) == Entity.DamageType.Entity && health > 0)
+		if((damageType & DamageType.Entity) == DamageType.Entity && health > 0)
 		{
 			hatred = maxHatred;
 			rage ++;
 		}
 
-		if(health <= 0 && (damageType | Entity.DamageType.Cactus) != Entity.DamageType.Cactus)
+		if(health <= 0 && (damageType | DamageType.Cactus) != DamageType.Cactus)
 		{
 			AddKillCountRecord();
 		}

@@ -36,7 +36,7 @@ public class EntityPlayerBuffController
     {
         get
         {
-            if (buffType != GainType.None)
+            if (buffType != GainType.Defence)
             {
                 return 0f;
             }

@@ -239,7 +239,7 @@ public class GameSceneController : MonoInstance<GameSceneController>
 			MonoInstance<GameSceneController>.instance.uiMessage.ShowErrorMessage (GlobalStringManager.dict["error_data_missing"]);
 			return ;
 		}
-		if (uiPortal.gameObject.active == false) {
+		if (uiChest.gameObject.active == false) {
 			int cx = key.x >> 4;
 			int cz = key.z >> 4;
 			Chunk chunk = MonoInstance<World>.instance.map.GetChunk (cx, cz);

@@ -35,8 +35,8 @@ public class HouseGenerator : DecorationGenerator
         if (rand.Next(1000) >= probabilityPermillage) { return; }
 
         // 生成の中心位置を計算
-        int centerBlockX = chunk.chunkX * Chunk.size + Chunk.size - 1;
-        int centerBlockZ = chunk.chunkZ * Chunk.size + Chunk.size - 1;
+        int centerBlockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X - 1;
+        int centerBlockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z - 1;
 
         // 周辺の最小と最大の高度を求める
         int minPosY = 128;

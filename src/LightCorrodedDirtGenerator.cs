@@ -55,8 +55,8 @@ public class LightCorrodedDirtGenerator : DecorationGenerator
 
     public override void Decorate(Chunk chunk, System.Random rand)
     {
-        int blockX = chunk.chunkX * Chunk.size + 1;
-        int blockZ = chunk.chunkZ * Chunk.size + 1;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + 1;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + 1;
         for (int i = 0; i < countPerChunk; i++)
         {
             // 塊が生成する確率を計算

@@ -218,7 +218,7 @@ public class NewUITabEquip : NewUITabBase
 			{
 				this.armorPackage[i].HideAll();
 			}
-			this.armorPackageEntry[num2] = ItemPackageEntry.emptyPackageEntry;
+			this.armorPackageEntry[i] = ItemPackageEntry.emptyPackageEntry;
 		}
 	}
 

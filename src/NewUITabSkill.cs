@@ -113,7 +113,7 @@ public class NewUITabSkill : NewUITabBase
         }
         currentSelectedButton = skillButtonEvent;
         SkillTree skillTree = skillManager.skillTree;
-        if (skillButtonEvent.magicType == SkillUpgradeRouteType.combatskill)
+        if (skillButtonEvent.magicType == UISkillButtonEvent.MagicType.Combat)
         {
             skillName.text = skillTree.combatSkills.routes[skillButtonEvent.routeIndex][skillButtonEvent.index].name;
             skillDescription.text = skillTree.combatSkills.routes[skillButtonEvent.routeIndex][skillButtonEvent.index].GetDescription();
@@ -152,7 +152,7 @@ public class NewUITabSkill : NewUITabBase
         }
         SkillTree skillTree = skillManager.skillTree;
         bool levelUpSucceed = false;
-        if (skillButtonEvent.magicType == SkillUpgradeRouteType.combatskill)
+        if (skillButtonEvent.magicType == UISkillButtonEvent.MagicType.Combat)
         {
             levelUpSucceed = skillManager.LevelUpSkill(skillTree.combatSkills.routes[skillButtonEvent.routeIndex][skillButtonEvent.index]);
             if (levelUpSucceed)

@@ -44,16 +44,16 @@ public class OreGenerator : DecorationGenerator
     /// <param name="rand"></param>
     public override void Decorate(Chunk chunk, System.Random rand)
     {
-        int blockX = chunk.chunkX * Chunk.size + Chunk.size / 4;
-        int blockZ = chunk.chunkZ * Chunk.size + Chunk.size / 4;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 4;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 4;
 
         // 確率に基づくジェネレートの判定
         for (int i = 0; i <= countPerChunk; i++)
         {
             if (probabilityPercentage >= 100 || rand.Next(100) < probabilityPercentage)
             {
-                int posX = blockX + rand.Next(Chunk.size * 3 / 2);
-                int posZ = blockZ + rand.Next(Chunk.size * 3 / 2);
+                int posX = blockX + rand.Next(Chunk.SIZE_X * 3 / 2);
+                int posZ = blockZ + rand.Next(Chunk.SIZE_Z * 3 / 2);
                 int posY = rand.Next(minHeight, maxHeight);
 
                 // 鉱石の塊の大きさ

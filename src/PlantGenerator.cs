@@ -43,8 +43,8 @@ public class PlantGenerator : DecorationGenerator
     /// <param name="rand"></param>
     public override void Decorate(Chunk chunk, System.Random rand)
     {
-        int blockX = chunk.chunkX * Chunk.size;
-        int blockZ = chunk.chunkZ * Chunk.size;
+        int blockX = chunk.chunkX * Chunk.SIZE_X;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z;
 
         for (int i = 0; i < countPerChunk; i++)
         {
@@ -52,8 +52,8 @@ public class PlantGenerator : DecorationGenerator
             if (probabilityPercentage < 100 && rand.Next(100) >= probabilityPercentage) { continue; }
 
 
-            int posX = blockX + rand.Next(Chunk.size * 2);
-            int posZ = blockZ + rand.Next(Chunk.size * 2);
+            int posX = blockX + rand.Next(Chunk.SIZE_X * 2);
+            int posZ = blockZ + rand.Next(Chunk.SIZE_Z * 2);
             int posY = World.instance.map.GetPrecipitationHeight(posX, posZ);
 
             if (posY < 1 || posY >= 127) { continue; }

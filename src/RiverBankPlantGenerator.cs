@@ -55,8 +55,8 @@ public class RiverBankPlantGenerator : DecorationGenerator
     /// <param name="rand"></param>
     public override void Decorate(Chunk chunk, System.Random rand)
     {
-        int blockX = chunk.chunkX * Chunk.size + Chunk.size / 2;
-        int blockZ = chunk.chunkZ * Chunk.size + Chunk.size / 2;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 2;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 2;
 
         // 生成する範囲をランダムで決める
         int size = rand.Next(minSize, maxSize) / 2;
@@ -66,8 +66,8 @@ public class RiverBankPlantGenerator : DecorationGenerator
             // 確率に基づく生成
             if (rand.Next(100) >= probabilityPercentage) { continue; }
 
-            int posX = blockX + rand.Next(Chunk.size);
-            int posZ = blockZ + rand.Next(Chunk.size);
+            int posX = blockX + rand.Next(Chunk.SIZE_X);
+            int posZ = blockZ + rand.Next(Chunk.SIZE_Z);
             int posY = World.instance.map.GetPrecipitationHeight(posX, posZ);
 
             // 生成範囲を調整

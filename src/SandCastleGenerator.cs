@@ -25,8 +25,8 @@ public class SandCastleGenerator : DecorationGenerator
         if (rand.Next(1000) >= probabilityPermillage) { return; }
 
         // 生成の中心位置を計算
-        int blockX = chunk.chunkX * Chunk.size + Chunk.size - 1;
-        int blockZ = chunk.chunkZ * Chunk.size + Chunk.size - 1;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X - 1;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z - 1;
 
         int minPosY = 128;
         int maxPosY = -1;

@@ -24,8 +24,8 @@ public class SnowHouseGenerator : DecorationGenerator
         if (rand.Next(1000) >= probabilityPermillage) { return; }
 
         // 生成の中心位置を計算
-        int blockX = chunk.chunkX * Chunk.size + Chunk.size - 1;
-        int blockZ = chunk.chunkZ * Chunk.size + Chunk.size - 1;
+        int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X - 1;
+        int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z - 1;
 
         // 周辺の最小と最大の高度を求める
         int minPosY = 128;

@@ -35,8 +35,8 @@ public class SugarbeetGenerator : DecorationGenerator
         // 植物の形状の決定
         int size = this.size - rand.Next(2);
         int size2 = this.size - rand.Next(2);
-        int lx = chunk.chunkX * Chunk.size + Chunk.size / 4 - 1;
-        int lz = chunk.chunkZ * Chunk.size + Chunk.size / 4 - 1;
+        int lx = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 4 - 1;
+        int lz = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 4 - 1;
 
         for (int i = 0; i < countPerChunk; i++)
         {
@@ -44,8 +44,8 @@ public class SugarbeetGenerator : DecorationGenerator
             if (rand.Next(100) >= probabilityPercentage) { continue; }
 
             // チャンクから最大範囲ぎりぎりにはみ出さないように調整
-            int posX = lx + rand.Next(Chunk.size - 3);
-            int posZ = lz + rand.Next(Chunk.size - 3);
+            int posX = lx + rand.Next(Chunk.SIZE_X - 3);
+            int posZ = lz + rand.Next(Chunk.SIZE_Z - 3);
 
             // 植物の土台が水平にそろっているかのチェック
             int posY = World.instance.map.GetPrecipitationHeight(posX, posZ);

@@ -38,7 +38,7 @@ public class TutorialPlantAndFoodInitializor : ITutorialInitializor {
 
 		// grow wheat
 		tutorialList.Add(new TutorialSetInputState(false, false, false, false, false, false, true, false));
-		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_woodhoe"], 12));
+		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_seed"], 12));
 		tutorialList.Add(new TutorialPlaceBlock(GlobalStringManager.dict["tutorial_sow"], BlockType.Wheat));
 		tutorialList.Add(new TutorialWheatGrowth(GlobalStringManager.dict["tutorial_wheat_growth"]));
 

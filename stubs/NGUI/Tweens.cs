@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen's UI kit): tweens. A tweener advances its factor with Time.deltaTime each
+// Stand-in for NGUI (Tasharen's UI kit): tweens. A tweener advances its factor with the unscaled frame time each
 // frame while enabled, applies the value, and once a one-shot tween ends it disables itself and runs onFinished.
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,7 +29,7 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        float dt = Time.deltaTime;
+        float dt = Time.unscaledDeltaTime;
         if (!mStarted)
         {
             mStarted = true;

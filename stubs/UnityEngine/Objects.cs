@@ -52,7 +52,7 @@ namespace UnityEngine
             Transform t = root.transform;
             t.lp = placed ? position : source.transform.position;
             t.lr = placed ? rotation : source.transform.rotation;
-            foreach (var (from, to) in pairs) { CopyFields(from, to, map); to.OnCloned(from); }
+            foreach (var (from, to) in pairs) { CopyFields(from, to, map, Fields(from.GetType())); to.OnCloned(from); }
             GameObject.RefreshTree(root);
             return (Object)map[original];
         }
@@ -84,7 +84,7 @@ namespace UnityEngine
             {
                 if (fieldCache.TryGetValue(type, out var cached)) return cached;
                 var list = new List<FieldInfo>();
-                for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
+                for (Type t = type; t != null && t != typeof(object) && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && !typeof(Delegate).IsAssignableFrom(f.FieldType)) list.Add(f);
                 return fieldCache[type] = list.ToArray();
@@ -92,32 +92,48 @@ namespace UnityEngine
         }
 
         // Values, strings and engine objects are copied (references into the copied hierarchy point at the copy's
-        // own parts); lists and arrays are copied; other objects are shared, except that a private field keeps the
-        // fresh object its initializer gave the copy, as Unity does not serialize private fields.
-        static void CopyFields(Component from, Component to, Dictionary<object, object> map)
+        // own parts); lists, arrays and objects of [Serializable] game classes are copied; other objects are shared,
+        // except that a private field keeps the fresh object its initializer gave the copy, as Unity does not
+        // serialize private fields.
+        static void CopyFields(object from, object to, Dictionary<object, object> map, FieldInfo[] fields)
         {
-            foreach (FieldInfo f in Fields(from.GetType()))
+            foreach (FieldInfo f in fields)
             {
                 object v = f.GetValue(from);
-                if (v == null || v is string || v.GetType().IsValueType) { f.SetValue(to, v); continue; }
-                if (v is Object o) { f.SetValue(to, map.TryGetValue(o, out var m) ? m : o); continue; }
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetValue(to) != null) continue;
-                if (v is Array a)
-                {
-                    var copy = (Array)a.Clone();
-                    if (!a.GetType().GetElementType().IsValueType)
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var me)) copy.SetValue(me, i);
-                    v = copy;
-                }
-                else if (v is IList l && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
-                {
-                    var copy = (IList)Activator.CreateInstance(v.GetType());
-                    foreach (object e in l) copy.Add(e is Object eo && map.TryGetValue(eo, out var me) ? me : e);
-                    v = copy;
-                }
-                f.SetValue(to, v);
+                if (v != null && !(v is string) && !v.GetType().IsValueType && !(v is Object)
+                    && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetValue(to) != null) continue;
+                f.SetValue(to, CopyValue(v, map));
             }
+        }
+
+        static object CopyValue(object v, Dictionary<object, object> map)
+        {
+            if (v == null || v is string || v.GetType().IsValueType) return v;
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (v is Array a)
+            {
+                var copy = (Array)a.Clone();
+                if (!a.GetType().GetElementType().IsValueType)
+                    for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
+                return copy;
+            }
+            Type t = v.GetType();
+            if (v is IList l && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(t);
+                foreach (object e in l) copy.Add(CopyValue(e, map));
+                return copy;
+            }
+            if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !(v is Delegate))
+            {
+                if (map.TryGetValue(v, out var done)) return done;
+                object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                map[v] = copy;
+                CopyFields(v, copy, map, Fields(t));
+                return copy;
+            }
+            return v;
         }
 
         public static void Destroy(Object obj) => EngineLoop.Destroy(obj);

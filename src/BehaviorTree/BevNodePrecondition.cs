@@ -1,0 +1,7 @@
+namespace BehaviorTree
+{
+public abstract class BevNodePrecondition
+{
+    public abstract bool ExternalCondition(object input);
+}
+}

@@ -1,0 +1,8 @@
+// Saved as its int value in the entity data.
+public enum BuffType
+{
+    None,
+    Burning,
+    Frozen,
+    Sleep,
+}

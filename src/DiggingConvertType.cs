@@ -1,0 +1,6 @@
+// What a block becomes when a neighbour is dug away (Block.ConvertAfterDiggingAround).
+public enum DiggingConvertType
+{
+	None,
+	Air
+}

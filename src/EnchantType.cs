@@ -1,0 +1,6 @@
+public enum EnchantType
+{
+	None,
+	Fire,
+	Ice
+}

@@ -1,0 +1,6 @@
+public enum EntityAttackType
+{
+    None,
+    Melee,
+    Projectile,
+}

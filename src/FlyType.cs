@@ -1,0 +1,5 @@
+public enum FlyType
+{
+    Fly,
+    Glide,
+}

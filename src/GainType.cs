@@ -1,0 +1,7 @@
+public enum GainType
+{
+	None,
+	Heal,
+	Defence,
+	Hypnosis
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public interface IMeshGenerator
+{
+    void GenerateMeshes(List<Chunk> chunks);
+}

@@ -1,0 +1,4 @@
+public interface IMissionPrecondition
+{
+	bool CheckPrecondition ();
+}

@@ -1,0 +1,4 @@
+public interface ITreeGenerator
+{
+    bool Generate(int worldX, int worldY, int worldZ);
+}

@@ -1,0 +1,6 @@
+public interface ITutorialInitializor
+{
+    void Initialize();
+
+    void OnQuit();
+}

@@ -1,0 +1,6 @@
+public class ItemFoodProperty : ItemCommonProperty
+{
+	public bool isEatable;
+	public int foodLevelValue;
+	public float foodSaturationLevelValue;
+}

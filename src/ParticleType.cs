@@ -1,0 +1,6 @@
+// Indexes ParticleController.prefabList (ParticleController.ParticleCount = 2).
+public enum ParticleType
+{
+    TorchFire,
+    Fire,
+}

@@ -1,0 +1,6 @@
+public enum PlayerAction
+{
+	Dig,
+	Attack,
+	Recovery
+}

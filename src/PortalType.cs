@@ -1,0 +1,5 @@
+public enum PortalType
+{
+	Main,
+	Dungeon
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIItemIconFactory : MonoInstance<UIItemIconFactory>
+{
+	public string[] spriteNames;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIJoyStick : MonoBehaviour
+{
+	public void Show()
+	{
+		NGUITools.SetActive(gameObject, true);
+	}
+}
