@@ -88,36 +88,12 @@ public class AABB
 	// how far the moving box "other" may go along x before it meets this box
 	public float CalculateXOffset(AABB other, float offset)
 	{
-		if (other.MaxY <= MinY || other.MinY >= MaxY || other.MaxZ <= MinZ || other.MinZ >= MaxZ)
-		{
-			return offset;
-		}
-		if (offset > 0f && other.MaxX <= MinX)
-		{
-			offset = Mathf.Min(offset, MinX - other.MaxX);
-		}
-		else if (offset < 0f && other.MinX >= MaxX)
-		{
-			offset = Mathf.Max(offset, MaxX - other.MinX);
-		}
-		return offset;
+		return ClipOffset(other.MaxY <= MinY || other.MinY >= MaxY || other.MaxZ <= MinZ || other.MinZ >= MaxZ, MinX, MaxX, other.MinX, other.MaxX, offset);
 	}
 
 	public float CalculateYOffset(AABB other, float offset)
 	{
-		if (other.MaxX <= MinX || other.MinX >= MaxX || other.MaxZ <= MinZ || other.MinZ >= MaxZ)
-		{
-			return offset;
-		}
-		if (offset > 0f && other.MaxY <= MinY)
-		{
-			offset = Mathf.Min(offset, MinY - other.MaxY);
-		}
-		else if (offset < 0f && other.MinY >= MaxY)
-		{
-			offset = Mathf.Max(offset, MaxY - other.MinY);
-		}
-		return offset;
+		return ClipOffset(other.MaxX <= MinX || other.MinX >= MaxX || other.MaxZ <= MinZ || other.MinZ >= MaxZ, MinY, MaxY, other.MinY, other.MaxY, offset);
 	}
 
 	// as CalculateYOffset, but a box caught inside this one is lifted onto its top
@@ -132,17 +108,23 @@ public class AABB
 
 	public float CalculateZOffset(AABB other, float offset)
 	{
-		if (other.MaxX <= MinX || other.MinX >= MaxX || other.MaxY <= MinY || other.MinY >= MaxY)
+		return ClipOffset(other.MaxX <= MinX || other.MinX >= MaxX || other.MaxY <= MinY || other.MinY >= MaxY, MinZ, MaxZ, other.MinZ, other.MaxZ, offset);
+	}
+
+	// one axis of the above: a box that is apart on the other two axes passes; else the move stops at this box's side
+	private static float ClipOffset(bool apart, float min, float max, float otherMin, float otherMax, float offset)
+	{
+		if (apart)
 		{
 			return offset;
 		}
-		if (offset > 0f && other.MaxZ <= MinZ)
+		if (offset > 0f && otherMax <= min)
 		{
-			offset = Mathf.Min(offset, MinZ - other.MaxZ);
+			offset = Mathf.Min(offset, min - otherMax);
 		}
-		else if (offset < 0f && other.MinZ >= MaxZ)
+		else if (offset < 0f && otherMin >= max)
 		{
-			offset = Mathf.Max(offset, MaxZ - other.MinZ);
+			offset = Mathf.Max(offset, max - otherMin);
 		}
 		return offset;
 	}

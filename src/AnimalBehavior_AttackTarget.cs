@@ -3,6 +3,7 @@ using BehaviorTree;
 
 // A melee attack: when the target is within attackRange (the entity's box grown by it on each axis) and the
 // cool time has passed, plays the attack and at hitTime hurts the target if it is still in range and in sight.
+// The attacks from afar derive from it and override Hit and when they may start.
 public class AnimalBehavior_AttackTarget : BevNodeTerminal
 {
     protected Entity target;
@@ -12,15 +13,22 @@ public class AnimalBehavior_AttackTarget : BevNodeTerminal
     protected float cooltime;
     protected float damageRatio = 1;
     protected bool isAttacking;
+    protected EntityAttackType attackType = EntityAttackType.Melee;
+    protected string stateName = "Attack";
 
     private float timeFlag;
     private bool hited;
 
     public AnimalBehavior_AttackTarget(BevNode _o_ParentNode, EntityPlayer _target, Vector3 _attackRange, float _hitTime, float _attackDuration, float _cooltime)
-        : base(_o_ParentNode)
+        : this(_o_ParentNode, null, _target, _hitTime, _attackDuration, _cooltime)
+    {
+        attackRange = _attackRange;
+    }
+
+    protected AnimalBehavior_AttackTarget(BevNode _o_ParentNode, BevNodePrecondition _o_NodePrecondition, Entity _target, float _hitTime, float _attackDuration, float _cooltime)
+        : base(_o_ParentNode, _o_NodePrecondition)
     {
         target = _target;
-        attackRange = _attackRange;
         hitTime = _hitTime;
         attackDuration = _attackDuration;
         cooltime = _cooltime;
@@ -38,6 +46,14 @@ public class AnimalBehavior_AttackTarget : BevNodeTerminal
         return box.intersectWith(target.aabb);
     }
 
+    // Turns the entity a step towards targetPos, upright.
+    public static void TurnTo(EntityLiving thisEntity, Vector3 targetPos, float deltaTime)
+    {
+        Vector3 direction = targetPos - thisEntity.pos;
+        direction.y = 0;
+        thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), deltaTime * thisEntity.rotateSpeed);
+    }
+
     protected override void _DoEnter(object _o_Input)
     {
         var agent = _o_Input as BevInputData;
@@ -49,8 +65,8 @@ public class AnimalBehavior_AttackTarget : BevNodeTerminal
         agent.entity.velocity.x = 0;
         agent.entity.velocity.z = 0;
         agent.entity.animationController.PlayAnimAttack();
-        agent.attackType = EntityAttackType.Melee;
-        agent.curState = "Attack";
+        agent.attackType = attackType;
+        agent.curState = stateName;
     }
 
     protected override BevRunningStatus _DoExecute(object _o_Input, object _o_Output)
@@ -67,17 +83,21 @@ public class AnimalBehavior_AttackTarget : BevNodeTerminal
         {
             hited = true;
             MonoInstance<AudioManager>.instance.PlayAttack(thisEntity.attackAudio);
-            if (IsInRange(thisEntity, target, attackRange) && thisEntity.CheckAttack(target))
-                target.OnDamage(DamageType.Entity, thisEntity.damage * damageRatio);
+            Hit(agent);
         }
 
         if (timeFlag > attackDuration)
             return BevRunningStatus.k_BRS_Finish;
 
-        Vector3 direction = target.pos - thisEntity.pos;
-        direction.y = 0;
-        thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), agent.deltaTime * thisEntity.rotateSpeed);
+        TurnTo(thisEntity, target.pos, agent.deltaTime);
         return BevRunningStatus.k_BRS_Executing;
+    }
+
+    protected virtual void Hit(BevInputData agent)
+    {
+        var thisEntity = agent.entity;
+        if (IsInRange(thisEntity, target, attackRange) && thisEntity.CheckAttack(target))
+            target.OnDamage(DamageType.Entity, thisEntity.damage * damageRatio);
     }
 
     protected override void _DoExit(object _o_Input, BevRunningStatus _ui_ExitID)
@@ -93,10 +113,18 @@ public class AnimalBehavior_AttackTarget : BevNodeTerminal
     {
         var agent = _o_Input as BevInputData;
         if (agent == null) return false;
-        if (isAttacking)
-            return true;
+        return isAttacking || CanStart(agent);
+    }
+
+    protected virtual bool CanStart(BevInputData agent)
+    {
         return MonoInstance<TimeManager>.instance.time - agent.lastAttackTime > cooltime
             && AnimalBehavior_MoveToTarget.CanChase(agent)
-            && IsInRange(agent.entity, target, attackRange);
+            && InReach(agent);
+    }
+
+    protected virtual bool InReach(BevInputData agent)
+    {
+        return IsInRange(agent.entity, target, attackRange);
     }
 }

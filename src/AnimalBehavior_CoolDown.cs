@@ -1,4 +1,3 @@
-using UnityEngine;
 using BehaviorTree;
 
 // After an attack, while its cool time (EntityLiving.cooltime) runs, the entity stands facing the player.
@@ -25,9 +24,7 @@ public class AnimalBehavior_CoolDown : BevNodeTerminal
 
         thisEntity.velocity.x = 0;
         thisEntity.velocity.z = 0;
-        Vector3 direction = agent.entityPlayer.pos - thisEntity.pos;
-        direction.y = 0;
-        thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), agent.deltaTime * thisEntity.rotateSpeed);
+        AnimalBehavior_AttackTarget.TurnTo(thisEntity, agent.entityPlayer.pos, agent.deltaTime);
 
         if (IsCooling(agent))
             return BevRunningStatus.k_BRS_Executing;

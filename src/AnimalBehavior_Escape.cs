@@ -1,17 +1,14 @@
 using UnityEngine;
 using BehaviorTree;
 
-// Runs away from the player for a while, as long as the entity still bears hatred (it was hit lately).
-public class AnimalBehavior_Escape : BevNodeTerminal
+// Runs away from the player for a while, as long as the entity still bears hatred (it was hit lately):
+// a wander at running speed, away from the player give or take 45 degrees.
+public class AnimalBehavior_Escape : AnimalBehavior_Wander
 {
     private const float RUN_SPEED_RATIO = 2f;
 
-    private float escapeTime;
-    private float timeFlag;
-    private Vector3 direction;
-
     public AnimalBehavior_Escape(BevNode _o_ParentNode)
-        : base(_o_ParentNode)
+        : base(_o_ParentNode, new Vector2(1f, 2f))
     {
     }
 
@@ -21,7 +18,7 @@ public class AnimalBehavior_Escape : BevNodeTerminal
         if (agent == null) return;
 
         agent.entity.animationController.PlayAnimRun();
-        escapeTime = UnityEngine.Random.Range(1f, 2f);
+        wanderTime = UnityEngine.Random.Range(wanderTimeRange.x, wanderTimeRange.y);
         timeFlag = 0;
         direction = agent.entity.pos - agent.entityPlayer.pos;
         direction.y = 0;
@@ -31,20 +28,12 @@ public class AnimalBehavior_Escape : BevNodeTerminal
 
     protected override BevRunningStatus _DoExecute(object _o_Input, object _o_Output)
     {
+        BevRunningStatus status = base._DoExecute(_o_Input, _o_Output);
         var agent = _o_Input as BevInputData;
-        if (agent == null) return BevRunningStatus.k_BRS_Finish;
-        var deltaTime = agent.deltaTime;
-        var thisEntity = agent.entity;
-
-        thisEntity.velocity.x = direction.x * thisEntity.moveSpeed * RUN_SPEED_RATIO;
-        thisEntity.velocity.z = direction.z * thisEntity.moveSpeed * RUN_SPEED_RATIO;
-        thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), deltaTime * thisEntity.rotateSpeed);
-
-        timeFlag += deltaTime;
-        if (timeFlag > escapeTime)
-            return BevRunningStatus.k_BRS_Finish;
-
-        return BevRunningStatus.k_BRS_Executing;
+        if (agent == null) return status;
+        agent.entity.velocity.x *= RUN_SPEED_RATIO;
+        agent.entity.velocity.z *= RUN_SPEED_RATIO;
+        return status;
     }
 
     protected override bool _DoEvaluate(object _o_Input)

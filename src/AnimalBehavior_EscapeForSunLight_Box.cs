@@ -22,16 +22,8 @@ public class AnimalBehavior_EscapeForSunLight_Box : AnimalBehavior_EscapeForSunL
     {
         BevRunningStatus status = base._DoExecute(_o_Input, _o_Output);
         var agent = _o_Input as BevInputData;
-        if (agent == null) return status;
-        var thisEntity = agent.entity;
-
-        if (thisEntity.isGrounded)
-        {
-            thisEntity.velocity.x *= 0.2f;
-            thisEntity.velocity.z *= 0.2f;
-            if (moveTimer.IsReady(agent.deltaTime))
-                thisEntity.velocity.y = 5;
-        }
+        if (agent != null)
+            AnimalBehavior_MoveToTarget_Box.Hop(agent.entity, moveTimer, agent.deltaTime);
         return status;
     }
 }

@@ -1,22 +1,17 @@
 using UnityEngine;
 using BehaviorTree;
 
-// The dragon's roaming: flapping flight keeps it within heightRange, gliding lets it sink towards the bottom
-// of it; near the edge of the boss stage it turns back towards the player.
-public class AnimalBehavior_Fly : BevNodeTerminal
+// The dragon's roaming, a wander in the air: flapping flight keeps it within heightRange, gliding lets it sink
+// towards the bottom of it; near the edge of the boss stage it turns back towards the player.
+public class AnimalBehavior_Fly : AnimalBehavior_Wander
 {
     private FlyType flyType;
-    private Vector2 flyTimeRange;
     private Vector2 heightRange;
-    private float flyTime;
-    private float timeFlag;
-    private Vector3 direction;
 
     public AnimalBehavior_Fly(BevNode _o_ParentNode, FlyType _flyType, Vector2 _flyTimeRange, Vector2 _heightRange)
-        : base(_o_ParentNode)
+        : base(_o_ParentNode, _flyTimeRange)
     {
         flyType = _flyType;
-        flyTimeRange = _flyTimeRange;
         heightRange = _heightRange;
     }
 
@@ -30,7 +25,7 @@ public class AnimalBehavior_Fly : BevNodeTerminal
         else
             agent.entity.animationController.PlayAnimFly();
 
-        flyTime = UnityEngine.Random.Range(flyTimeRange.x, flyTimeRange.y);
+        wanderTime = UnityEngine.Random.Range(wanderTimeRange.x, wanderTimeRange.y);
         timeFlag = 0;
         var unitCir = UnityEngine.Random.insideUnitCircle.normalized;
         direction = new Vector3(unitCir.x, 0, unitCir.y);
@@ -41,7 +36,6 @@ public class AnimalBehavior_Fly : BevNodeTerminal
     {
         var agent = _o_Input as BevInputData;
         if (agent == null) return BevRunningStatus.k_BRS_Finish;
-        var deltaTime = agent.deltaTime;
         var thisEntity = agent.entity;
 
         if (thisEntity.IsNearMapEdge())
@@ -51,25 +45,13 @@ public class AnimalBehavior_Fly : BevNodeTerminal
             direction.Normalize();
         }
 
-        thisEntity.velocity.x = direction.x * thisEntity.moveSpeed;
-        thisEntity.velocity.z = direction.z * thisEntity.moveSpeed;
-        thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), deltaTime * thisEntity.rotateSpeed);
+        BevRunningStatus status = base._DoExecute(_o_Input, _o_Output);
 
         float heightLerp = Mathf.Clamp01((thisEntity.pos.y - heightRange.x) / (heightRange.y - heightRange.x));
         if (flyType == FlyType.Glide)
             thisEntity.velocity.y = heightLerp > 0 ? -1 : 0;
         else
             thisEntity.velocity.y = Mathf.Lerp(UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(-2, 0), heightLerp);
-
-        timeFlag += deltaTime;
-        if (timeFlag > flyTime)
-            return BevRunningStatus.k_BRS_Finish;
-
-        return BevRunningStatus.k_BRS_Executing;
-    }
-
-    protected override bool _DoEvaluate(object _o_Input)
-    {
-        return true;
+        return status;
     }
 }

@@ -11,6 +11,18 @@ public class AnimalBehavior_MoveToTarget_Box : AnimalBehavior_MoveToTarget
         moveTimer = new Regulator(0.6f);
     }
 
+    // On the ground the box only creeps, and hops each time moveTimer is ready.
+    public static void Hop(EntityLiving thisEntity, Regulator moveTimer, float deltaTime)
+    {
+        if (thisEntity.isGrounded)
+        {
+            thisEntity.velocity.x *= 0.2f;
+            thisEntity.velocity.z *= 0.2f;
+            if (moveTimer.IsReady(deltaTime))
+                thisEntity.velocity.y = 5;
+        }
+    }
+
     protected override void _DoEnter(object _o_Input)
     {
         base._DoEnter(_o_Input);
@@ -22,16 +34,8 @@ public class AnimalBehavior_MoveToTarget_Box : AnimalBehavior_MoveToTarget
     {
         BevRunningStatus status = base._DoExecute(_o_Input, _o_Output);
         var agent = _o_Input as BevInputData;
-        if (agent == null) return status;
-        var thisEntity = agent.entity;
-
-        if (thisEntity.isGrounded)
-        {
-            thisEntity.velocity.x *= 0.2f;
-            thisEntity.velocity.z *= 0.2f;
-            if (moveTimer.IsReady(agent.deltaTime))
-                thisEntity.velocity.y = 5;
-        }
+        if (agent != null)
+            Hop(agent.entity, moveTimer, agent.deltaTime);
         return status;
     }
 }

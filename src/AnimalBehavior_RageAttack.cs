@@ -9,14 +9,7 @@ public class AnimalBehavior_RageAttack : AnimalBehavior_AttackTarget
         : base(_o_ParentNode, _target, _attackRange, _hitTime, _attackDuration, _cooltime)
     {
         damageRatio = 2;
-    }
-
-    protected override void _DoEnter(object _o_Input)
-    {
-        base._DoEnter(_o_Input);
-        var agent = _o_Input as BevInputData;
-        if (agent == null) return;
-        agent.curState = "Rage Attack";
+        stateName = "Rage Attack";
     }
 
     protected override void _DoExit(object _o_Input, BevRunningStatus _ui_ExitID)
@@ -27,15 +20,11 @@ public class AnimalBehavior_RageAttack : AnimalBehavior_AttackTarget
         agent.entity.rage = 0;
     }
 
-    protected override bool _DoEvaluate(object _o_Input)
+    protected override bool CanStart(BevInputData agent)
     {
-        var agent = _o_Input as BevInputData;
-        if (agent == null) return false;
-        if (isAttacking)
-            return true;
         var thisEntity = agent.entity;
         return thisEntity.maxRage > 0 && thisEntity.rage >= thisEntity.maxRage
             && AnimalBehavior_MoveToTarget.CanChase(agent)
-            && IsInRange(thisEntity, target, attackRange);
+            && InReach(agent);
     }
 }

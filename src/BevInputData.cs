@@ -21,7 +21,6 @@ public class BevInputData
             entity.bevRoot.Transition(this);
         isHited = false;
         attackType = EntityAttackType.None;
-        curState = "";
         lastAttackTime = -100;
     }
 }

@@ -1,4 +1,3 @@
 public interface IBaseCampGenerator
 {
-    Chunk GenerateBuilding(int blockX, int blockY, int blockZ, int metaData);
 }

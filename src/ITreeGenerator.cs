@@ -1,4 +1,3 @@
 public interface ITreeGenerator
 {
-    bool Generate(int worldX, int worldY, int worldZ);
 }

@@ -36,10 +36,6 @@ public class Map
         chunkRectMinZ = centerChunkZ - (chunkRectWidthZ >> 1);
         chunkRectMaxX = chunkRectMinX + chunkRectWidthX;
         chunkRectMaxZ = chunkRectMinZ + chunkRectWidthZ;
-        chunkRectMinBlockX = chunkRectMinX << 4;
-        chunkRectMinBlockZ = chunkRectMinZ << 4;
-        chunkRectMaxBlockX = chunkRectMaxX << 4;
-        chunkRectMaxBlockZ = chunkRectMaxZ << 4;
     }
 
     public void InitializeGridChunks(int centerChunkX, int centerChunkZ)

@@ -157,23 +157,7 @@ public class NewUIPlaying : MonoBehaviour
 		ItemPackage itemPackage = MonoInstance<World>.instance.itemPackage;
 		for (int i = 0; i < itemEntrys.Length; i++)
 		{
-			ItemPackageEntry entry = itemPackage.GetItemPackageEntry(i);
-			if (entry == null || entry.id < 0)
-			{
-				itemEntrys[i].Hide();
-				continue;
-			}
-			itemEntrys[i].Show();
-			itemEntrys[i].imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[entry.id];
-			itemEntrys[i].txtNum.text = entry.count.ToString();
-			if (entry.maxDurability > 0 && entry.maxDurability != entry.durability)
-			{
-				itemEntrys[i].SetDurabilityBar((float)entry.durability / entry.maxDurability);
-			}
-			else
-			{
-				itemEntrys[i].HideDurabilityBar();
-			}
+			UIChestPackage.ShowEntry(itemEntrys[i], itemPackage.GetItemPackageEntry(i));
 		}
 	}
 

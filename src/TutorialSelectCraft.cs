@@ -1,6 +1,6 @@
 public class TutorialSelectCraft : Tutorial
 {
-    int craftID;
+    protected int craftID;
     UITutorialMessageEntry messageEntry;
     NewUIItemCraftEntry craftEntry;
 
@@ -13,11 +13,16 @@ public class TutorialSelectCraft : Tutorial
     public override void Enter()
     {
         messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, UIMessage.MessageSize.Small, UIMessage.MessagePosition.Center);
-        craftEntry = MonoInstance<GameSceneController>.instance.uiPackage.uiTabCrafting.GetCraftEntry(craftID);
+        craftEntry = GetCraftEntry();
         if (craftEntry != null)
         {
             craftEntry.SetDepthUp();
         }
+    }
+
+    protected virtual NewUIItemCraftEntry GetCraftEntry()
+    {
+        return MonoInstance<GameSceneController>.instance.uiPackage.uiTabCrafting.GetCraftEntry(craftID);
     }
 
     public override bool CheckComplete()

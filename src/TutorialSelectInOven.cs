@@ -1,41 +1,13 @@
-public class TutorialSelectInOven : Tutorial
+// As selecting a craft, in the oven's list.
+public class TutorialSelectInOven : TutorialSelectCraft
 {
-    int craftID;
-    UITutorialMessageEntry messageEntry;
-    NewUIItemCraftEntry craftEntry;
-
     public TutorialSelectInOven(string description, int craftID)
+        : base(description, craftID)
     {
-        this.description = description;
-        this.craftID = craftID;
     }
 
-    public override void Enter()
+    protected override NewUIItemCraftEntry GetCraftEntry()
     {
-        messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, UIMessage.MessageSize.Small, UIMessage.MessagePosition.Center);
-        craftEntry = MonoInstance<GameSceneController>.instance.uiConverter.GetCraftEntry(craftID);
-        if (craftEntry != null)
-        {
-            craftEntry.SetDepthUp();
-        }
-    }
-
-    public override bool CheckComplete()
-    {
-        if (craftEntry != null && !MonoInstance<TutorialManager>.instance.imgFinger.gameObject.active)
-        {
-            MonoInstance<TutorialManager>.instance.ShowPressFinger(MonoInstance<TutorialManager>.instance.trTutorialPanel.InverseTransformPoint(craftEntry.imgBt.transform.position));
-        }
-        return MonoInstance<TutorialManager>.instance.CheckCompound(craftID);
-    }
-
-    public override void OnComplete()
-    {
-        messageEntry.ShowOver();
-        if (craftEntry != null)
-        {
-            craftEntry.ResetDepth();
-        }
-        MonoInstance<TutorialManager>.instance.HidePressFinger();
+        return MonoInstance<GameSceneController>.instance.uiConverter.GetCraftEntry(craftID);
     }
 }

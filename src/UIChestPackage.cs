@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// One side of the chest panel: the chest's slots, or the player's package.
+// One side of the chest panel: the chest's slots, or the player's package. UIShopPackage shows the player's
+// package in the shop the same way.
 public class UIChestPackage : MonoBehaviour
 {
 	public UIChest uiChest;
@@ -36,36 +37,46 @@ public class UIChestPackage : MonoBehaviour
 			GameObject item = NGUITools.AddChild(itemScrollView.gameObject, prefabItem);
 			item.transform.localPosition = firstItemPos.localPosition + new Vector3(i % itemCountX * itemPosOffset.x, i / itemCountX * itemPosOffset.y, 0f);
 			array[i] = item.GetComponent<NewUIItemPackageEntry>();
-			array[i].imgBt.gameObject.AddComponent<UIChestPackageItemSelectEvent>().uiChestPackage = this;
+			AddSelectEvent(array[i]);
 		}
 		itemEntrys = array;
+	}
+
+	protected virtual void AddSelectEvent(NewUIItemPackageEntry itemEntry)
+	{
+		itemEntry.imgBt.gameObject.AddComponent<UIChestPackageItemSelectEvent>().uiChestPackage = this;
 	}
 
 	public void RefreshPackage()
 	{
 		for (int i = 0; i < itemEntrys.Length; i++)
 		{
-			ItemPackageEntry entry = i < itemPackage.currentCapacity ? itemPackage.GetItemPackageEntry(i) : null;
-			if (entry == null || entry.id < 0)
-			{
-				itemEntrys[i].Hide();
-				continue;
-			}
-			itemEntrys[i].Show();
-			itemEntrys[i].imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[entry.id];
-			itemEntrys[i].txtNum.text = entry.count.ToString();
-			if (entry.maxDurability > 0 && entry.maxDurability != entry.durability)
-			{
-				itemEntrys[i].SetDurabilityBar((float)entry.durability / entry.maxDurability);
-			}
-			else
-			{
-				itemEntrys[i].HideDurabilityBar();
-			}
+			ShowEntry(itemEntrys[i], i < itemPackage.currentCapacity ? itemPackage.GetItemPackageEntry(i) : null);
 		}
 	}
 
-	public void SetSelect(NewUIItemPackageEntry itemEntry)
+	// Shows a slot's item, count and wear in its entry; an empty slot's entry is blank.
+	public static void ShowEntry(NewUIItemPackageEntry itemEntry, ItemPackageEntry entry)
+	{
+		if (entry == null || entry.id < 0)
+		{
+			itemEntry.Hide();
+			return;
+		}
+		itemEntry.Show();
+		itemEntry.imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[entry.id];
+		itemEntry.txtNum.text = entry.count.ToString();
+		if (entry.maxDurability > 0 && entry.maxDurability != entry.durability)
+		{
+			itemEntry.SetDurabilityBar((float)entry.durability / entry.maxDurability);
+		}
+		else
+		{
+			itemEntry.HideDurabilityBar();
+		}
+	}
+
+	public virtual void SetSelect(NewUIItemPackageEntry itemEntry)
 	{
 		MonoInstance<AudioManager>.instance.PlayButtonSound();
 		uiChest.SelectSlot(this, System.Array.IndexOf(itemEntrys, itemEntry));

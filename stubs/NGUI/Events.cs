@@ -42,13 +42,6 @@ public class UIEventListener : MonoBehaviour
     void OnDragOver(GameObject dragged) { if (onDragOver != null) onDragOver(gameObject, dragged); }
     void OnDragOut(GameObject dragged) { if (onDragOut != null) onDragOut(gameObject, dragged); }
     void OnDragEnd() { if (onDragEnd != null) onDragEnd(gameObject); }
-
-    public static UIEventListener Get(GameObject go)
-    {
-        UIEventListener listener = go.GetComponent<UIEventListener>();
-        if (listener == null) listener = go.AddComponent<UIEventListener>();
-        return listener;
-    }
 }
 
 public class EventDelegate
@@ -67,8 +60,6 @@ public class EventDelegate
         mMethodName = methodName;
     }
 
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
 
     public bool Execute()
     {
@@ -102,16 +93,15 @@ public class EventDelegate
     }
 }
 
-// The colours a button shows; the state colour is put on the target's widget (the button's own by default).
+// The colours a button shows; the state colour is put on the button's own widget.
 public class UIButtonColor : MonoBehaviour
 {
-    public GameObject tweenTarget;
     public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 
     bool mHasDefault;
     Color mDefaultColor = new Color(1f, 1f, 1f, 1f);
 
-    // Until set, the target widget's colour as first seen.
+    // Until set, the widget's colour as first seen.
     public Color defaultColor
     {
         get
@@ -127,11 +117,7 @@ public class UIButtonColor : MonoBehaviour
         set { mDefaultColor = value; mHasDefault = true; }
     }
 
-    protected UIWidget TargetWidget()
-    {
-        GameObject go = tweenTarget != null ? tweenTarget : gameObject;
-        return go.GetComponent<UIWidget>();
-    }
+    protected UIWidget TargetWidget() { return GetComponent<UIWidget>(); }
 
     protected void ShowColor(Color c)
     {

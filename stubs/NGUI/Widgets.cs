@@ -8,7 +8,6 @@ public class UIWidget : MonoBehaviour
     public Color color = new Color(1f, 1f, 1f, 1f);
     public int depth;
     public int width = 100;
-    public int height = 100;
 
     public float alpha
     {
@@ -37,7 +36,6 @@ public class UILabel : UIWidget
 public class UIPanel : MonoBehaviour
 {
     float mAlpha = 1f;
-    public int depth;
     public Vector2 clipSoftness;
 
     public float alpha
@@ -90,8 +88,6 @@ public class UISlider : MonoBehaviour
 // Typed text lives in value (and shows on label); Submit is what the keyboard's "done" does.
 public class UIInput : MonoBehaviour
 {
-    public static UIInput current;
-
     public UILabel label;
     public bool isEnabled = true;
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
@@ -121,10 +117,6 @@ public class UIInput : MonoBehaviour
 
     public void Submit()
     {
-        if (!isEnabled) return;
-        UIInput previous = current;
-        current = this;
-        EventDelegate.Execute(onSubmit);
-        current = previous;
+        if (isEnabled) EventDelegate.Execute(onSubmit);
     }
 }

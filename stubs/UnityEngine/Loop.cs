@@ -43,9 +43,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 1f / (captureFramerate > 0 ? captureFramerate : 30);
         public static float deltaTime => unscaledDeltaTime * timeScale;
         public static float time => (float)now;
-        public static float unscaledTime => (float)real;
         public static float realtimeSinceStartup => (float)real;
-        public static int frameCount => EngineLoop.frameCount;
         internal static void Advance() { now += deltaTime; real += unscaledDeltaTime; }
         internal static void Reset() { now = real = 0; timeScale = 1f; captureFramerate = 30; }
     }
@@ -180,7 +178,7 @@ namespace UnityEngine
                 GameObject[] all;
                 lock (objects) all = objects.ToArray();
                 foreach (GameObject g in all)
-                    if (!g.destroyed && g.transform.parentT == null && !g.isPrefab && !g.dontDestroy) DestroyTree(g);
+                    if (!g.destroyed && g.transform.parentT == null && !g.isPrefab) DestroyTree(g);
                 Application.loadedLevelName = name;
                 deferring++;
                 try { builder(); }

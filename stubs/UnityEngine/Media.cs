@@ -17,12 +17,10 @@ namespace UnityEngine
 
     public class AnimationState : TrackedReference
     {
-        public string name;
         public bool enabled;
         public float weight, time, speed = 1f, length = 1f;
         public int layer;
         public WrapMode wrapMode;
-        public AnimationClip clip;
         public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
         internal AnimationState Copy() => (AnimationState)MemberwiseClone();
     }
@@ -39,7 +37,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState { name = name };
+                if (!states.TryGetValue(name, out AnimationState s)) states[name] = s = new AnimationState();
                 return s;
             }
         }
@@ -47,7 +45,7 @@ namespace UnityEngine
         public void AddClip(AnimationClip clip, string newName)
         {
             AnimationState s = this[newName];
-            s.clip = clip; s.length = clip.length; s.wrapMode = clip.wrapMode;
+            s.length = clip.length; s.wrapMode = clip.wrapMode;
         }
 
         public bool Play() { if (clip == null) return false; if (!states.ContainsKey(clip.name)) AddClip(clip, clip.name); return Play(clip.name); }
@@ -60,13 +58,11 @@ namespace UnityEngine
             s.weight = 1f;
             return true;
         }
-        public void CrossFade(string animation) => Play(animation);
         public void CrossFade(string animation, float fadeLength) => Play(animation);
         public void Stop() { foreach (AnimationState s in states.Values) Stop(s); }
         public void Stop(string name) { if (states.TryGetValue(name, out AnimationState s)) Stop(s); }
         static void Stop(AnimationState s) { s.enabled = false; s.time = 0f; }
         public bool IsPlaying(string name) => states.TryGetValue(name, out AnimationState s) && s.enabled;
-        public bool isPlaying { get { foreach (AnimationState s in states.Values) if (s.enabled) return true; return false; } }
 
         internal void Advance(float dt)
         {
@@ -93,8 +89,6 @@ namespace UnityEngine
     {
         [System.NonSerialized] bool playing;
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
         public bool isPlaying => playing && isActiveAndEnabled;
         public void Play() => playing = isActiveAndEnabled;
         public void Stop() => playing = false;

@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static bool Dead(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b) { bool da = Dead(a), db = Dead(b); return da || db ? da && db : ReferenceEquals(a, b); }
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -30,7 +29,6 @@ namespace UnityEngine
         // Copy of an asset (material, mesh...) for Instantiate.
         internal virtual Object Duplicate() => (Object)MemberwiseClone();
 
-        public static Object Instantiate(Object original) => Clone(original, false, default, default);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, false, default, default);
 
@@ -59,7 +57,7 @@ namespace UnityEngine
 
         static GameObject CopyNode(GameObject s, Transform parent, Dictionary<object, object> map, List<(Component, Component)> pairs)
         {
-            var d = new GameObject(s.name) { activeFlag = s.activeFlag, layer = s.layer, tag = s.tag };
+            var d = new GameObject(s.name) { activeFlag = s.activeFlag, layer = s.layer };
             map[s] = d;
             map[s.transform] = d.transform;
             d.transform.lp = s.transform.lp; d.transform.lr = s.transform.lr; d.transform.ls = s.transform.ls;
@@ -137,25 +135,16 @@ namespace UnityEngine
         }
 
         public static void Destroy(Object obj) => EngineLoop.Destroy(obj);
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            GameObject g = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (g != null) g.transform.root.gameObject.dontDestroy = true;
-        }
     }
 
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool activeFlag = true, isPrefab, dontDestroy, dying;
+        internal bool activeFlag = true, isPrefab, dying;
         public int layer;
-        public string tag = "Untagged";
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -214,9 +203,7 @@ namespace UnityEngine
         public Component AddComponent(string className) => AddComponent(EngineLoop.FindType(className) ?? throw new ArgumentException("AddComponent: no class named " + className));
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && !c.destroyed) return t; return default; }
-        public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in components) if (c is T t && !c.destroyed) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(false); return all.Length > 0 ? all[0] : default; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { var l = new List<T>(); Collect(transform, includeInactive, l); return l.ToArray(); }
         static void Collect<T>(Transform t, bool includeInactive, List<T> l)
         {
@@ -225,9 +212,6 @@ namespace UnityEngine
             foreach (Transform child in t.children) Collect(child, includeInactive, l);
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -248,11 +232,6 @@ namespace UnityEngine
             return any;
         }
 
-        public Animation animation => GetComponent<Animation>();
-        public Renderer renderer => GetComponent<Renderer>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public Camera camera => GetComponent<Camera>();
     }
 
     public class Component : Object
@@ -265,20 +244,14 @@ namespace UnityEngine
         public GameObject gameObject => go;
         public Transform transform => go?.transform;
         public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-        public string tag { get => go.tag; set => go.tag = value; }
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
 
         public Animation animation => GetComponent<Animation>();
         public Renderer renderer => GetComponent<Renderer>();
         public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public Camera camera => GetComponent<Camera>();
 
         internal virtual bool Enabled => true;
         internal virtual void OnCloned(Component source) { }
@@ -344,7 +317,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -369,7 +342,6 @@ namespace UnityEngine
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -383,22 +355,16 @@ namespace UnityEngine
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
             Vector3 d = worldPosition - position;
             if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
         }
         public void Rotate(Vector3 axis, float angle) => lr = lr * Quaternion.AngleAxis(angle, axis);
-        public void Rotate(Vector3 eulerAngles) => lr = lr * Quaternion.Euler(eulerAngles);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
-        public void SetParent(Transform newParent) => SetParent(newParent, true);
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (ReferenceEquals(newParent, parentT)) return;
@@ -418,22 +384,8 @@ namespace UnityEngine
             }
             GameObject.RefreshTree(go);
         }
-        public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                Transform next = null;
-                foreach (Transform c in t.children) if (c.name == part) { next = c; break; }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 
     public class Behaviour : Component
@@ -449,8 +401,6 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine);
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this && c.routine == routine) c.done = true; }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in EngineLoop.coroutines) if (ReferenceEquals(c.owner, this)) c.done = true; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (Unity's engine): cameras (a perspective or orthographic projection computed from the
-// transform, field of view and screen size), meshes, renderers, materials, shaders, textures and fog settings.
+// transform, field of view and screen size), meshes, renderers, materials, shaders and fog settings.
 // Nothing is drawn; each holds its state.
 using System;
 using System.Collections.Generic;
@@ -9,9 +9,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         internal static readonly List<Camera> all = new List<Camera>();
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
         public bool orthographic;
-        public int cullingMask = -1;
         public float[] layerCullDistances = new float[32];
         float setAspect = -1f;
 
@@ -29,7 +28,7 @@ namespace UnityEngine
                 foreach (Camera c in all)
                 {
                     if (!c.isActiveAndEnabled) continue;
-                    if (c.tag == "MainCamera" || c.name == "MainCamera" || c.name == "Main Camera") return c;
+                    if (c.name == "MainCamera" || c.name == "Main Camera") return c;
                     if (first == null) first = c;
                 }
                 return first;
@@ -64,7 +63,6 @@ namespace UnityEngine
 
     public static class RenderSettings
     {
-        public static bool fog;
         public static float fogDensity, fogStartDistance, fogEndDistance;
     }
 
@@ -82,33 +80,20 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
-
     public class Material : Object
     {
         Dictionary<string, float> floats = new Dictionary<string, float>();
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
-            shader = source.shader; color = source.color; mainTexture = source.mainTexture;
+            shader = source.shader; color = source.color;
             floats = new Dictionary<string, float>(source.floats);
             name = source.name;
         }
         public void SetFloat(string propertyName, float value) => floats[propertyName] = value;
-        public float GetFloat(string propertyName) => floats.TryGetValue(propertyName, out float v) ? v : 0f;
         internal override Object Duplicate() => new Material(this);
     }
 
@@ -119,10 +104,8 @@ namespace UnityEngine
         int[] tris = new int[0];
         Vector2[] uvs = new Vector2[0];
         Color32[] cols = new Color32[0];
-        Vector3[] norms = new Vector3[0];
 
         public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = value ?? new Vector3[0]; }
-        public int vertexCount => verts.Length;
         public int[] triangles
         {
             get => (int[])tris.Clone();
@@ -136,7 +119,6 @@ namespace UnityEngine
         }
         public Vector2[] uv { get => (Vector2[])uvs.Clone(); set => uvs = Sized(value, "uv"); }
         public Color32[] colors32 { get => (Color32[])cols.Clone(); set => cols = Sized(value, "colors32"); }
-        public Vector3[] normals { get => (Vector3[])norms.Clone(); set => norms = Sized(value, "normals"); }
         T[] Sized<T>(T[] value, string what)
         {
             if (value == null || value.Length == 0) return new T[0];
@@ -144,7 +126,7 @@ namespace UnityEngine
             Debug.LogError("Mesh." + what + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
             return new T[0];
         }
-        public void Clear() { verts = new Vector3[0]; tris = new int[0]; uvs = new Vector2[0]; cols = new Color32[0]; norms = new Vector3[0]; }
+        public void Clear() { verts = new Vector3[0]; tris = new int[0]; uvs = new Vector2[0]; cols = new Color32[0]; }
     }
 
     public class MeshFilter : Component
@@ -152,7 +134,6 @@ namespace UnityEngine
         Mesh shared;
         [NonSerialized] bool owned;
 
-        public Mesh sharedMesh { get => shared; set { shared = value; owned = false; } }
         public Mesh mesh
         {
             get
@@ -178,7 +159,6 @@ namespace UnityEngine
             get => mats.Length > 0 ? mats[0] : null;
             set { if (mats.Length == 0) mats = new Material[1]; else mats = (Material[])mats.Clone(); mats[0] = value; owned = false; }
         }
-        public Material[] sharedMaterials { get => (Material[])mats.Clone(); set => mats = (Material[])(value ?? new Material[0]).Clone(); }
         public Material material
         {
             get

@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         readonly byte[] data;
         internal TextAsset(byte[] data) { this.data = data; }
-        public byte[] bytes => (byte[])data.Clone();
         public string text { get { using var r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true); return r.ReadToEnd(); } }
         public override string ToString() => text;
     }
@@ -61,7 +60,6 @@ namespace UnityEngine
             }
             return prefabs.TryGetValue(path, out GameObject prefab) && prefab != null ? prefab : null;
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
     }
 
     // Values live in "PlayerPrefs.txt" in Application.persistentDataPath, written at each change and read again
@@ -97,14 +95,7 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) { lock (gate) return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
-        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
-        public static bool HasKey(string key) { lock (gate) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (gate) { Values.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (gate) { Values.Clear(); Save(); } }
 
         public static void Save()
         {
@@ -140,20 +131,15 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 800;
         public static int height { get; private set; } = 480;
-        public static bool fullScreen { get; set; } = true;
         public static float dpi { get; set; } = 160f;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 
     public struct LayerMask
     {
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, null, null, null, null, null, null, null, null,
             null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null };
-        public int value;
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
         public static int NameToLayer(string layerName) => layerName == null ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static void RegisterLayer(int layer, string name) => names[layer] = name;
     }
 }
