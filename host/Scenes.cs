@@ -8,7 +8,7 @@ public static class Scenes
 		Application.RegisterScene("loading", BuildLoading);
 		Application.RegisterScene("main", BuildMain);
 		Application.RegisterScene("interlude", BuildInterlude);
-		Application.RegisterScene("game", BuildGame);
+		Application.RegisterScene("game", GameScene.Build);
 	}
 
 	static T Add<T>(string name, Transform parent = null) where T : Component
@@ -43,11 +43,5 @@ public static class Scenes
 		controller.progressBar = Add<UISlider>("ProgressBar", uiRoot.transform);
 		controller.progressBar.gameObject.SetActive(false);
 		controller.txtTips = Add<UILabel>("TxtTips", uiRoot.transform);
-	}
-
-	static void BuildGame()
-	{
-		Debug.Log("[host] scene \"game\" is not built yet");
-		Application.Quit();
 	}
 }

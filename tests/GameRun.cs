@@ -15,6 +15,17 @@ public class GameRun : IDisposable
 		Host.Start(options);
 	}
 
+	//Starts the game and runs frames until the world has loaded
+	public World StartWorld(HostOptions options)
+	{
+		Start(options);
+		for (int frames = 0; !(World.instance != null && World.instance.isLoaded) && frames < 1000 && !EngineLoop.quitRequested; frames++)
+		{
+			EngineLoop.Step();
+		}
+		return World.instance;
+	}
+
 	public void Dispose()
 	{
 		EngineLoop.Reset();

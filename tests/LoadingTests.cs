@@ -7,8 +7,7 @@ public class LoadingTests : GameRun
 	[Fact]
 	public void LoadingReadsTheDataAndGoesOnToTheInterlude()
 	{
-		Start(new HostOptions { worldID = 0 });
-		Host.Run(-1);
+		StartWorld(new HostOptions { worldID = 0 });
 
 		Assert.Equal("Your package is full.", GlobalStringManager.dict["error_package_full"]);
 		Assert.NotNull(GlobalStringManager.tips.Current);
