@@ -26,6 +26,19 @@ public class GameRun : IDisposable
 		return World.instance;
 	}
 
+	//Gives the game a copy of its data files, for a test to damage
+	public string CopyData()
+	{
+		string data = Path.Combine(dataPath, "Resources");
+		Directory.CreateDirectory(data);
+		foreach (string file in Directory.GetFiles(Resources.dataFolder))
+		{
+			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+		}
+		Resources.dataFolder = data;
+		return data;
+	}
+
 	public void Dispose()
 	{
 		EngineLoop.Reset();

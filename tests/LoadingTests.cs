@@ -25,14 +25,7 @@ public class LoadingTests : GameRun
 	[Fact]
 	public void ABadRowMakesTheReaderFailAndTheStartQuit()
 	{
-		string data = Path.Combine(dataPath, "Resources");
-		Directory.CreateDirectory(data);
-		foreach (string file in Directory.GetFiles(Resources.dataFolder))
-		{
-			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-		}
-		File.AppendAllText(Path.Combine(data, "Achievement.txt"), "\nBroken,0,no id here");
-		Resources.dataFolder = data;
+		File.AppendAllText(Path.Combine(CopyData(), "Achievement.txt"), "\nBroken,0,no id here");
 		GlobalData.achievementManager = null;
 
 		Start(new HostOptions { worldID = 0 });
