@@ -35,7 +35,7 @@ public static class GameScene
 
 		foreach (Type type in new[] { typeof(TimeManager), typeof(DayNightCycleController), typeof(GameSceneController), typeof(TutorialManager),
 			typeof(MissionController), typeof(IndicatorManager), typeof(ItemMaterialController), typeof(UIItemIconFactory), typeof(ParticleController),
-			typeof(SimpleEffectPool), typeof(ButtonSoundController) })
+			typeof(SimpleEffectPool) })
 		{
 			Add(type, type.Name);
 		}
