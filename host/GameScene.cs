@@ -303,6 +303,10 @@ public static class GameScene
 			child.gameObject.AddComponent<UIEventListener>();
 		}
 		Component made = child.gameObject.AddComponent(type);
+		if (type == typeof(MeshFilter))
+		{
+			child.gameObject.AddComponent<MeshRenderer>();
+		}
 		if (type.Assembly == game)
 		{
 			shared.Add(made);
