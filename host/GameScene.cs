@@ -86,6 +86,10 @@ public static class GameScene
 		controller.progressBar = controller.uiProgress.GetComponent<UISlider>();
 		controller.blackMaskTweener = Add<TweenAlpha>("BlackMask", uiRoot.transform);
 		controller.blackMask = Attach<UISprite>(controller.blackMaskTweener.gameObject);
+		controller.blackMask.enabled = controller.blackMaskTweener.enabled = false;
+		controller.blackMaskTweener.to = 0f;
+		controller.blackMaskTweener.duration = 2f;
+		controller.blackMaskTweener.onFinished.Add(new EventDelegate(controller.HideBlackMask));
 		foreach (Type type in new[] { typeof(NewUIPackage), typeof(NewUIConverter), typeof(UIMessage), typeof(UIPause), typeof(UIShop), typeof(UIChest), typeof(UIPortal),
 			typeof(UIRevive), typeof(UIPurchaseComfirmation), typeof(UIInAppPurchase), typeof(UIGainMagic), typeof(DiggingProgress) })
 		{

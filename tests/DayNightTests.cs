@@ -1,0 +1,76 @@
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class DayNightTests : GameRun
+{
+	// runs frames until done and the meshes are all shown; the light and meshes that a new sky light asks for are
+	// built in the background meanwhile, as they would be between frames at 30 a second
+	static void RunUntil(World world, System.Func<bool> done)
+	{
+		for (int frames = 0; frames < 1800 && !(done() && world.map.chunksNeedToMesh.Count == 0); frames++)
+		{
+			EngineLoop.Step();
+			while (world.IsBackgroundThreadWorking)
+			{
+				Thread.Sleep(1);
+			}
+		}
+	}
+
+	// the mean light (vertex alpha) of the meshes of the chunk the player stands in
+	static double Brightness(World world)
+	{
+		Chunk chunk = world.map.GetChunk(world.playerInChunkX, world.playerInChunkZ);
+		return chunk.chunkGameObject.GetComponentsInChildren<MeshFilter>().SelectMany(f => f.mesh.colors32).Average(c => c.a);
+	}
+
+	static EntityLiving[] DarkMonsters()
+	{
+		return AnimalCreator.instance.usingEntityTable.SelectMany(list => list).Where(e => e.isDarkMonster).ToArray();
+	}
+
+	[Fact]
+	public void AtNightDarkMonstersSpawnNearThePlayerAndSleepingInABedBringsTheMorning()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		DayNightCycleController cycle = DayNightCycleController.instance;
+		GameSceneController scene = GameSceneController.instance;
+		// the scene's spawn point is high above the ground: stand the player on it, or the fall kills him
+		Vector3 at = world.player.pos;
+		world.player.pos = new Vector3(at.x, world.map.GetHeight((int)at.x + world.centerAxis.x, (int)at.z + world.centerAxis.z) + 1, at.z);
+		world.player.ResetAABB();
+		double day = Brightness(world);
+
+		world.timeTicks = cycle.sunsetTicks + cycle.twilightTicks;
+		RunUntil(world, () => DarkMonsters().Length > 0);
+		Assert.True(cycle.IsAtNight() && cycle.IsSkyDark());
+		double night = Brightness(world);
+		Assert.True(night < day);
+		Assert.NotEmpty(DarkMonsters());
+		Assert.All(DarkMonsters(), m => Assert.True(Mathf.Abs(m.pos.x - at.x) < 64 && Mathf.Abs(m.pos.z - at.z) < 64));
+
+		Assert.True(Block.bedHead.OnHit(null));
+		Assert.Equal(cycle.totalTicksPerDay + cycle.sunriseTicks, world.timeTicks);
+		Assert.True(scene.blackMask.enabled);
+		RunUntil(world, () => !scene.blackMask.enabled);
+		Assert.False(cycle.IsAtNight());
+		Assert.True(Brightness(world) > night);
+		Assert.False(scene.blackMask.enabled);
+		Assert.True(scene.uiPlaying.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SleepingByDayIsRefusedWithItsMessageAndTheTimeStays()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		int ticks = world.timeTicks;
+
+		Assert.True(Block.bedFeet.OnHit(null));
+
+		Assert.Equal(ticks, world.timeTicks);
+		Assert.Equal(GlobalStringManager.dict["error_sleep_day"], GameSceneController.instance.uiMessage.txtNotice.text);
+		Assert.False(GameSceneController.instance.blackMask.enabled);
+	}
+}
