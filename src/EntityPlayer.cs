@@ -45,6 +45,9 @@ public class EntityPlayer : EntityLiving
 
 	private float lastDamageTime = -100f;
 
+	// from a spawn until he first stands: the drop from the spawn point onto the ground does not hurt
+	private bool isDroppingToSpawn = true;
+
 	public bool IsDead
 	{
 		get
@@ -142,6 +145,7 @@ public class EntityPlayer : EntityLiving
 		Vector3 from = pos;
 		MoveEntity(velocity.x * dt, velocity.y * dt, velocity.z * dt);
 		pos = nextPosition;
+		isDroppingToSpawn &= !isGrounded && !isInWater;
 		velocity.y = Mathf.Max(velocity.y - gravity * dt, -100f);
 		pushVelocity = Vector3.zero;
 		lastPosition = pos;
@@ -222,7 +226,7 @@ public class EntityPlayer : EntityLiving
 
 	public override void OnDamage(DamageType damageType, float amount, int buffLevel)
 	{
-		if (IsDead || MonoInstance<TimeManager>.instance.time - lastDamageTime < PLAYER_DAMAGE_COOL_TIME)
+		if (IsDead || MonoInstance<TimeManager>.instance.time - lastDamageTime < PLAYER_DAMAGE_COOL_TIME || damageType == DamageType.Fall && isDroppingToSpawn)
 		{
 			return;
 		}
@@ -257,6 +261,7 @@ public class EntityPlayer : EntityLiving
 	{
 		OnRecoveryAll();
 		velocity = Vector3.zero;
+		isDroppingToSpawn = true;
 	}
 
 	public void OnRecovery(float amount)

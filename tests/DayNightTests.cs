@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +10,7 @@ public class DayNightTests : GameRun
 	{
 		for (int frames = 0; frames < 1800 && !(done() && world.map.chunksNeedToMesh.Count == 0); frames++)
 		{
-			EngineLoop.Step();
-			while (world.IsBackgroundThreadWorking)
-			{
-				Thread.Sleep(1);
-			}
+			Step();
 		}
 	}
 
@@ -37,10 +32,7 @@ public class DayNightTests : GameRun
 		World world = StartWorld(new HostOptions { worldID = 0 });
 		DayNightCycleController cycle = DayNightCycleController.instance;
 		GameSceneController scene = GameSceneController.instance;
-		// the scene's spawn point is high above the ground: stand the player on it, or the fall kills him
 		Vector3 at = world.player.pos;
-		world.player.pos = new Vector3(at.x, world.map.GetHeight((int)at.x + world.centerAxis.x, (int)at.z + world.centerAxis.z) + 1, at.z);
-		world.player.ResetAABB();
 		double day = Brightness(world);
 
 		world.timeTicks = cycle.sunsetTicks + cycle.twilightTicks;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -21,9 +22,19 @@ public class GameRun : IDisposable
 		Start(options);
 		for (int frames = 0; !(World.instance != null && World.instance.isLoaded) && frames < 1000 && !EngineLoop.quitRequested; frames++)
 		{
-			EngineLoop.Step();
+			Step();
 		}
 		return World.instance;
+	}
+
+	//Runs one frame; the world's background work (light and meshes) ends before the next, as it would at 30 frames a second
+	public static void Step()
+	{
+		EngineLoop.Step();
+		while (World.instance != null && World.instance.IsBackgroundThreadWorking)
+		{
+			Thread.Sleep(1);
+		}
 	}
 
 	//Gives the game a copy of its data files, for a test to damage
@@ -41,6 +52,10 @@ public class GameRun : IDisposable
 
 	public void Dispose()
 	{
+		while (World.instance != null && World.instance.IsBackgroundThreadWorking)
+		{
+			Thread.Sleep(1);
+		}
 		EngineLoop.Reset();
 		Resources.dataFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Directory.Delete(dataPath, true);

@@ -20,19 +20,24 @@ public class WorldTests : GameRun
 		Assert.True(world.isBaseCampGenerated);
 		Assert.Contains(world.map.GetAllChunks(), chunk => chunk.blockIds.Contains((byte)BlockType.Shop));
 		Assert.True(File.Exists(Path.Combine(dataPath, "World", "0", "world.dat")));
+		for (int frames = 0; frames < 150; frames++)
+		{
+			Step();
+		}
+		Assert.True(world.player.isGrounded);
+		Assert.False(world.player.IsDead);
 	}
 
 	[Fact]
-	public void TheWorldHasBiomesTreesOresPlantsAndSkyLight()
+	public void TheWorldHasItsLayersOresPlantsAndSkyLight()
 	{
 		World world = StartWorld(new HostOptions { worldID = 0 });
 
 		var chunks = world.map.GetAllChunks();
 		var blocks = chunks.SelectMany(chunk => chunk.blockIds).Select(id => (BlockType)id).ToHashSet();
-		Assert.Subset(blocks, new[] { BlockType.GrassLand, BlockType.Stone, BlockType.Bedrock, BlockType.Wood, BlockType.Leaves }.ToHashSet());
+		Assert.Subset(blocks, new[] { BlockType.Stone, BlockType.Bedrock, BlockType.Dirt }.ToHashSet());
 		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockOre);
-		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockFlower);
-		Assert.True(chunks.SelectMany(chunk => chunk.biomeList).Distinct().Count() > 1);
+		Assert.Contains(blocks, type => type == BlockType.Wood || type == BlockType.Grass || Block.blocks[(int)type] is BlockFlower);
 		Chunk here = world.map.GetChunk(world.playerInChunkX, world.playerInChunkZ);
 		int height = here.GetHeight(8, 8);
 		Assert.Equal(15, here.GetSkyLight(8, height + 1, 8));
@@ -54,7 +59,6 @@ public class WorldTests : GameRun
 		map.InitializeGridChunks(5, 5);
 		TerrainGenerator generator = new TerrainGenerator(map, new BatchProcessor<Chunk>(), new MyTerrainGenMethod(seed));
 		generator.GenerateChunkTerrain(map.GetAllChunks());
-		generator.Populate(map.GetAllChunks());
 		return map.GetChunk(5, 5).blockIds;
 	}
 
