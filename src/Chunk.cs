@@ -301,12 +301,14 @@ public class Chunk
     #region Entity and Chest
     public void AddEntity(Entity entity)
     {
+        lock (entityList)
         this.entityList.Add(entity);
         entity.SetSavedChunk(this);
     }
 
     public void RemoveEntity(Entity entity)
     {
+        lock (entityList)
         if (this.entityList.Remove(entity))
         {
             entity.SetUnsaved();

@@ -198,6 +198,7 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
         nbtTile.Tags.Add(new NbtByteArray("blockBiomes", blockBiomeData));
 
         NbtList nbtEntityList = new NbtList("entities", new NbtTag[0], NbtTagType.TAG_Compound);
+        lock (chunk.entityList) // the streaming thread saves while entities walk between chunks on the main thread
         if (chunk.entityList.Count > 0)
         {
             for (int i = 0; i < chunk.entityList.Count; i++)

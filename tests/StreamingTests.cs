@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+public class StreamingTests : GameRun
+{
+	//Runs frames until the chunks are streamed in and meshed
+	static void Settle(World world)
+	{
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int frames = 0; clock.Elapsed.TotalSeconds < 60 && (frames < 60 || world.IsBackgroundThreadWorking || world.map.chunksNeedToMesh.Count > 0); frames++)
+		{
+			EngineLoop.Step();
+		}
+	}
+
+	//Moves the player a block a frame along x, onto the ground, as walking would
+	static void WalkTo(World world, float x)
+	{
+		while (Mathf.Abs(world.player.pos.x - x) > 0.5f)
+		{
+			Vector3 pos = world.player.pos;
+			pos.x += Mathf.Clamp(x - pos.x, -1f, 1f);
+			pos.y = world.map.GetHeight(MathHelper.FastFloor(pos.x), MathHelper.FastFloor(pos.z)) + 2;
+			world.player.Transport(pos);
+			EngineLoop.Step();
+		}
+		Settle(world);
+	}
+
+	[Fact]
+	public void TheChunkRectFollowsTheWalkingPlayerAndADugChunkIsSavedAndReadBack()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Map map = world.map;
+		int y = map.GetHeight(5, 5);
+		Assert.NotEqual(BlockType.Air, map.GetBlockType(5, y, 5));
+		world.blockRemover.RemoveBlockAt(5, y, 5, false);
+
+		WalkTo(world, 8 * 16 + 8.5f);
+		Assert.Equal(8, world.playerInChunkX);
+		Assert.Equal(4, map.chunkRectMinX);
+		Assert.Null(map.GetChunk(0, 0));
+		Chunk under = map.GetChunk(8, 0);
+		Assert.True(under.GetHeight(8, 8) > 0);
+		Assert.True(under.chunkGameObject.hasConvertToUnityMesh);
+		Assert.Equal(new Vector3(128, 0, 0), under.chunkGameObject.transform.position);
+		Assert.True(MonoInstance<ChunkProvider>.instance.IsChunkSaved(0, 0));
+
+		WalkTo(world, 8.5f);
+		Assert.Equal(-4, map.chunkRectMinX);
+		Assert.Equal(BlockType.Air, map.GetBlockType(5, y, 5));
+	}
+
+	[Fact]
+	public void AJumpAcrossChunksKeepsTheOverlapAndFillsTheRestOfTheRect()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Map map = world.map;
+		Chunk kept = map.GetChunk(1, -2);
+
+		Vector3 to = new Vector3(2 * 16 + 8.5f, 0, -3 * 16 + 8.5f);
+		to.y = map.GetHeight(2 * 16 + 8, -3 * 16 + 8) + 2;
+		world.player.Transport(to);
+		Settle(world);
+
+		Assert.Equal(-2, map.chunkRectMinX);
+		Assert.Equal(-7, map.chunkRectMinZ);
+		Assert.Same(kept, map.GetChunk(1, -2));
+		for (int x = 0; x < map.chunkRectWidthX; x++)
+		{
+			for (int z = 0; z < map.chunkRectWidthZ; z++)
+			{
+				Chunk chunk = map.GetRectLocalChunk(x, z);
+				Assert.Equal((map.chunkRectMinX + x, map.chunkRectMinZ + z), (chunk.chunkX, chunk.chunkZ));
+			}
+		}
+		Assert.True(map.GetChunk(4, -6).GetHeight(8, 8) > 0);
+		Assert.True(map.GetChunk(4, -6).chunkGameObject.hasConvertToUnityMesh);
+	}
+}
