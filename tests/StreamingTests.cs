@@ -6,10 +6,9 @@ public class StreamingTests : GameRun
 	//Runs frames until the chunks are streamed in and meshed
 	static void Settle(World world)
 	{
-		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
-		for (int frames = 0; clock.Elapsed.TotalSeconds < 60 && (frames < 60 || world.IsBackgroundThreadWorking || world.map.chunksNeedToMesh.Count > 0); frames++)
+		for (int frames = 0; frames < 60 || world.map.chunksNeedToMesh.Count > 0 && frames < 3000; frames++)
 		{
-			EngineLoop.Step();
+			Step();
 		}
 	}
 
@@ -22,7 +21,7 @@ public class StreamingTests : GameRun
 			pos.x += Mathf.Clamp(x - pos.x, -1f, 1f);
 			pos.y = world.map.GetHeight(MathHelper.FastFloor(pos.x), MathHelper.FastFloor(pos.z)) + 2;
 			world.player.Transport(pos);
-			EngineLoop.Step();
+			Step();
 		}
 		Settle(world);
 	}
