@@ -91,15 +91,15 @@ namespace UnityEngine
 
         // Values, strings and engine objects are copied (references into the copied hierarchy point at the copy's
         // own parts); lists, arrays and objects of [Serializable] game classes are copied; other objects are shared,
-        // except that a private field keeps the fresh object its initializer gave the copy, as Unity does not
-        // serialize private fields.
+        // except that a field keeps the fresh object its initializer gave the copy where Unity does not serialize
+        // it (a private field, or an object of a class that is not [Serializable], such as an entity's AABB).
         static void CopyFields(object from, object to, Dictionary<object, object> map, FieldInfo[] fields)
         {
             foreach (FieldInfo f in fields)
             {
                 object v = f.GetValue(from);
-                if (v != null && !(v is string) && !v.GetType().IsValueType && !(v is Object)
-                    && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && f.GetValue(to) != null) continue;
+                if (v != null && !(v is string) && !v.GetType().IsValueType && !(v is Object) && f.GetValue(to) != null
+                    && (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || !(v is IList || v.GetType().IsDefined(typeof(SerializableAttribute), false)))) continue;
                 f.SetValue(to, CopyValue(v, map));
             }
         }
