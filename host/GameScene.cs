@@ -219,7 +219,6 @@ public static class GameScene
 		{
 			Entity fallObject = (Entity)Prefab(type.Name, type);
 			SetSize(fallObject, 0.25f, 0.25f);
-			((EntityFallObject)fallObject).modelMeshFilter.gameObject.AddComponent<MeshRenderer>();
 			list.Add(fallObject);
 		}
 		foreach (ProjectileType projectile in Enum.GetValues(typeof(ProjectileType)))
