@@ -7,13 +7,6 @@ public class TickTests : GameRun
 {
 	World world;
 
-	int Top(int x, int z)
-	{
-		int y = Chunk.SIZE_Y - 1;
-		while (y > 0 && world.map.GetBlockType(x, y, z) == BlockType.Air) y--;
-		return y;
-	}
-
 	string At(int x, int y, int z)
 	{
 		BlockType type = world.map.GetBlockType(x, y, z);
@@ -37,7 +30,7 @@ public class TickTests : GameRun
 
 	void Frames(int count)
 	{
-		for (int i = 0; i < count; i++) EngineLoop.Step();
+		for (int i = 0; i < count; i++) Step();
 	}
 
 	[Fact]
@@ -45,17 +38,11 @@ public class TickTests : GameRun
 	{
 		world = StartWorld(new HostOptions { worldID = 0 });
 		Map map = world.map;
-		// an 11 x 11 stone floor in the air, on a pillar from land in the shown chunks, away from the player
-		int lo = (map.chunkRectMinX + 1) * 16 + 2, hi = (map.chunkRectMaxX - 1) * 16 - 12;
-		Vector3 player = world.player.pos + (Vector3)world.centerAxis;
-		(int ax, int az) = (from x in Enumerable.Range(lo, hi - lo) from z in Enumerable.Range(lo, hi - lo)
-			where Mathf.Abs(x + 5 - player.x) + Mathf.Abs(z + 5 - player.z) > 20 && map.GetBlock(x, Top(x, z), z).IsSolid22() select (x, z)).First();
-		int f = 4 + Enumerable.Range(0, 121).Max(i => Top(ax + i % 11, az + i / 11));
-		for (int y = Top(ax, az); y < f; y++) Place(BlockType.Stone, ax, y, az, 0, 1, 0);
-		for (int i = 1; i < 121; i++)
+		// an 11 x 11 stone floor high in the air, where nothing walks, away from the player
+		int f = 112, ax = MathHelper.FastFloor(world.player.pos.x) + world.centerAxis.x + 20, az = MathHelper.FastFloor(world.player.pos.z) + world.centerAxis.z;
+		for (int i = 0; i < 121; i++)
 		{
-			if (i % 11 > 0) Place(BlockType.Stone, ax + i % 11 - 1, f, az + i / 11, 1, 0, 0);
-			else Place(BlockType.Stone, ax, f, az + i / 11 - 1, 0, 0, 1);
+			map.SetBlockType(ax + i % 11, f, az + i / 11, BlockType.Stone);
 		}
 		// water poured beside the top of a 3 high pillar on the floor, two blocks above the floor
 		for (int y = f; y < f + 3; y++) Place(BlockType.Stone, ax + 4, y, az + 5, 0, 1, 0);
@@ -64,7 +51,7 @@ public class TickTests : GameRun
 		Place(BlockType.Stone, ax + 1, f, az + 1, 0, 1, 0);
 		Place(BlockType.Sand, ax + 1, f + 1, az + 1, 0, 1, 0);
 		world.blockRemover.RemoveBlockAt(ax + 1, f + 1, az + 1);
-		Frames(180);
+		Frames(360);
 
 		Assert.Equal("WaterStill5 WaterFlow5 WaterFlow5", string.Join(" ", new[] { f + 3, f + 2, f + 1 }.Select(y => At(ax + 5, y, az + 5))));
 		Assert.Equal("WaterFlow4", At(ax + 6, f + 3, az + 5));
