@@ -114,9 +114,7 @@ public static class GameScene
 
 	static Component Add(Type type, string name, Transform parent = null)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		return Attach(go, type);
+		return Attach(Child(name, parent).gameObject, type);
 	}
 
 	static T Attach<T>(GameObject go) where T : Component
@@ -306,14 +304,13 @@ public static class GameScene
 		{
 			child.gameObject.AddComponent<UIEventListener>();
 		}
-		Component made = child.gameObject.AddComponent(type);
+		Component made = Attach(child.gameObject, type);
 		if (type == typeof(MeshFilter))
 		{
 			child.gameObject.AddComponent<MeshRenderer>();
 		}
 		if (type.Assembly == game)
 		{
-			shared.Add(made);
 			Fill(made, null);
 		}
 		return made;

@@ -4,16 +4,6 @@ using Xunit;
 
 public class DayNightTests : GameRun
 {
-	// runs frames until done and the meshes are all shown; the light and meshes that a new sky light asks for are
-	// built in the background meanwhile, as they would be between frames at 30 a second
-	static void RunUntil(World world, System.Func<bool> done)
-	{
-		for (int frames = 0; frames < 1800 && !(done() && world.map.chunksNeedToMesh.Count == 0); frames++)
-		{
-			Step();
-		}
-	}
-
 	// the mean light (vertex alpha) of the meshes of the chunk the player stands in
 	static double Brightness(World world)
 	{
@@ -36,7 +26,7 @@ public class DayNightTests : GameRun
 		double day = Brightness(world);
 
 		world.timeTicks = cycle.sunsetTicks + cycle.twilightTicks;
-		RunUntil(world, () => DarkMonsters().Length > 0);
+		RunUntil(() => DarkMonsters().Length > 0, 1800);
 		Assert.True(cycle.IsAtNight() && cycle.IsSkyDark());
 		double night = Brightness(world);
 		Assert.True(night < day);
@@ -46,7 +36,7 @@ public class DayNightTests : GameRun
 		Assert.True(Block.bedHead.OnHit(null));
 		Assert.Equal(cycle.totalTicksPerDay + cycle.sunriseTicks, world.timeTicks);
 		Assert.True(scene.blackMask.enabled);
-		RunUntil(world, () => !scene.blackMask.enabled);
+		RunUntil(() => !scene.blackMask.enabled, 1800);
 		Assert.False(cycle.IsAtNight());
 		Assert.True(Brightness(world) > night);
 		Assert.False(scene.blackMask.enabled);

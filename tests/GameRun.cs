@@ -31,9 +31,31 @@ public class GameRun : IDisposable
 	public static void Step()
 	{
 		EngineLoop.Step();
+		WaitForBackgroundWork();
+	}
+
+	static void WaitForBackgroundWork()
+	{
 		while (World.instance != null && World.instance.IsBackgroundThreadWorking)
 		{
 			Thread.Sleep(1);
+		}
+	}
+
+	public static void Frames(int count)
+	{
+		for (int frames = 0; frames < count; frames++)
+		{
+			Step();
+		}
+	}
+
+	//Runs frames until done() holds and every chunk that waits for its mesh has it, for at most maxFrames
+	public static void RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		for (int frames = 0; frames < maxFrames && !(done() && World.instance.map.chunksNeedToMesh.Count == 0); frames++)
+		{
+			Step();
 		}
 	}
 
@@ -52,10 +74,7 @@ public class GameRun : IDisposable
 
 	public void Dispose()
 	{
-		while (World.instance != null && World.instance.IsBackgroundThreadWorking)
-		{
-			Thread.Sleep(1);
-		}
+		WaitForBackgroundWork();
 		EngineLoop.Reset();
 		Resources.dataFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 		Directory.Delete(dataPath, true);

@@ -3,15 +3,6 @@ using Xunit;
 
 public class StreamingTests : GameRun
 {
-	//Runs frames until the chunks are streamed in and meshed
-	static void Settle(World world)
-	{
-		for (int frames = 0; frames < 60 || world.map.chunksNeedToMesh.Count > 0 && frames < 3000; frames++)
-		{
-			Step();
-		}
-	}
-
 	//Moves the player a block a frame along x, onto the ground, as walking would
 	static void WalkTo(World world, float x)
 	{
@@ -23,7 +14,8 @@ public class StreamingTests : GameRun
 			world.player.Transport(pos);
 			Step();
 		}
-		Settle(world);
+		Frames(60);
+		RunUntil(() => true);
 	}
 
 	[Fact]
@@ -60,7 +52,8 @@ public class StreamingTests : GameRun
 		Vector3 to = new Vector3(2 * 16 + 8.5f, 0, -3 * 16 + 8.5f);
 		to.y = map.GetHeight(2 * 16 + 8, -3 * 16 + 8) + 2;
 		world.player.Transport(to);
-		Settle(world);
+		Frames(60);
+		RunUntil(() => true);
 
 		Assert.Equal(-2, map.chunkRectMinX);
 		Assert.Equal(-7, map.chunkRectMinZ);

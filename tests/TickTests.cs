@@ -28,11 +28,6 @@ public class TickTests : GameRun
 			where world.map.GetBlock(x, y, z).IsWater() select $"{x},{y},{z}:{At(x, y, z)}").ToList();
 	}
 
-	void Frames(int count)
-	{
-		for (int i = 0; i < count; i++) Step();
-	}
-
 	[Fact]
 	public void PlacedWaterFlowsDownSpreadsAndStopsDugOutSandFallsAndLandsWheatAndSaplingGrow()
 	{

@@ -20,10 +20,7 @@ public class WorldTests : GameRun
 		Assert.True(world.isBaseCampGenerated);
 		Assert.Contains(world.map.GetAllChunks(), chunk => chunk.blockIds.Contains((byte)BlockType.Shop));
 		Assert.True(File.Exists(Path.Combine(dataPath, "World", "0", "world.dat")));
-		for (int frames = 0; frames < 150; frames++)
-		{
-			Step();
-		}
+		Frames(150);
 		Assert.True(world.player.isGrounded);
 		Assert.False(world.player.IsDead);
 	}
