@@ -7,7 +7,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
-public static class GameScene
+public static partial class GameScene
 {
 	static readonly Assembly game = typeof(World).Assembly;
 	static readonly List<Component> shared = new List<Component>();
@@ -96,6 +96,15 @@ public static class GameScene
 			Add(type, type.Name, uiRoot.transform);
 		}
 
+		UIMessage message = (UIMessage)shared.Find(c => c is UIMessage);
+		message.messageEntrys = new[] { Add<UITutorialMessageEntry>("SmallMessage", message.transform), Add<UITutorialMessageEntry>("MediumMessage", message.transform) };
+		message.positions = new[] { Child("Top", message.transform), Child("Center", message.transform) };
+		WirePlayer(controller);
+		WireItems(controller);
+		WireAnimals(controller);
+		WireMissions(controller);
+		WirePortals(controller);
+
 		foreach (Component component in shared.ToArray())
 		{
 			Fill(component, null);
@@ -106,6 +115,13 @@ public static class GameScene
 			panel.gameObject.SetActive(false);
 		}
 	}
+
+	// Each part's own wiring, in host/GameScene<Part>.cs: the widgets, entries and event objects its panels need
+	static partial void WirePlayer(GameSceneController controller);
+	static partial void WireItems(GameSceneController controller);
+	static partial void WireAnimals(GameSceneController controller);
+	static partial void WireMissions(GameSceneController controller);
+	static partial void WirePortals(GameSceneController controller);
 
 	static T Add<T>(string name, Transform parent = null) where T : Component
 	{
