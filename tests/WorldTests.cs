@@ -34,7 +34,7 @@ public class WorldTests : GameRun
 		var blocks = chunks.SelectMany(chunk => chunk.blockIds).Select(id => (BlockType)id).ToHashSet();
 		Assert.Subset(blocks, new[] { BlockType.Stone, BlockType.Bedrock, BlockType.Dirt }.ToHashSet());
 		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockOre);
-		Assert.Contains(blocks, type => type == BlockType.Wood || type == BlockType.Grass || Block.blocks[(int)type] is BlockFlower);
+		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockWood or BlockLeaves or BlockFlower or BlockCactus);
 		Chunk here = world.map.GetChunk(world.playerInChunkX, world.playerInChunkZ);
 		int height = here.GetHeight(8, 8);
 		Assert.Equal(15, here.GetSkyLight(8, height + 1, 8));
