@@ -335,7 +335,7 @@ public static partial class GameScene
 	static Transform Child(string name, Transform parent)
 	{
 		Transform child = new GameObject(name).transform;
-		child.parent = parent;
+		child.SetParent(parent, false);
 		return child;
 	}
 }

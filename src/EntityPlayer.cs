@@ -195,9 +195,14 @@ public class EntityPlayer : EntityLiving
 		return PlayerFileReader.damage[skillManager.Level] + handHolder.GetAdditionDamage();
 	}
 
+	// digging and hitting also wear the held tool
 	public void OnActionComplete(PlayerAction action, float amount)
 	{
 		hungerController.AddFoodExhuastion(actionExhaustion[(int)action] * amount);
+		if (action != PlayerAction.Recovery)
+		{
+			handHolder.ReduceDurability();
+		}
 	}
 
 	public void Mount(EntityLiving entity)

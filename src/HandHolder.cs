@@ -121,6 +121,24 @@ public class HandHolder : MonoBehaviour
 		RefreshPackage();
 	}
 
+	// a worn-out tool breaks
+	public void ReduceDurability()
+	{
+		if (currentHoldItemId < 0 || holdEntry.maxDurability <= 0)
+		{
+			return;
+		}
+		holdEntry.ReduceDurability();
+		if (holdEntry.durability <= 0)
+		{
+			RemoveCurrentHoldItem(false);
+		}
+		else
+		{
+			RefreshPackage();
+		}
+	}
+
 	public void RemoveCurrentHoldItem()
 	{
 		RemoveCurrentHoldItem(true);

@@ -1,0 +1,34 @@
+// The player's panels as the editor wires them: the playing screen's hot-bar, jump, package and mount buttons,
+// and the revive panel's button, which brings the player back at the spawn point and closes the panel.
+using UnityEngine;
+
+public static partial class GameScene
+{
+	static partial void WirePlayer(GameSceneController controller)
+	{
+		CameraController cameraController = (CameraController)shared.Find(c => c is CameraController);
+		cameraController.cameraHolder = cameraController.transform;
+		NewUIPlaying playing = controller.uiPlaying;
+		playing.itemEntrys = new NewUIItemPackageEntry[6];
+		for (int i = 0; i < playing.itemEntrys.Length; i++)
+		{
+			NewUIItemPackageEntry entry = playing.itemEntrys[i] = Add<NewUIItemPackageEntry>("Item" + i, playing.transform);
+			entry.durabilityBar = Add<NewUIDurabilityBar>("Durability", entry.transform);
+			entry.selectSpriteName = "item_selected";
+			entry.unselectSpriteName = "item_unselected";
+			entry.gameObject.AddComponent<UIEventListener>();
+			Attach<UIPlayingItemButtonEvent>(entry.gameObject).index = i;
+		}
+		Attach<UIPlayingJumpButtonEvent>(Add<UIEventListener>("BtJump", playing.transform).gameObject);
+		Add<UIButton>("BtPackage", playing.transform).onClick.Add(new EventDelegate(playing, "ShowUIPackage"));
+		playing.objBtMount = Add<UIEventListener>("BtMount", playing.transform).gameObject;
+		Attach<UIPlayingDismountButtonEvent>(playing.objBtMount);
+
+		UIRevive revive = (UIRevive)shared.Find(c => c is UIRevive);
+		revive.coinSpriteName = "coin";
+		revive.gemSpriteName = "gem";
+		UIButton btRevive = Add<UIButton>("BtRevive", revive.transform);
+		btRevive.onClick.Add(new EventDelegate((World)shared.Find(c => c is World), "RespawnPlayer"));
+		btRevive.onClick.Add(new EventDelegate(controller, "HideRevive"));
+	}
+}

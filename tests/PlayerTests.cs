@@ -1,0 +1,106 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayerTests : GameRun
+{
+	World world;
+	EntityPlayer player;
+	Vector3i o;
+
+	// a two-layer 7 x 7 stone floor high in the air beside the spawn, its top at y 113; the player stands on its
+	// middle block o, looking north (z+) and pitch degrees down
+	void Site(float pitch)
+	{
+		world = StartWorld(new HostOptions { worldID = 0 });
+		player = world.player;
+		Frames(30);
+		Vector3i c = world.centerAxis;
+		o = new Vector3i(MathHelper.FastFloor(player.pos.x) + c.x + 20, 112, MathHelper.FastFloor(player.pos.z) + c.z);
+		for (int i = 0; i < 98; i++)
+		{
+			Set(o.x - 3 + i % 7, 111 + i / 49, o.z - 3 + i / 7 % 7, BlockType.Stone);
+		}
+		player.Transport(new Vector3(o.x - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
+		MonoInstance<CameraController>.instance.cameraHolder.eulerAngles = new Vector3(pitch, 0f, 0f);
+		Frames(10);
+	}
+
+	void Set(int x, int y, int z, BlockType type)
+	{
+		world.map.SetBlockType(x, y, z, type);
+	}
+
+	BlockType At(int x, int y, int z)
+	{
+		return world.map.GetBlockType(x, y, z);
+	}
+
+	// the ground ahead, where the player looks from Site(60)
+	BlockType Ahead => At(o.x, 112, o.z + 1);
+
+	static void Touch(int finger, float x, float y, TouchPhase phase)
+	{
+		Input.SetTouches(new Touch { fingerId = finger, position = new Vector2(x, y), phase = phase });
+		Step();
+	}
+
+	// a touch on the middle of the screen, held for the given frames (0: a tap)
+	static void Press(int frames)
+	{
+		Touch(0, 400f, 240f, TouchPhase.Began);
+		for (int i = 0; i < frames; i++)
+		{
+			Touch(0, 400f, 240f, TouchPhase.Stationary);
+		}
+		Touch(0, 400f, 240f, TouchPhase.Ended);
+		Input.SetTouches();
+	}
+
+	// puts items in the package and presses the hot-bar slot that holds them
+	void Hold(int id, int count)
+	{
+		world.itemPackage.AddItem(id, count);
+		NewUIPlaying playing = MonoInstance<GameSceneController>.instance.uiPlaying;
+		int slot = Enumerable.Range(0, 6).First(i => world.itemPackage.GetItemPackageEntry(i)?.id == id);
+		UICamera.Notify(playing.itemEntrys[slot].gameObject, "OnPress", true);
+		UICamera.Notify(playing.itemEntrys[slot].gameObject, "OnPress", false);
+		Assert.Equal(id, world.handHolder.currentHoldItemId);
+	}
+
+	[Fact]
+	public void TheJoystickWalksThePlayerUpToAWallTheJumpButtonLiftsHimAndADragTurnsHisView()
+	{
+		Site(0f);
+		float x = player.pos.x, z = player.pos.z;
+		for (int i = -3; i <= 3; i++)
+		{
+			Set(o.x + i, 113, o.z + 3, BlockType.Stone);
+			Set(o.x + i, 114, o.z + 3, BlockType.Stone);
+		}
+		Touch(1, 100f, 100f, TouchPhase.Began);
+		Touch(1, 100f, 160f, TouchPhase.Moved);
+		Frames(60);
+		Assert.Equal(z + 2.2f, player.pos.z, 0.01f);
+		Assert.Equal(x, player.pos.x, 0.01f);
+		Touch(1, 100f, 160f, TouchPhase.Ended);
+		Input.SetTouches();
+
+		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
+		UICamera.Notify(jump, "OnPress", true);
+		Frames(8);
+		Assert.True(player.pos.y > 114f);
+		UICamera.Notify(jump, "OnPress", false);
+		Frames(30);
+		Assert.Equal(113f, player.pos.y, 0.01f);
+
+		Touch(2, 500f, 300f, TouchPhase.Began);
+		for (int i = 1; i <= 10; i++)
+		{
+			Touch(2, 500f + 20f * i, 300f, TouchPhase.Moved);
+		}
+		Touch(2, 700f, 300f, TouchPhase.Ended);
+		Input.SetTouches();
+		Assert.Equal(30f, player.GetRotation().eulerAngles.y, 0.1f);
+	}
+}
