@@ -8,6 +8,8 @@ public static partial class GameScene
 	{
 		CameraController cameraController = (CameraController)shared.Find(c => c is CameraController);
 		cameraController.cameraHolder = cameraController.transform;
+		// an icon for each item id, which the hot-bar and the package show
+		((UIItemIconFactory)shared.Find(c => c is UIItemIconFactory)).spriteNames = System.Array.ConvertAll(Item.itemList, item => item == null ? "" : "item" + item.id);
 		NewUIPlaying playing = controller.uiPlaying;
 		playing.itemEntrys = new NewUIItemPackageEntry[6];
 		for (int i = 0; i < playing.itemEntrys.Length; i++)

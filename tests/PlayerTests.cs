@@ -103,4 +103,101 @@ public class PlayerTests : GameRun
 		Input.SetTouches();
 		Assert.Equal(30f, player.GetRotation().eulerAngles.y, 0.1f);
 	}
+
+	[Fact]
+	public void WalkingIntoALadderClimbsItAndTheJumpButtonSwimsUpInWater()
+	{
+		Site(0f);
+		Vector3i c = world.centerAxis;
+		for (int y = 113; y < 117; y++)
+		{
+			Set(o.x, y, o.z + 2, BlockType.Stone);
+			world.blockAdder.ChangeCurrentBlockType(BlockType.Ladder);
+			Assert.True(world.blockAdder.AddBlockAt(new Vector3(o.x - c.x + 0.5f, y + 0.5f, o.z + 2 - c.z + 0.01f)));
+		}
+		Touch(1, 100f, 100f, TouchPhase.Began);
+		Touch(1, 100f, 160f, TouchPhase.Moved);
+		RunUntil(() => player.pos.y > 116.9f && player.isGrounded, 120);
+		Touch(1, 100f, 160f, TouchPhase.Ended);
+		Input.SetTouches();
+		Assert.Equal(117f, player.pos.y, 0.01f);
+		Assert.Equal(o.z + 2, MathHelper.FastFloor(player.pos.z) + c.z);
+
+		// a shaft of water 4 deep beside the floor's middle
+		for (int y = 113; y < 117; y++)
+		{
+			Set(o.x - 2, y, o.z, BlockType.WaterStill);
+			Set(o.x - 1, y, o.z, BlockType.Stone);
+			Set(o.x - 3, y, o.z, BlockType.Stone);
+			Set(o.x - 2, y, o.z - 1, BlockType.Stone);
+			Set(o.x - 2, y, o.z + 1, BlockType.Stone);
+		}
+		player.Transport(new Vector3(o.x - 2 - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
+		Frames(10);
+		Assert.True(player.isInWater);
+		Assert.Equal(113f, player.pos.y, 0.01f);
+		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
+		UICamera.Notify(jump, "OnPress", true);
+		Frames(30);
+		Assert.True(player.pos.y > 115f);
+	}
+
+	[Fact]
+	public void HoldingATouchOnABlockWithAPickaxeDigsItItsDropIsCollectedThePickaxeWearsAndExperienceGrows()
+	{
+		Site(60f);
+		Hold(259, 1);
+		int experience = player.skillManager.experience;
+		Touch(0, 400f, 240f, TouchPhase.Began);
+		for (int i = 0; i < 90 && Ahead == BlockType.Stone; i++)
+		{
+			Touch(0, 400f, 240f, TouchPhase.Stationary);
+		}
+		Touch(0, 400f, 240f, TouchPhase.Ended);
+		Input.SetTouches();
+		Assert.Equal(BlockType.Air, Ahead);
+		RunUntil(() => world.itemPackage.GetItemCount((int)BlockType.Stone) > 0, 90);
+
+		Assert.Equal(1, world.itemPackage.GetItemCount((int)BlockType.Stone));
+		ItemPackageEntry pickaxe = world.itemPackage.GetItemPackageEntry(0);
+		Assert.Equal(pickaxe.maxDurability - 1, pickaxe.durability);
+		Assert.Equal(experience + 1, player.skillManager.experience);
+	}
+
+	// frames of a held touch until the block goes that the player, moved dx blocks along x, looks at
+	int DigFrames(BlockType type, int dx)
+	{
+		Vector3i c = world.centerAxis;
+		player.Transport(new Vector3(o.x + dx - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
+		Set(o.x + dx, 112, o.z + 1, type);
+		Frames(5);
+		Touch(0, 400f, 240f, TouchPhase.Began);
+		int frames = 0;
+		for (; frames < 300 && At(o.x + dx, 112, o.z + 1) == type; frames++)
+		{
+			Touch(0, 400f, 240f, TouchPhase.Stationary);
+		}
+		Touch(0, 400f, 240f, TouchPhase.Ended);
+		Input.SetTouches();
+		return frames;
+	}
+
+	[Fact]
+	public void DigTimeFollowsTheBlocksHardnessAndTheHeldTool()
+	{
+		Site(60f);
+		int stoneByHand = DigFrames(BlockType.Stone, -2);
+		int dirtByHand = DigFrames(BlockType.Dirt, -1);
+		Hold(259, 1);
+		int stoneByPickaxe = DigFrames(BlockType.Stone, 1);
+		Hold(Item.woodHoe.id, 1);
+		int stoneByHoe = DigFrames(BlockType.Stone, 2);
+
+		// the hold takes 8 or 9 frames (0.3 s on a float clock); then 100% at 66.666 / hardness % a second, a third of it
+		// without the block's tool, twice it with a wood one: stone 1.5 by hand 205 frames, with a wood pickaxe 34, dirt 0.5 23
+		Assert.InRange(stoneByHand, 8 + 205, 9 + 205);
+		Assert.InRange(dirtByHand, 8 + 23, 9 + 23);
+		Assert.InRange(stoneByPickaxe, 8 + 34, 9 + 34);
+		Assert.InRange(stoneByHoe, 8 + 205, 9 + 205);
+	}
 }
