@@ -10,6 +10,8 @@ public static partial class GameScene
 		cameraController.cameraHolder = cameraController.transform;
 		// an icon for each item id, which the hot-bar and the package show
 		((UIItemIconFactory)shared.Find(c => c is UIItemIconFactory)).spriteNames = System.Array.ConvertAll(Item.itemList, item => item == null ? "" : "item" + item.id);
+		IndicatorManager indicators = (IndicatorManager)shared.Find(c => c is IndicatorManager);
+		indicators.indicators = new[] { Child("Indicator", indicators.transform), Child("IndicatorRed", indicators.transform), Child("IndicatorYellow", indicators.transform), Child("IndicatorBlue", indicators.transform) };
 		NewUIPlaying playing = controller.uiPlaying;
 		playing.itemEntrys = new NewUIItemPackageEntry[6];
 		for (int i = 0; i < playing.itemEntrys.Length; i++)

@@ -200,4 +200,102 @@ public class PlayerTests : GameRun
 		Assert.InRange(stoneByPickaxe, 8 + 34, 9 + 34);
 		Assert.InRange(stoneByHoe, 8 + 205, 9 + 205);
 	}
+
+	[Fact]
+	public void TappingAFaceWithABlockSelectedOnTheHotBarPlacesItAndTakesItFromThePackage()
+	{
+		Site(60f);
+		Hold((int)BlockType.Stone, 3);
+		Press(0);
+
+		Assert.Equal(BlockType.Stone, At(o.x, 113, o.z + 1));
+		Assert.Equal(2, world.itemPackage.GetItemCount((int)BlockType.Stone));
+	}
+
+	[Fact]
+	public void PlacingIsRefusedInThePlayersOwnCellWithoutRoomAndWhereTheBlockCannotStay()
+	{
+		Site(60f);
+		Vector3i c = world.centerAxis;
+		// the tapped point just inside the top face of the floor block (x, 112, z)
+		System.Func<int, Vector3> top = x => new Vector3(x - c.x + 0.5f, 112.99f, o.z - c.z + 0.5f);
+		Hold((int)BlockType.Stone, 1);
+		world.AddBlockAt(top(o.x));
+		Assert.Equal(BlockType.Air, At(o.x, 113, o.z));
+		Hold((int)BlockType.Ladder, 1);
+		world.AddBlockAt(top(o.x + 2));
+		Assert.Equal(BlockType.Air, At(o.x + 2, 113, o.z));
+		Hold((int)BlockType.WoodDoor, 2);
+		Set(o.x - 2, 114, o.z, BlockType.Stone);
+		world.AddBlockAt(top(o.x - 2));
+		Assert.Equal(BlockType.Air, At(o.x - 2, 113, o.z));
+		Assert.Equal((1, 1), (world.itemPackage.GetItemCount((int)BlockType.Stone), world.itemPackage.GetItemCount((int)BlockType.Ladder)));
+
+		world.AddBlockAt(top(o.x - 3));
+		Assert.Equal(BlockType.WoodDoor, At(o.x - 3, 113, o.z));
+		Assert.Equal(BlockType.WoodDoorTop, At(o.x - 3, 114, o.z));
+		Assert.Equal(1, world.itemPackage.GetItemCount((int)BlockType.WoodDoor));
+	}
+
+	[Fact]
+	public void EachHeldItemsTapDoesItsOwnThingTheHoePloughsTheWandShootsTheLilyFloatsTheLandmarkMarks()
+	{
+		Site(60f);
+		Set(o.x, 112, o.z + 1, BlockType.Dirt);
+		Hold(Item.woodHoe.id, 1);
+		Press(0);
+		Assert.Equal(BlockType.FarmLand, Ahead);
+
+		Hold(257, 1);
+		Frames(30);
+		Press(0);
+		ItemPackageEntry wand = world.itemPackage.GetItemPackageEntry(1);
+		Assert.Equal(wand.maxDurability - 1, wand.durability);
+
+		Set(o.x, 112, o.z + 1, BlockType.Water);
+		Hold((int)BlockType.WaterLily, 1);
+		Press(0);
+		Assert.Equal(BlockType.WaterLily, At(o.x, 113, o.z + 1));
+
+		Set(o.x, 113, o.z + 1, BlockType.Air);
+		Set(o.x, 112, o.z + 1, BlockType.Stone);
+		Hold(Item.indicatorRed.id, 1);
+		Press(0);
+		Transform red = MonoInstance<IndicatorManager>.instance.indicators[(int)IndicatorManager.Type.Red];
+		Assert.True(red.gameObject.activeSelf);
+		Assert.Equal(o.z + 1, MathHelper.FastFloor(red.position.z) + world.centerAxis.z);
+		Assert.Equal(0, world.itemPackage.GetItemCount(Item.indicatorRed.id));
+	}
+
+	[Fact]
+	public void HoldingATouchWithBreadEatsItAndTheFoodLevelAndSaturationRise()
+	{
+		Site(60f);
+		player.hungerController.Reset(10, 0f, 0f);
+		Hold(306, 2);
+		Press(40);
+
+		Assert.Equal(15, player.hungerController.GetFoodLevel());
+		Assert.Equal(6f, player.hungerController.GetFoodSaturationLevel());
+		Assert.Equal(1, world.itemPackage.GetItemCount(306));
+	}
+
+	[Fact]
+	public void ExhaustionTakesSaturationFirstThenFoodAndAnEmptyFoodLevelCostsHealthEveryFourSeconds()
+	{
+		world = StartWorld(new HostOptions { worldID = 0 });
+		HungerController hunger = world.player.hungerController;
+		Frames(30);
+		hunger.Reset(1, 1f, 0f);
+		hunger.AddFoodExhuastion(4.5f);
+		Step();
+		Assert.Equal((1, 0f), (hunger.GetFoodLevel(), hunger.GetFoodSaturationLevel()));
+		hunger.AddFoodExhuastion(4.5f);
+		Step();
+		Assert.Equal(0, hunger.GetFoodLevel());
+		Frames(119);
+		Assert.Equal(20f, world.player.GetHealth());
+		Frames(2);
+		Assert.Equal(19f, world.player.GetHealth());
+	}
 }
