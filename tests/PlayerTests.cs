@@ -298,4 +298,73 @@ public class PlayerTests : GameRun
 		Frames(2);
 		Assert.Equal(19f, world.player.GetHealth());
 	}
+
+	void Fall(float height)
+	{
+		player.Transport(player.pos + Vector3.up * height);
+		Step();
+		RunUntil(() => player.isGrounded, 150);
+	}
+
+	// clicks the revive panel's button, as the player does
+	void Revive()
+	{
+		UIRevive revive = MonoInstance<GameSceneController>.instance.uiRevive;
+		UICamera.Notify(revive.GetComponentsInChildren<UIButton>()[0].gameObject, "OnClick", null);
+		RunUntil(() => player.isGrounded, 600);
+	}
+
+	void AssertRevivedAtTheSpawn()
+	{
+		GameSceneController controller = MonoInstance<GameSceneController>.instance;
+		Assert.False(player.IsDead);
+		Assert.Equal(player.maxHealth, player.GetHealth());
+		Assert.Equal(world.worldPlayerSpawnPosition.x, player.pos.x + world.centerAxis.x, 0.01f);
+		Assert.Equal(world.worldPlayerSpawnPosition.z, player.pos.z + world.centerAxis.z, 0.01f);
+		Assert.True(player.isGrounded);
+		Assert.False(controller.uiRevive.gameObject.activeSelf);
+		Assert.True(controller.uiPlaying.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void CactusAndFallsHurtAtZeroHealthTheRevivePanelShowsItsPriceAndItsButtonBringsThePlayerBackAtTheSpawn()
+	{
+		Site(0f);
+		Set(o.x, 113, o.z + 2, BlockType.Cactus);
+		Touch(1, 100f, 100f, TouchPhase.Began);
+		Touch(1, 100f, 160f, TouchPhase.Moved);
+		RunUntil(() => player.GetHealth() < player.maxHealth, 60);
+		Touch(1, 100f, 160f, TouchPhase.Ended);
+		Input.SetTouches();
+		Frames(20);
+		Assert.Equal(player.maxHealth - 1, player.GetHealth());
+		Fall(12f);
+		Assert.Equal(player.maxHealth - 10, player.GetHealth());
+		Fall(14f);
+
+		GameSceneController controller = MonoInstance<GameSceneController>.instance;
+		Assert.True(player.IsDead);
+		Assert.True(controller.uiRevive.gameObject.activeSelf);
+		Assert.False(controller.uiPlaying.gameObject.activeSelf);
+		Assert.Equal(GlobalData.reviveMoney[player.skillManager.Level].ToString(), controller.uiRevive.txtMoney.text);
+		Revive();
+		AssertRevivedAtTheSpawn();
+	}
+
+	[Fact]
+	public void AWorldSavedWithADeadPlayerOpensOnTheRevivePanel()
+	{
+		world = StartWorld(new HostOptions { worldID = 0 });
+		Frames(30);
+		world.player.OnDamage(DamageType.Entity, 100f, 0);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		world = StartWorld(new HostOptions { worldID = 0 });
+		player = world.player;
+		Assert.True(player.IsDead);
+		Assert.True(MonoInstance<GameSceneController>.instance.uiRevive.gameObject.activeSelf);
+		Revive();
+		AssertRevivedAtTheSpawn();
+	}
 }
