@@ -1,6 +1,6 @@
 using System;
 
-// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic.
+// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic; lava burns.
 [Flags]
 public enum DamageType
 {
@@ -11,4 +11,5 @@ public enum DamageType
     Hunger = 8,
     Burning = 16,
     Frozen = 32,
+    Drown = 64,
 }

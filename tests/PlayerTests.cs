@@ -123,7 +123,18 @@ public class PlayerTests : GameRun
 		Assert.Equal(117f, player.pos.y, 0.01f);
 		Assert.Equal(o.z + 2, MathHelper.FastFloor(player.pos.z) + c.z);
 
-		// a shaft of water 4 deep beside the floor's middle
+		WaterShaft();
+		Assert.True(player.isInWater);
+		Assert.Equal(113f, player.pos.y, 0.01f);
+		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
+		UICamera.Notify(jump, "OnPress", true);
+		Frames(30);
+		Assert.True(player.pos.y > 115f);
+	}
+
+	// a shaft of water 4 deep beside the floor's middle, with the player at its bottom
+	void WaterShaft()
+	{
 		for (int y = 113; y < 117; y++)
 		{
 			Set(o.x - 2, y, o.z, BlockType.WaterStill);
@@ -132,14 +143,8 @@ public class PlayerTests : GameRun
 			Set(o.x - 2, y, o.z - 1, BlockType.Stone);
 			Set(o.x - 2, y, o.z + 1, BlockType.Stone);
 		}
-		player.Transport(new Vector3(o.x - 2 - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
+		player.Transport(new Vector3(o.x - 2 - world.centerAxis.x + 0.5f, 113f, o.z - world.centerAxis.z + 0.5f));
 		Frames(10);
-		Assert.True(player.isInWater);
-		Assert.Equal(113f, player.pos.y, 0.01f);
-		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
-		UICamera.Notify(jump, "OnPress", true);
-		Frames(30);
-		Assert.True(player.pos.y > 115f);
 	}
 
 	[Fact]
@@ -366,5 +371,21 @@ public class PlayerTests : GameRun
 		Assert.True(MonoInstance<GameSceneController>.instance.uiRevive.gameObject.activeSelf);
 		Revive();
 		AssertRevivedAtTheSpawn();
+	}
+
+	[Fact]
+	public void TenSecondsUnderWaterDrownThePlayerAndLavaBurnsHim()
+	{
+		Site(0f);
+		WaterShaft();
+		Frames(285);
+		Assert.Equal(player.maxHealth, player.GetHealth());
+		Frames(10);
+		Assert.Equal(player.maxHealth - 1, player.GetHealth());
+
+		Set(o.x + 2, 112, o.z, BlockType.LavaStill);
+		player.Transport(new Vector3(o.x + 2 - world.centerAxis.x + 0.5f, 113f, o.z - world.centerAxis.z + 0.5f));
+		Frames(20);
+		Assert.Equal(player.maxHealth - 5, player.GetHealth());
 	}
 }
