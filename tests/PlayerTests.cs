@@ -153,10 +153,16 @@ public class PlayerTests : GameRun
 		Site(60f);
 		Hold(259, 1);
 		int experience = player.skillManager.experience;
+		DiggingProgress progress = MonoInstance<GameSceneController>.instance.diggingProgress;
 		Touch(0, 400f, 240f, TouchPhase.Began);
 		for (int i = 0; i < 90 && Ahead == BlockType.Stone; i++)
 		{
 			Touch(0, 400f, 240f, TouchPhase.Stationary);
+			if (i == 25)
+			{
+				Assert.True(progress.IsPlaying());
+				Assert.InRange(progress.imgForeground.fillAmount, 0.4f, 0.6f);
+			}
 		}
 		Touch(0, 400f, 240f, TouchPhase.Ended);
 		Input.SetTouches();
@@ -387,5 +393,31 @@ public class PlayerTests : GameRun
 		player.Transport(new Vector3(o.x + 2 - world.centerAxis.x + 0.5f, 113f, o.z - world.centerAxis.z + 0.5f));
 		Frames(20);
 		Assert.Equal(player.maxHealth - 5, player.GetHealth());
+	}
+
+	[Fact]
+	public void AHitIsLoweredByTheDefenseAFallIsNotAndASecondHitWithinHalfASecondDoesNotCount()
+	{
+		world = StartWorld(new HostOptions { worldID = 0 });
+		player = world.player;
+		RunUntil(() => player.isGrounded);
+		player.playerBuffController.SetBuff(GainType.Defence, 5f, 10f);
+
+		player.OnDamage(DamageType.Entity, 10f);
+		player.OnDamage(DamageType.Entity, 10f);
+		Assert.Equal(20f - 10f * (25 - 5) / 25, player.GetHealth(), 0.001f);
+		Frames(20);
+		player.OnDamage(DamageType.Fall, 5f);
+		Assert.Equal(20f - 8f - 5f, player.GetHealth(), 0.001f);
+	}
+
+	[Fact]
+	public void AWolfBesideThePlayerBitesHim()
+	{
+		Site(0f);
+		MonoInstance<AnimalCreator>.instance.Create(new AnimalCreateRequest(AnimalType.wolf, player.pos + new Vector3(0f, 0f, 2.5f), Quaternion.identity, 12f, 0));
+		RunUntil(() => player.GetHealth() < player.maxHealth, 150);
+
+		Assert.True(player.GetHealth() < player.maxHealth);
 	}
 }
