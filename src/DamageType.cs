@@ -1,6 +1,7 @@
 using System;
 
-// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic; lava burns.
+// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic; lava burns;
+// Drown: the player stayed under water too long.
 [Flags]
 public enum DamageType
 {

@@ -281,7 +281,6 @@ public class EntityPlayer : EntityLiving
 		OnRecoveryAll();
 		velocity = Vector3.zero;
 		isDroppingToSpawn = true;
-		breath = BREATH_TIME;
 	}
 
 	public void OnRecovery(float amount)

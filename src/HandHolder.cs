@@ -135,7 +135,7 @@ public class HandHolder : MonoBehaviour
 		}
 		else
 		{
-			RefreshPackage();
+			MonoInstance<GameSceneController>.instance.uiPlaying.RefreshShortPackage();
 		}
 	}
 

@@ -45,6 +45,30 @@ public class PlayerTests : GameRun
 		Step();
 	}
 
+	// runs frames until done() holds, for at most maxFrames
+	static void Until(System.Func<bool> done, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++)
+		{
+			Step();
+		}
+	}
+
+	// the left thumb pushes the joystick fully forward, and lets go
+	static void PushJoystick()
+	{
+		Touch(1, 100f, 100f, TouchPhase.Began);
+		Touch(1, 100f, 160f, TouchPhase.Moved);
+	}
+
+	static void ReleaseJoystick()
+	{
+		Touch(1, 100f, 160f, TouchPhase.Ended);
+		Input.SetTouches();
+	}
+
+	static GameObject JumpButton => MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
+
 	// a touch on the middle of the screen, held for the given frames (0: a tap)
 	static void Press(int frames)
 	{
@@ -78,19 +102,16 @@ public class PlayerTests : GameRun
 			Set(o.x + i, 113, o.z + 3, BlockType.Stone);
 			Set(o.x + i, 114, o.z + 3, BlockType.Stone);
 		}
-		Touch(1, 100f, 100f, TouchPhase.Began);
-		Touch(1, 100f, 160f, TouchPhase.Moved);
+		PushJoystick();
 		Frames(60);
 		Assert.Equal(z + 2.2f, player.pos.z, 0.01f);
 		Assert.Equal(x, player.pos.x, 0.01f);
-		Touch(1, 100f, 160f, TouchPhase.Ended);
-		Input.SetTouches();
+		ReleaseJoystick();
 
-		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
-		UICamera.Notify(jump, "OnPress", true);
+		UICamera.Notify(JumpButton, "OnPress", true);
 		Frames(8);
 		Assert.True(player.pos.y > 114f);
-		UICamera.Notify(jump, "OnPress", false);
+		UICamera.Notify(JumpButton, "OnPress", false);
 		Frames(30);
 		Assert.Equal(113f, player.pos.y, 0.01f);
 
@@ -115,19 +136,16 @@ public class PlayerTests : GameRun
 			world.blockAdder.ChangeCurrentBlockType(BlockType.Ladder);
 			Assert.True(world.blockAdder.AddBlockAt(new Vector3(o.x - c.x + 0.5f, y + 0.5f, o.z + 2 - c.z + 0.01f)));
 		}
-		Touch(1, 100f, 100f, TouchPhase.Began);
-		Touch(1, 100f, 160f, TouchPhase.Moved);
-		RunUntil(() => player.pos.y > 116.9f && player.isGrounded, 120);
-		Touch(1, 100f, 160f, TouchPhase.Ended);
-		Input.SetTouches();
+		PushJoystick();
+		Until(() => player.pos.y > 116.9f && player.isGrounded, 120);
+		ReleaseJoystick();
 		Assert.Equal(117f, player.pos.y, 0.01f);
 		Assert.Equal(o.z + 2, MathHelper.FastFloor(player.pos.z) + c.z);
 
 		WaterShaft();
 		Assert.True(player.isInWater);
 		Assert.Equal(113f, player.pos.y, 0.01f);
-		GameObject jump = MonoInstance<GameSceneController>.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
-		UICamera.Notify(jump, "OnPress", true);
+		UICamera.Notify(JumpButton, "OnPress", true);
 		Frames(30);
 		Assert.True(player.pos.y > 115f);
 	}
@@ -342,11 +360,9 @@ public class PlayerTests : GameRun
 	{
 		Site(0f);
 		Set(o.x, 113, o.z + 2, BlockType.Cactus);
-		Touch(1, 100f, 100f, TouchPhase.Began);
-		Touch(1, 100f, 160f, TouchPhase.Moved);
-		RunUntil(() => player.GetHealth() < player.maxHealth, 60);
-		Touch(1, 100f, 160f, TouchPhase.Ended);
-		Input.SetTouches();
+		PushJoystick();
+		Until(() => player.GetHealth() < player.maxHealth, 60);
+		ReleaseJoystick();
 		Frames(20);
 		Assert.Equal(player.maxHealth - 1, player.GetHealth());
 		Fall(12f);
