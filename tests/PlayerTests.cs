@@ -126,6 +126,31 @@ public class PlayerTests : GameRun
 	}
 
 	[Fact]
+	public void TheTutorialsSwitchesLockWalkingTurningDiggingAndTapping()
+	{
+		Site(60f);
+		InputHandler input = player.GetComponent<InputHandler>();
+		input.isMovable = input.isRotatable = input.isDiggable = input.isInteractable = false;
+		Vector3 at = player.pos;
+		PushJoystick();
+		Frames(30);
+		ReleaseJoystick();
+		Set(o.x, 112, o.z + 1, BlockType.Dirt);
+		Hold((int)BlockType.Stone, 1);
+		Press(45);
+		Press(0);
+		Touch(2, 500f, 300f, TouchPhase.Began);
+		Touch(2, 600f, 300f, TouchPhase.Moved);
+		Touch(2, 600f, 300f, TouchPhase.Ended);
+		Input.SetTouches();
+
+		Assert.Equal(at, player.pos);
+		Assert.Equal(0f, player.GetRotation().eulerAngles.y);
+		Assert.Equal(BlockType.Dirt, Ahead);
+		Assert.Equal(BlockType.Air, At(o.x, 113, o.z + 1));
+	}
+
+	[Fact]
 	public void WalkingIntoALadderClimbsItAndTheJumpButtonSwimsUpInWater()
 	{
 		Site(0f);
