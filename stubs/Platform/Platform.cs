@@ -1,5 +1,7 @@
 // Stand-in for the phone's platform bridge (ads, video ads, Flurry analytics, feature views): nothing is
 // ever ready to show, analytics calls and show/close calls write one log line, and the SDK level is 0.
+// Billing answers every purchase unpaid; only a test's own call of PayNextPurchase makes the next one paid.
+using System;
 using UnityEngine;
 
 public static class Platform
@@ -8,7 +10,19 @@ public static class Platform
 
     public static int AndroidSDK = 0;
 
-    public static void PlatformInit() { Debug.Log("Platform: init"); }
+    static bool payNext;
+
+    public static void PlatformInit() { Debug.Log("Platform: init"); payNext = false; }
+
+    public static void PayNextPurchase() { payNext = true; }
+
+    public static void Purchase(string product, Action<bool> answer)
+    {
+        bool paid = payNext;
+        payNext = false;
+        Debug.Log("Platform: purchase " + product + (paid ? " paid" : " unpaid"));
+        answer(paid);
+    }
 
     public static bool IsVideoReady() { return false; }
     public static bool IsFullScreenReady() { return false; }
