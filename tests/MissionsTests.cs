@@ -57,4 +57,61 @@ public class MissionsTests : GameRun
 		Assert.Equal(3, MissionController.instance.ActivedMission.Count);
 		Assert.True(MissionController.instance.GetMissionData().GetNode(0).mission.IsFinished);
 	}
+
+	//A wolf beside the player, killed at one blow (a living takes no damage within a second of the game's start)
+	static void KillWolf(World world)
+	{
+		RunUntil(() => TimeManager.instance.time > 1f);
+		EntityLiving wolf = AnimalCreator.instance.Create(new AnimalCreateRequest(AnimalType.wolf, world.player.pos + new Vector3(3f, 0f, 0f), Quaternion.identity, 12f, world.timeTicks));
+		wolf.OnDamage(DamageType.Entity, 100f);
+		Step();
+	}
+
+	static void FinishFirstMission(World world)
+	{
+		world.itemPackage.AddItem(258, 4);
+		Step();
+		Active(0).OnFinish();
+		Step();
+	}
+
+	[Fact]
+	public void KillsMadeBeforeTheKillMissionBecameActiveDoNotCountTowardIt()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		KillWolf(world);
+		FinishFirstMission(world);
+		Mission wolves = Active(1);
+		Assert.Equal("0/3", wolves.GetProgress());
+
+		KillWolf(world);
+		KillWolf(world);
+		Assert.False(wolves.IsCompleted);
+		KillWolf(world);
+		Assert.True(wolves.IsCompleted);
+	}
+
+	[Fact]
+	public void BreakingCraftingAndKillingCountTowardTheAchievementsAndTheCountsAreReadBackAtTheNextStart()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Achievement[] achievements = GlobalData.achievementManager.achievementArray;
+		int[] before = achievements.Select(a => a.count).ToArray();
+		Vector3i stone = new Vector3i(world.centerAxis.x + 8, 112, world.centerAxis.z + 8);
+		world.map.SetBlockType(stone.x, stone.y, stone.z, BlockType.Stone);
+		world.blockRemover.DigBlockAt(stone);
+		world.itemPackage.AddItem(258, 1);
+		world.itemPackage.AddItem(33, 2);
+		world.itemConverter.Convert(CompundTable.availableCompounds.First(compound => compound.itemTo == 260));
+		KillWolf(world);
+		Assert.Equal(before.Select(count => count + 1), achievements.Select(a => a.count));
+
+		world.SaveWorldData(true);
+		foreach (Achievement achievement in achievements)
+		{
+			achievement.count = 0;
+		}
+		world = StartWorld(new HostOptions { worldID = 0 });
+		Assert.Equal(before.Select(count => count + 1), GlobalData.achievementManager.achievementArray.Select(a => a.count));
+	}
 }
