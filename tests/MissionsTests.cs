@@ -21,7 +21,7 @@ public class MissionsTests : GameRun
 		Step();
 	}
 
-	static UIButton Button(Component panel, string name) => panel.GetComponentsInChildren<UIButton>(true).First(button => button.name == name);
+	static Transform Find(Component panel, string name) => panel.GetComponentsInChildren<Transform>(true).First(child => child.name == name);
 
 	static Mission Active(int index) => MissionController.instance.ActivedMission[index].mission;
 
@@ -50,7 +50,7 @@ public class MissionsTests : GameRun
 			MissionController.instance.ActivedMission.Select(node => node.mission.GetDescription()));
 		Assert.Equal("Defeat 3 wolves", Scene.uiPause.questEntrys[1].description.text);
 
-		Click(Button(Scene.uiPause, "BtBackToTitle"));
+		Click(Find(Scene.uiPause, "BtBackToTitle"));
 		Host.Run(-1);
 		StartWorld(new HostOptions { worldID = 0 });
 		Step();
@@ -113,5 +113,53 @@ public class MissionsTests : GameRun
 		}
 		world = StartWorld(new HostOptions { worldID = 0 });
 		Assert.Equal(before.Select(count => count + 1), GlobalData.achievementManager.achievementArray.Select(a => a.count));
+	}
+
+	//Stands the player on a floor high in the air and taps the shop block set in front of his eyes
+	static void TapShopBlock(World world)
+	{
+		for (int i = 0; i < 9; i++)
+		{
+			world.map.SetBlockType(7 + i % 3, 111, 7 + i / 3, BlockType.Stone);
+		}
+		world.player.Transport(new Vector3(8.5f, 112f, 8.5f));
+		Frames(30);
+		Vector3 front = Camera.main.transform.position + Camera.main.transform.forward * 2f;
+		world.map.SetBlockType(MathHelper.FastFloor(front.x), MathHelper.FastFloor(front.y), MathHelper.FastFloor(front.z), BlockType.Shop);
+		Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(center, true);
+		Step();
+		Input.SetMouse(center, false);
+		Frames(2);
+	}
+
+	[Fact]
+	public void TappingTheShopBlockOpensTheShopWhereASaleIsBoughtAndPackageItemsAreSoldWithTheAmountButtons()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		TapShopBlock(world);
+		UIShop shop = Scene.uiShop;
+		Assert.True(shop.gameObject.activeSelf);
+		Assert.False(Scene.uiPlaying.gameObject.activeSelf);
+
+		ShopEntry sale = world.shop.GetSaleEntry(0);
+		int owned = world.itemPackage.GetItemCount(sale.itemID);
+		GlobalData.coins = GlobalData.gems = sale.price;
+		Click(shop.saleItemList[0]);
+		Assert.Equal(0, sale.moneyType == MoneyType.Coin ? GlobalData.coins : GlobalData.gems);
+		Assert.Equal(owned + sale.amount, world.itemPackage.GetItemCount(sale.itemID));
+		Assert.True(shop.saleItemList[0].imgSoldOut.enabled);
+
+		world.itemPackage.AddItem(5, 3 - world.itemPackage.GetItemCount(5));
+		int coins = GlobalData.coins;
+		Click(shop.uiShopPackage.GetItemEntry(5).imgBt);
+		Click(Find(shop, "BtPlus"));
+		Click(Find(shop, "BtPlus"));
+		Click(Find(shop, "BtPlus"));
+		Assert.Equal("x3", shop.sellTxtNum.text);
+		Click(Find(shop, "BtSell"));
+		Assert.Equal(coins + 3 * Item.GetItemPrice(5), GlobalData.coins);
+		Assert.Equal(0, world.itemPackage.GetItemCount(5));
+		Assert.Equal(GlobalData.coins.ToString(), shop.playerCoins.text);
 	}
 }
