@@ -162,4 +162,97 @@ public class MissionsTests : GameRun
 		Assert.Equal(0, world.itemPackage.GetItemCount(5));
 		Assert.Equal(GlobalData.coins.ToString(), shop.playerCoins.text);
 	}
+
+	static UIShop OpenShop()
+	{
+		Block.blocks[(int)BlockType.Shop].OnHit(null);
+		Frames(2);
+		return Scene.uiShop;
+	}
+
+	[Fact]
+	public void ASaleIsRefusedWithoutEnoughMoney()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		ShopEntry sale = world.shop.GetSaleEntry(0);
+		int owned = world.itemPackage.GetItemCount(sale.itemID);
+		GlobalData.coins = GlobalData.gems = sale.price - 1;
+
+		Click(shop.saleItemList[0]);
+		Assert.Equal(sale.price - 1, GlobalData.coins);
+		Assert.Equal(sale.price - 1, GlobalData.gems);
+		Assert.Equal(owned, world.itemPackage.GetItemCount(sale.itemID));
+		Assert.False(shop.saleItemList[0].imgSoldOut.enabled);
+	}
+
+	[Fact]
+	public void TheSalesAreDrawnAgainWhenTheRefreshTimerRunsOut()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		ShopEntry[] sales = (ShopEntry[])world.shop.sales.Clone();
+		Step();
+		Assert.Equal(sales, world.shop.sales);
+
+		world.shop.lastRefreshTime = System.DateTime.Now.AddSeconds(-Shop.REFRESH_SECONDS);
+		Frames(2);
+		Assert.All(sales, sale => Assert.DoesNotContain(sale, world.shop.sales));
+		Assert.InRange(world.shop.GetLeftTime(), Shop.REFRESH_SECONDS - 5, Shop.REFRESH_SECONDS);
+		Assert.NotEqual("00:00:00", shop.leftTime.text);
+	}
+
+	[Fact]
+	public void ARefreshForAPriceIsConfirmedAndPaidAndWithoutTheGemsAPaidPackFromTheInAppPurchaseBuysThem()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		ShopEntry[] sales = (ShopEntry[])world.shop.sales.Clone();
+		GlobalData.gems = 5;
+		Click(Find(shop, "BtRefresh"));
+		UIPurchaseComfirmation confirmation = Scene.uiPurchaseComfirmation;
+		Assert.True(confirmation.gameObject.activeSelf);
+		Assert.Equal("5", confirmation.txtPrice.text);
+		Click(Find(confirmation, "BtComfirm"));
+		Assert.Equal(0, GlobalData.gems);
+		Assert.All(sales, sale => Assert.DoesNotContain(sale, world.shop.sales));
+		Assert.False(confirmation.gameObject.activeSelf);
+
+		sales = (ShopEntry[])world.shop.sales.Clone();
+		Click(Find(shop, "BtRefresh"));
+		Click(Find(confirmation, "BtComfirm"));
+		UIInAppPurchase inApp = Scene.uiInAppPurchase;
+		Assert.True(inApp.gameObject.activeSelf);
+		Assert.True(inApp.ojGemPacks.activeSelf);
+		Assert.False(inApp.ojCoinPacks.activeSelf);
+		Assert.Equal(sales, world.shop.sales);
+
+		Platform.PayNextPurchase();
+		Click(Find(inApp.ojGemPacks.transform, "Pack0"));
+		Assert.Equal(inApp.gemPacks[0], GlobalData.gems);
+		Assert.Equal(GlobalData.gems.ToString(), confirmation.txtGem.text);
+		Assert.Equal(GlobalData.gems.ToString(), shop.playerGems.text);
+		Click(Find(inApp, "BtClose"));
+		Click(Find(confirmation, "BtComfirm"));
+		Assert.Equal(inApp.gemPacks[0] - 5, GlobalData.gems);
+		Assert.All(sales, sale => Assert.DoesNotContain(sale, world.shop.sales));
+	}
+
+	[Fact]
+	public void AnUnpaidPackAddsNoMoney()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		int coins = GlobalData.coins;
+		Click(Find(shop, "BtCoins"));
+		UIInAppPurchase inApp = Scene.uiInAppPurchase;
+		Assert.True(inApp.ojCoinPacks.activeSelf);
+
+		foreach (UIButton pack in inApp.ojCoinPacks.GetComponentsInChildren<UIButton>())
+		{
+			Click(pack);
+		}
+		Assert.Equal(coins, GlobalData.coins);
+		Assert.Equal(coins.ToString(), shop.playerCoins.text);
+	}
 }
