@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -254,5 +255,94 @@ public class MissionsTests : GameRun
 		}
 		Assert.Equal(coins, GlobalData.coins);
 		Assert.Equal(coins.ToString(), shop.playerCoins.text);
+	}
+
+	[Fact]
+	public void EscapeClosesTheTopMostPanelFirstThenPausesTheGameAndResumesItAndBackToTitleGoesThroughTheInterludeToTheTitle()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		Click(Find(shop, "BtRefresh"));
+		PressEscape();
+		Assert.False(Scene.uiPurchaseComfirmation.gameObject.activeSelf);
+		Assert.True(shop.gameObject.activeSelf);
+		PressEscape();
+		Assert.False(shop.gameObject.activeSelf);
+		Assert.True(Scene.uiPlaying.gameObject.activeSelf);
+
+		PressEscape();
+		Assert.True(Scene.uiPause.gameObject.activeSelf);
+		Assert.Equal(Active(0).GetDescription(), Scene.uiPause.questEntrys[0].description.text);
+		Assert.False(Scene.adDisplayManager.isShowFullScreen);
+		float time = TimeManager.instance.time;
+		Frames(5);
+		Assert.Equal(time, TimeManager.instance.time);
+		PressEscape();
+		Assert.False(Scene.uiPause.gameObject.activeSelf);
+		Frames(5);
+		Assert.True(TimeManager.instance.time > time);
+
+		PressEscape();
+		UICamera.Notify(Find(Scene.uiPause, "BtBackToTitle").gameObject, "OnClick", null);
+		List<string> scenes = new List<string> { Application.loadedLevelName };
+		while (!EngineLoop.quitRequested)
+		{
+			Step();
+			if (scenes[^1] != Application.loadedLevelName)
+			{
+				scenes.Add(Application.loadedLevelName);
+			}
+		}
+		Assert.Equal(new[] { "interlude", "main" }, scenes);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void TheSoundAndMusicSwitchesSavedOffSilenceTheButtonsAndTheMusic()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Assert.True(AudioManager.instance.backgroundMusic.enabled);
+		Click(OpenShop().saleItemList[0]);
+		Assert.True(AudioManager.instance.buttonAudioSource.isPlaying);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		PlayerPrefs.SetInt("SoundSwitch", 0);
+		PlayerPrefs.SetInt("MusicSwitch", 0);
+		StartWorld(new HostOptions { worldID = 0 });
+		Assert.False(AudioManager.instance.backgroundMusic.enabled);
+		Click(OpenShop().saleItemList[0]);
+		Assert.False(AudioManager.instance.buttonAudioSource.isPlaying);
+	}
+
+	[Fact]
+	public void WithNoVideoReadyTheVideoButtonsShowDisabledAndGrantNothing()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Platform.AndroidSDK = 9;
+		PlayerPrefs.SetInt("VideoAdCount", 5);
+		UIShop shop = OpenShop();
+		Click(Find(shop, "BtGems"));
+		Step();
+		ShowAdBtn video = Find(Scene.uiInAppPurchase, "ShowAdBtn").GetComponent<ShowAdBtn>();
+		TabVideo tab = Find(shop, "TabVideo").GetComponent<TabVideo>();
+		Platform.AndroidSDK = 0;
+		Assert.True(video.gameObject.activeSelf);
+		Assert.Equal(video.GetComponent<UIButton>().disabledColor, video.GetComponent<UISprite>().color);
+		Assert.Equal(tab.GetComponent<UIButton>().disabledColor, tab.GetComponent<UISprite>().color);
+		Assert.False(tab.color.enabled);
+		Assert.True(video.coin.enabled);
+		Assert.False(video.gem.enabled);
+
+		int coins = GlobalData.coins, gems = GlobalData.gems;
+		Click(video);
+		Step();
+		Assert.True(Scene.uiVideoComfirmation.gameObject.activeSelf);
+		Assert.False(Find(Scene.uiVideoComfirmation, "VideoReady").gameObject.activeSelf);
+		Assert.True(Find(Scene.uiVideoComfirmation, "NoVideo").gameObject.activeSelf);
+		Assert.Equal(coins, GlobalData.coins);
+		Assert.Equal(gems, GlobalData.gems);
+		Frames(5);
+		Assert.False(video.gameObject.activeSelf);
 	}
 }
