@@ -345,4 +345,41 @@ public class MissionsTests : GameRun
 		Frames(5);
 		Assert.False(video.gameObject.activeSelf);
 	}
+
+	[Fact]
+	public void AMissionWithALevelPreconditionBecomesActiveOnlyOnceThePlayerHasThatLevel()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		FinishFirstMission(world);
+		world.itemPackage.AddItem(306, 2);
+		Step();
+		Active(0).OnFinish();
+		Step();
+		Assert.Equal(new[] { "Defeat 3 wolves", "Activate 1 portal", "Learn 2 passive skills" },
+			MissionController.instance.ActivedMission.Select(node => node.mission.GetDescription()));
+
+		world.player.skillManager.AddExperience(SkillManager.GetLevelExperience(2));
+		Step();
+		Assert.Equal("Explore the " + Biome.biomeList[2].name, Active(3).GetDescription());
+	}
+
+	[Fact]
+	public void ASaleIsRefusedWithoutRoomInThePackage()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		UIShop shop = OpenShop();
+		ShopEntry sale = world.shop.GetSaleEntry(0);
+		for (int i = 0; i < world.itemPackage.currentCapacity && world.itemPackage.CheckPackageCapacityForAddItem(sale.itemID, sale.amount) == 0; i++)
+		{
+			world.itemPackage.AddItem(260, 1);
+		}
+		int owned = world.itemPackage.GetItemCount(sale.itemID);
+		GlobalData.coins = GlobalData.gems = sale.price;
+
+		Click(shop.saleItemList[0]);
+		Assert.Equal(GlobalStringManager.dict["error_package_full"], Scene.uiMessage.txtNotice.text);
+		Assert.Equal(sale.price, sale.moneyType == MoneyType.Coin ? GlobalData.coins : GlobalData.gems);
+		Assert.Equal(owned, world.itemPackage.GetItemCount(sale.itemID));
+		Assert.False(sale.isSoldOut);
+	}
 }
