@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -112,21 +111,22 @@ public class MissionsTests : GameRun
 		{
 			achievement.count = 0;
 		}
-		world = StartWorld(new HostOptions { worldID = 0 });
+		StartWorld(new HostOptions { worldID = 0 });
 		Assert.Equal(before.Select(count => count + 1), GlobalData.achievementManager.achievementArray.Select(a => a.count));
 	}
 
 	//Stands the player on a floor high in the air and taps the shop block set in front of his eyes
 	static void TapShopBlock(World world)
 	{
+		Vector3i axis = world.centerAxis;
 		for (int i = 0; i < 9; i++)
 		{
-			world.map.SetBlockType(7 + i % 3, 111, 7 + i / 3, BlockType.Stone);
+			world.map.SetBlockType(axis.x + 7 + i % 3, 111, axis.z + 7 + i / 3, BlockType.Stone);
 		}
 		world.player.Transport(new Vector3(8.5f, 112f, 8.5f));
 		Frames(30);
 		Vector3 front = Camera.main.transform.position + Camera.main.transform.forward * 2f;
-		world.map.SetBlockType(MathHelper.FastFloor(front.x), MathHelper.FastFloor(front.y), MathHelper.FastFloor(front.z), BlockType.Shop);
+		world.map.SetBlockType(axis.x + MathHelper.FastFloor(front.x), MathHelper.FastFloor(front.y), axis.z + MathHelper.FastFloor(front.z), BlockType.Shop);
 		Vector3 center = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 		Input.SetMouse(center, true);
 		Step();
@@ -242,7 +242,7 @@ public class MissionsTests : GameRun
 	[Fact]
 	public void AnUnpaidPackAddsNoMoney()
 	{
-		World world = StartWorld(new HostOptions { worldID = 0 });
+		StartWorld(new HostOptions { worldID = 0 });
 		UIShop shop = OpenShop();
 		int coins = GlobalData.coins;
 		Click(Find(shop, "BtCoins"));
@@ -260,7 +260,7 @@ public class MissionsTests : GameRun
 	[Fact]
 	public void EscapeClosesTheTopMostPanelFirstThenPausesTheGameAndResumesItAndBackToTitleGoesThroughTheInterludeToTheTitle()
 	{
-		World world = StartWorld(new HostOptions { worldID = 0 });
+		StartWorld(new HostOptions { worldID = 0 });
 		UIShop shop = OpenShop();
 		Click(Find(shop, "BtRefresh"));
 		PressEscape();
@@ -318,7 +318,7 @@ public class MissionsTests : GameRun
 	[Fact]
 	public void WithNoVideoReadyTheVideoButtonsShowDisabledAndGrantNothing()
 	{
-		World world = StartWorld(new HostOptions { worldID = 0 });
+		StartWorld(new HostOptions { worldID = 0 });
 		Platform.AndroidSDK = 9;
 		PlayerPrefs.SetInt("VideoAdCount", 5);
 		UIShop shop = OpenShop();
