@@ -8,7 +8,7 @@ public static partial class GameScene
 {
 	static partial void WireItems(GameSceneController controller)
 	{
-		Shared<UIItemIconFactory>().spriteNames = Enumerable.Range(0, Item.itemPropertyList.Length).Select(id => Item.itemPropertyList[id] == null ? "" : "icon" + id).ToArray();
+		Shared<UIItemIconFactory>().spriteNames = Enumerable.Range(0, Item.itemPropertyList.Length).Select(id => "icon" + id).ToArray();
 		NewUIPlaying playing = controller.uiPlaying;
 		if (playing.imgPackage == null) playing.imgPackage = Add<UISprite>("imgPackage", playing.transform);
 		Button(playing.imgPackage.gameObject, typeof(UIPackageButtonEvent));

@@ -146,6 +146,8 @@ public class ItemPackage
 	public void Expand()
 	{
 		currentCapacity = Mathf.Min(currentCapacity + EXPAND_COUNT, MAX_CAPACITY);
-		GameSceneController.instance.uiTabItems.InstanceNewItems();
+		NewUITabItems tab = GameSceneController.instance.uiTabItems;
+		if (tab.uiPackage.itemPackage != null) //its slots are made when the package first shows
+			tab.InstanceNewItems();
 	}
 }
