@@ -20,6 +20,34 @@ public class ItemsTests : GameRun
 		Step();
 	}
 
+	// a stone floor high in the air with the player on it, and a block of that type where he looks, two blocks
+	// ahead (on a stone if it is not on the floor); returns the block's world position
+	Vector3i Site(BlockType type)
+	{
+		Vector3i c = world.centerAxis, at = new Vector3i(MathHelper.FastFloor(world.player.pos.x) + c.x, 112, MathHelper.FastFloor(world.player.pos.z) + c.z);
+		for (int i = 0; i < 49; i++)
+		{
+			world.map.SetBlockType(at.x - 3 + i % 7, at.y, at.z - 3 + i / 7, BlockType.Stone);
+		}
+		world.player.Transport(new Vector3(at.x - c.x + 0.5f, at.y + 1, at.z - c.z + 0.5f));
+		Frames(30);
+		Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Vector3 p = ray.origin + ray.direction * 2f;
+		Vector3i block = new Vector3i(MathHelper.FastFloor(p.x) + c.x, MathHelper.FastFloor(p.y) + c.y, MathHelper.FastFloor(p.z) + c.z);
+		world.map.SetBlockType(block.x, block.y - 1, block.z, BlockType.Stone);
+		world.blockAdder.ChangeCurrentBlockType(type);
+		Assert.True(world.blockAdder.AddBlockAt(new Vector3(block.x - c.x + 0.5f, block.y - 0.01f - c.y, block.z - c.z + 0.5f)));
+		Step();
+		return block;
+	}
+
+	// a tap on the middle of the screen, where the player looks
+	void Tap()
+	{
+		world.handHolder.OnInputClick(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Frames(2);
+	}
+
 	void OpenPackage()
 	{
 		Click(ui.uiPlaying.imgPackage);
@@ -82,5 +110,36 @@ public class ItemsTests : GameRun
 		Assert.Equal(36, package.currentCapacity);
 		Assert.Equal(5, GlobalData.gems);
 		Assert.Equal(36, tab.itemEntrys.Length);
+	}
+
+	[Fact]
+	public void CraftingMakesTheProductFromTheMaterialsRefusesWithoutThemAndTheTableOffersItsOwnRecipes()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(5, 1);
+		package.AddItem(258, 1);
+		OpenPackage();
+		Click(ui.uiPackage.uiTabHolder.btTabs[2]);
+		NewUITabCrafting crafting = ui.uiPackage.uiTabCrafting;
+		Assert.Null(crafting.GetCraftEntry(260));
+		NewUIItemCraftEntry planks = crafting.GetCraftEntry(33);
+		Click(planks.imgBt);
+
+		Click(crafting.imgCrafting);
+		Assert.Equal((0, 4), (package.GetItemCount(5), package.GetItemCount(33)));
+		Assert.Equal(1, planks.type);
+		Click(crafting.imgCrafting);
+		Assert.Equal((0, 4), (package.GetItemCount(5), package.GetItemCount(33)));
+		Click(ui.uiPackage.imgClose);
+
+		Vector3i table = Site(BlockType.CraftingTable);
+		Tap();
+		Assert.Equal(BlockType.CraftingTable, world.map.GetBlockType(table.x, table.y, table.z));
+		Assert.True(crafting.gameObject.activeInHierarchy);
+		Click(crafting.GetCraftEntry(260).imgBt);
+		Click(crafting.imgCrafting);
+		Assert.Equal((1, 0, 2), (package.GetItemCount(260), package.GetItemCount(258), package.GetItemCount(33)));
+		Assert.Equal(1, GlobalData.achievementManager.achievementArray.Single(a => a is AchievementFabricate && a.id == 260).count);
 	}
 }
