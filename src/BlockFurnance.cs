@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // A furnace or an oven: placing it registers an item converter at its world position (ItemConverterController),
-// tapping it opens the converter panel, digging it unregisters the converter.
+// tapping it opens the converter panel, each tick of the world its converter works, digging it unregisters it.
 public class BlockFurnance : Block
 {
 	private bool isOven;
@@ -27,5 +27,24 @@ public class BlockFurnance : Block
 	public override void OnBlockDestroy(World world, int worldX, int worldY, int worldZ)
 	{
 		world.itemConverterCtrl.Unregister(new Vector3i(worldX, worldY, worldZ));
+	}
+
+	public override bool NeedUpdate()
+	{
+		return true;
+	}
+
+	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
+	{
+		UpdateTick(world, chunk, x, y, z, 1);
+	}
+
+	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z, int passedTicks)
+	{
+		ItemTimedConverter converter = world.itemConverterCtrl.GetItemConverterByPos(new Vector3i(x + (chunk.chunkX << 4), y, z + (chunk.chunkZ << 4)));
+		if (converter != null)
+		{
+			converter.UpdateTick(passedTicks);
+		}
 	}
 }

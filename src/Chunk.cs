@@ -584,7 +584,7 @@ public class Chunk
     public void UpdateTickAfterLoadFromFile(World world)
     {
         //Shadow copy to current time, It's separate from world time for update entity
-        int currentTime = world.timeTicks;
+        int currentTime = world.timeTicks - this.lastUpdateTicks;
 
         this.lastUpdateTicks = world.timeTicks;
 

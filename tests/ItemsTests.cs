@@ -142,4 +142,55 @@ public class ItemsTests : GameRun
 		Assert.Equal((1, 0, 2), (package.GetItemCount(260), package.GetItemCount(258), package.GetItemCount(33)));
 		Assert.Equal(1, GlobalData.achievementManager.achievementArray.Single(a => a is AchievementFabricate && a.id == 260).count);
 	}
+
+	[Fact]
+	public void AFurnaceTakesFuelMakesTheQueuedProductInItsTimeSellsAQueueSlotOnlyForItsPriceAndIsSavedWithTheWorld()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(2, 3);
+		package.AddItem(33, 5);
+		Vector3i at = Site(BlockType.Furnance);
+		Tap();
+		NewUIConverter panel = ui.uiConverter;
+		Assert.True(panel.gameObject.activeSelf && panel.titleFurnance.enabled);
+		ItemTimedConverter converter = panel.itemConverter;
+
+		Click(panel.imgFuelButton);
+		Click(panel.GetFuelEntry(33).imgBt);
+		Click(panel.GetFuelEntry(33).imgBt);
+		Assert.Equal((33, 2, 3), (converter.energyItemId, converter.energyCount, package.GetItemCount(33)));
+		Click(panel.ojDialogFuelList.GetComponentsInChildren<UIConverterFuelBackgroundTouchEvent>()[0]);
+		Assert.False(panel.isShowingDialogFuel);
+		Click(panel.GetCraftEntry(7).imgBt);
+		Click(panel.imgBtAdd);
+		Click(panel.imgBtAdd);
+		Assert.Equal(1, package.GetItemCount(2));
+		Assert.Equal("0/2", panel.uiQueueEntrys[0].txtNum.text);
+		RunUntil(() => converter.IsFuelBurning(), 60);
+		Step();
+		Assert.True(panel.imgFire.enabled);
+		RunUntil(() => converter.GetCurrentCompounds()[0].finished == 1, 400);
+		Assert.Equal((1, 0), (converter.energyCount, converter.leftEnergy));
+		Assert.Equal("1/2", panel.uiQueueEntrys[0].txtNum.text);
+		Click(panel.uiQueueEntrys[0].imgBt);
+		Assert.Equal(1, package.GetItemCount(7));
+
+		Click(panel.btAddQueueCount);
+		ui.uiPurchaseComfirmation.OnComfirm();
+		Assert.Equal(1, converter.GetActivedQueueCount());
+		GlobalData.gems = converter.GetExpandPrice();
+		ui.uiPurchaseComfirmation.OnComfirm();
+		Assert.Equal((2, 0), (converter.GetActivedQueueCount(), GlobalData.gems));
+		CompoundBundle bundle = converter.GetCurrentCompounds()[0];
+		(int count, int finished, int percentage, int energy, int left) = (bundle.count, bundle.finished, bundle.percentage, converter.energyCount, converter.leftEnergy);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		world = StartWorld(new HostOptions { worldID = 0 });
+		converter = world.itemConverterCtrl.GetItemConverterByPos(at);
+		bundle = converter.GetCurrentCompounds()[0];
+		Assert.Equal((7, count, finished, percentage), (bundle.compound.itemTo, bundle.count, bundle.finished, bundle.percentage));
+		Assert.Equal((2, 33, energy, left), (converter.GetActivedQueueCount(), converter.energyItemId, converter.energyCount, converter.leftEnergy));
+	}
 }
