@@ -193,4 +193,36 @@ public class ItemsTests : GameRun
 		Assert.Equal((7, count, finished, percentage), (bundle.compound.itemTo, bundle.count, bundle.finished, bundle.percentage));
 		Assert.Equal((2, 33, energy, left), (converter.GetActivedQueueCount(), converter.energyItemId, converter.energyCount, converter.leftEnergy));
 	}
+
+	[Fact]
+	public void AChestOpensWhenTappedItsSlotsAndThePackagesSwapBothWaysAndItsContentsAreSavedWithTheWorld()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(5, 7);
+		package.AddItem(4, 4);
+		Vector3i at = Site(BlockType.Chest);
+		Tap();
+		UIChest panel = ui.uiChest;
+		Assert.True(panel.gameObject.activeSelf);
+		ItemPackage chest = world.chestPackageController.GetPackage(at);
+
+		Click(panel.uiChestPlayerPackage.itemEntrys[0].imgBt);
+		Click(panel.uiChestPackage.itemEntrys[3].imgBt);
+		Assert.Equal((0, 7), (package.GetItemCount(5), chest.GetItemCount(5)));
+		Click(panel.uiChestPackage.itemEntrys[3].imgBt);
+		Click(panel.uiChestPlayerPackage.itemEntrys[1].imgBt);
+		Assert.Equal((5, 7), (package.GetItemPackageEntry(1).id, package.GetItemPackageEntry(1).count));
+		Assert.Equal((4, 4), (chest.GetItemPackageEntry(3).id, chest.GetItemPackageEntry(3).count));
+		Assert.Equal("icon4", panel.uiChestPackage.itemEntrys[3].imgBt.spriteName);
+		Click(panel.imgClose);
+		Assert.True(ui.uiPlaying.gameObject.activeSelf && !panel.gameObject.activeSelf);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		world = StartWorld(new HostOptions { worldID = 0 });
+		chest = world.chestPackageController.GetPackage(at);
+		Assert.Equal((4, 4), (chest.GetItemPackageEntry(3).id, chest.GetItemPackageEntry(3).count));
+		Assert.Equal(4, chest.GetItemCount(4));
+	}
 }
