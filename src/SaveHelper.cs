@@ -151,6 +151,17 @@ public class SaveHelper
 		player.SetHealth(GetFloat(data, "health"));
 		player.hungerController.Reset(GetInt(data, "foodLevel"), GetFloat(data, "foodSaturation"), GetFloat(data, "foodExhaustion"));
 
+		//The armour goes on from the still empty package, as the equip tab puts it on
+		List<NbtTag> armor = data.Get<NbtList>("armor").Tags;
+		for (int i = 0; i < armor.Count; i++)
+		{
+			NbtCompound armorTag = (NbtCompound)armor[i];
+			if (GetInt(armorTag, "id") >= 0 && itemPackage.AddItem(GetInt(armorTag, "id"), GetInt(armorTag, "count"), GetInt(armorTag, "durability")) > 0)
+			{
+				player.armorManager.EquipArmor(i, itemPackage.GetItemPackageEntry(0));
+			}
+		}
+
 		int capacity = GetInt(data, "capacity");
 		while (itemPackage.currentCapacity < capacity)
 		{
@@ -182,17 +193,27 @@ public class SaveHelper
 		NbtList inventory = new NbtList("inventory", new NbtTag[0], NbtTagType.TAG_Compound);
 		for (int i = 0; i < itemPackage.currentCapacity; i++)
 		{
-			ItemPackageEntry entry = itemPackage.GetItemPackageEntry(i);
-			NbtCompound entryTag = new NbtCompound("entry");
-			entryTag.Tags.Add(new NbtInt("id", entry == null ? -1 : entry.id));
-			entryTag.Tags.Add(new NbtInt("count", entry == null ? -1 : entry.count));
-			entryTag.Tags.Add(new NbtInt("durability", entry == null ? -1 : entry.durability));
-			entryTag.Tags.Add(new NbtInt("max", entry == null ? -1 : entry.maxDurability));
-			inventory.Tags.Add(entryTag);
+			inventory.Tags.Add(EntryTag(itemPackage.GetItemPackageEntry(i)));
 		}
 		data.Tags.Add(inventory);
+		NbtList armor = new NbtList("armor", new NbtTag[0], NbtTagType.TAG_Compound);
+		for (int i = 0; player.armorManager.GetPackageEntry(i) != null; i++)
+		{
+			armor.Tags.Add(EntryTag(player.armorManager.GetPackageEntry(i)));
+		}
+		data.Tags.Add(armor);
 
 		WriteFile(PLAYER_FILE_NAME, data);
+	}
+
+	private static NbtCompound EntryTag(ItemPackageEntry entry)
+	{
+		NbtCompound entryTag = new NbtCompound("entry");
+		entryTag.Tags.Add(new NbtInt("id", entry == null ? -1 : entry.id));
+		entryTag.Tags.Add(new NbtInt("count", entry == null ? -1 : entry.count));
+		entryTag.Tags.Add(new NbtInt("durability", entry == null ? -1 : entry.durability));
+		entryTag.Tags.Add(new NbtInt("max", entry == null ? -1 : entry.maxDurability));
+		return entryTag;
 	}
 	#endregion
 

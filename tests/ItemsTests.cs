@@ -225,4 +225,36 @@ public class ItemsTests : GameRun
 		Assert.Equal((4, 4), (chest.GetItemPackageEntry(3).id, chest.GetItemPackageEntry(3).count));
 		Assert.Equal(4, chest.GetItemCount(4));
 	}
+
+	[Fact]
+	public void ArmourPutOnInTheEquipTabLeavesThePackageRaisesTheDefenceComesOffWithASecondTapAndIsSaved()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(268, 1);
+		package.AddItem(269, 1);
+		OpenPackage();
+		Click(ui.uiPackage.uiTabHolder.btTabs[0]);
+		NewUITabEquip tab = (NewUITabEquip)ui.uiPackage.uiTabHolder.uiTabs[0];
+		ArmorManager armor = world.player.armorManager;
+
+		Click(tab.equipedArmor[0].imgBt);
+		Assert.Equal("icon268", tab.armorPackage[0].imgBt.spriteName);
+		Click(tab.armorPackage[0].imgBack);
+		Click(tab.equipedArmor[1].imgBt);
+		Click(tab.armorPackage[0].imgBack);
+		Assert.Equal((268, 269, 5), (armor.GetItemId(0), armor.GetItemId(1), armor.GetTotalArmorDefense()));
+		Assert.Equal((0, 0), (package.GetItemCount(268), package.GetItemCount(269)));
+		Assert.Equal("5", world.player.uiPlayerStatus.txtDefense.text);
+		world.player.OnDamage(DamageType.Entity, 10f, 0);
+		Assert.True(world.player.GetHealth() > world.player.maxHealth - 10f);
+		Click(tab.equipedArmor[1].imgBt);
+		Assert.Equal((-1, 2, 1), (armor.GetItemId(1), armor.GetTotalArmorDefense(), package.GetItemCount(269)));
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		world = StartWorld(new HostOptions { worldID = 0 });
+		Assert.Equal((268, -1, 2), (world.player.armorManager.GetItemId(0), world.player.armorManager.GetItemId(1), world.player.armorManager.GetTotalArmorDefense()));
+		Assert.Equal((0, 1), (world.itemPackage.GetItemCount(268), world.itemPackage.GetItemCount(269)));
+	}
 }
