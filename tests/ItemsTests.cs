@@ -137,10 +137,12 @@ public class ItemsTests : GameRun
 		Tap();
 		Assert.Equal(BlockType.CraftingTable, world.map.GetBlockType(table.x, table.y, table.z));
 		Assert.True(crafting.gameObject.activeInHierarchy);
+		Achievement swordsmith = GlobalData.achievementManager.achievementArray.Single(a => a is AchievementFabricate && a.id == 260);
+		int crafted = swordsmith.count;
 		Click(crafting.GetCraftEntry(260).imgBt);
 		Click(crafting.imgCrafting);
 		Assert.Equal((1, 0, 2), (package.GetItemCount(260), package.GetItemCount(258), package.GetItemCount(33)));
-		Assert.Equal(1, GlobalData.achievementManager.achievementArray.Single(a => a is AchievementFabricate && a.id == 260).count);
+		Assert.Equal(crafted + 1, swordsmith.count);
 	}
 
 	[Fact]
@@ -176,6 +178,7 @@ public class ItemsTests : GameRun
 		Click(panel.uiQueueEntrys[0].imgBt);
 		Assert.Equal(1, package.GetItemCount(7));
 
+		GlobalData.gems = 0;
 		Click(panel.btAddQueueCount);
 		ui.uiPurchaseComfirmation.OnComfirm();
 		Assert.Equal(1, converter.GetActivedQueueCount());
@@ -256,5 +259,86 @@ public class ItemsTests : GameRun
 		world = StartWorld(new HostOptions { worldID = 0 });
 		Assert.Equal((268, -1, 2), (world.player.armorManager.GetItemId(0), world.player.armorManager.GetItemId(1), world.player.armorManager.GetTotalArmorDefense()));
 		Assert.Equal((0, 1), (world.itemPackage.GetItemCount(268), world.itemPackage.GetItemCount(269)));
+	}
+
+	[Fact]
+	public void AStackHoldsAtMost64AToolTakesASlotOfItsOwnAndRemovingTakesFromTheLastSlotsFirst()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+
+		Assert.Equal(100, package.AddItem(33, 100));
+		Assert.Equal(2, package.AddItem(260, 2));
+		Assert.Equal(new[] { 64, 36, 1, 1 }, Enumerable.Range(0, 4).Select(i => package.GetItemPackageEntry(i).count));
+		package.RemoveItem(33, 40);
+		Assert.Equal((60, null), (package.GetItemPackageEntry(0).count, package.GetItemPackageEntry(1)));
+	}
+
+	[Fact]
+	public void AFullPackageRefusesACraftedProductWithTheCodesMessageAndTheMaterialsStay()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(5, 1);
+		Assert.Equal(25, package.AddItem(260, 30));
+		OpenPackage();
+		Click(ui.uiPackage.uiTabHolder.btTabs[2]);
+		Click(ui.uiPackage.uiTabCrafting.GetCraftEntry(33).imgBt);
+
+		Click(ui.uiPackage.uiTabCrafting.imgCrafting);
+		Assert.Equal((1, 0), (package.GetItemCount(5), package.GetItemCount(33)));
+		Assert.Equal(GlobalStringManager.dict["error_package_full"], ui.uiMessage.txtNotice.text);
+	}
+
+	[Fact]
+	public void ARecipeNeedsEachOfItsMaterialsAndItsBlueprintWhichIsSoldOnlyForItsPrice()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		Compound saw = CompundTable.availableCompounds.Single(c => c.itemTo == 294);
+		package.AddItem(315, 3);
+		Assert.Equal(1, world.itemConverter.GetConvertType(saw, false));
+		package.AddItem(258, 1);
+		Assert.Equal(2, world.itemConverter.GetConvertType(saw, false));
+		Assert.False(world.itemConverter.IsCompoundOk(saw));
+		Site(BlockType.CraftingTable);
+		Tap();
+		NewUITabCrafting crafting = ui.uiPackage.uiTabCrafting;
+		Click(crafting.GetCraftEntry(294).imgBt);
+
+		GlobalData.coins = 0;
+		Click(crafting.imgCrafting);
+		Assert.Equal(GlobalStringManager.dict["purchase_buy_drawing"], ui.uiPurchaseComfirmation.txtDescription.text);
+		ui.uiPurchaseComfirmation.OnComfirm();
+		Assert.False(saw.IsDrawingOK());
+		GlobalData.coins = GlobalData.drawingArray[saw.drawingID].price;
+		ui.uiPurchaseComfirmation.OnComfirm();
+		Assert.True(saw.IsDrawingOK());
+		Assert.Equal(0, GlobalData.coins);
+		Click(crafting.imgCrafting);
+		Assert.Equal((1, 0, 0), (package.GetItemCount(294), package.GetItemCount(315), package.GetItemCount(258)));
+	}
+
+	[Fact]
+	public void AConverterWorksOnlyWhileFuelBurnsOneUnitATickTenTicksAnItemAndItsQueueIsLimited()
+	{
+		Begin();
+		ItemPackage package = world.itemPackage;
+		package.AddItem(2, 40);
+		package.AddItem(285, 1);
+		ItemTimedConverter converter = world.itemConverterCtrl.AddItemConverter(package);
+		Compound glass = CompundTable.availableCompounds.Single(c => c.itemTo == 7);
+
+		Assert.Equal(16, Enumerable.Range(0, 17).Count(_ => converter.AddAndUseCompound(glass)));
+		Assert.Equal(24, package.GetItemCount(2));
+		Assert.False(converter.AddAndUseCompound(CompundTable.availableCompounds.Single(c => c.itemTo == 314)));
+		converter.UpdateTick(30);
+		Assert.Equal(0, converter.GetCurrentCompounds()[0].percentage);
+		converter.energyItemId = 33;
+		converter.energyCount = 2;
+		converter.UpdateTick(25);
+		CompoundBundle bundle = converter.GetCurrentCompounds()[0];
+		Assert.Equal((2, 0), (bundle.finished, bundle.percentage));
+		Assert.Equal((-1, 0, 0), (converter.energyItemId, converter.energyCount, converter.leftEnergy));
 	}
 }
