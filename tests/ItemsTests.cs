@@ -79,7 +79,7 @@ public class ItemsTests : GameRun
 	}
 
 	[Fact]
-	public void ASelectedItemShowsItsNameTwoSlotsSwapBetweenHotBarAndBagAndTheBagExpandsOnlyForItsPrice()
+	public void ASelectedItemShowsItsNameTwoSlotsSwapBetweenHotBarAndBagAndTheBagExpandsOnlyForItsPriceAndStaysExpanded()
 	{
 		Begin();
 		ItemPackage package = world.itemPackage;
@@ -110,6 +110,13 @@ public class ItemsTests : GameRun
 		Assert.Equal(36, package.currentCapacity);
 		Assert.Equal(5, GlobalData.gems);
 		Assert.Equal(36, tab.itemEntrys.Length);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		Begin();
+		OpenPackage();
+		Assert.Equal((36, 36), (world.itemPackage.currentCapacity, ui.uiTabItems.itemEntrys.Length));
+		Assert.Equal("icon5", ui.uiTabItems.itemEntrys[6].imgBt.spriteName);
 	}
 
 	[Fact]
