@@ -20,14 +20,14 @@ public class ItemsTests : GameRun
 		Step();
 	}
 
-	// a stone floor high in the air with the player on it, and a block of that type where he looks, two blocks
+	// a stone floor high in the air (cleared above) with the player on it, and a block of that type where he looks, two blocks
 	// ahead (on a stone if it is not on the floor); returns the block's world position
 	Vector3i Site(BlockType type)
 	{
 		Vector3i c = world.centerAxis, at = new Vector3i(MathHelper.FastFloor(world.player.pos.x) + c.x, 112, MathHelper.FastFloor(world.player.pos.z) + c.z);
-		for (int i = 0; i < 49; i++)
+		for (int i = 0; i < 49 * 5; i++)
 		{
-			world.map.SetBlockType(at.x - 3 + i % 7, at.y, at.z - 3 + i / 7, BlockType.Stone);
+			world.map.SetBlockType(at.x - 3 + i % 7, at.y + i / 49, at.z - 3 + i / 7 % 7, i < 49 ? BlockType.Stone : BlockType.Air);
 		}
 		world.player.Transport(new Vector3(at.x - c.x + 0.5f, at.y + 1, at.z - c.z + 0.5f));
 		Frames(30);
