@@ -42,9 +42,9 @@ public class BlockFurnance : Block
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z, int passedTicks)
 	{
 		ItemTimedConverter converter = world.itemConverterCtrl.GetItemConverterByPos(new Vector3i(x + (chunk.chunkX << 4), y, z + (chunk.chunkZ << 4)));
-		if (converter != null)
+		if (converter != null && converter.UpdateTick(passedTicks) != ItemTimedConverter.ConverterProcessingType.Stationary)
 		{
-			converter.UpdateTick(passedTicks);
+			chunk.markedUpdate = true; //the front face shows the fire lit or out
 		}
 	}
 }
