@@ -42,9 +42,12 @@ public class ItemsTests : GameRun
 	}
 
 	// a tap on the middle of the screen, where the player looks
-	void Tap()
+	static void Tap()
 	{
-		world.handHolder.OnInputClick(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Vector3 middle = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+		Input.SetMouse(middle, true);
+		Step();
+		Input.SetMouse(middle, false);
 		Frames(2);
 	}
 
