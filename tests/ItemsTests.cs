@@ -72,9 +72,12 @@ public class ItemsTests : GameRun
 		Click(tabs.btTabs[2]);
 		Assert.True(ui.uiPackage.uiTabCrafting.gameObject.activeSelf);
 		Assert.False(ui.uiTabItems.gameObject.activeSelf);
+		Click(tabs.btTabs[4]);
+		Assert.True(ui.uiPackage.uiTabMount.gameObject.activeSelf);
 		Click(tabs.btTabs[0]);
 		Assert.Equal(0, tabs.currentSelect);
 		Assert.True(tabs.uiTabs[0].gameObject.activeSelf);
+		Assert.False(ui.uiPackage.uiTabMount.gameObject.activeSelf);
 
 		Click(ui.uiPackage.imgClose);
 		Assert.False(ui.uiPackage.gameObject.activeSelf);
