@@ -354,4 +354,22 @@ public class ItemsTests : GameRun
 		Assert.Equal((2, 0), (bundle.finished, bundle.percentage));
 		Assert.Equal((-1, 0, 0), (converter.energyItemId, converter.energyCount, converter.leftEnergy));
 	}
+
+	[Fact]
+	public void AnOvenListsOnlyTheOvensRecipesAndOneWithoutItsConverterRefusesWithTheCodesMessage()
+	{
+		Begin();
+		Vector3i at = Site(BlockType.Oven);
+		Tap();
+		NewUIConverter panel = ui.uiConverter;
+		Assert.True(panel.titleOven.enabled && !panel.titleFurnance.enabled);
+		Assert.All(Enumerable.Range(0, panel.uiItemCraftEntrys.Length).Where(i => panel.uiItemCraftEntrys[i].gameObject.activeSelf), i => Assert.True(CompundTable.GetCompund(panel.itemIdList[i]).needOven));
+		Assert.True(panel.GetCraftEntry(306).gameObject.activeSelf);
+		Click(panel.imgClose);
+
+		world.itemConverterCtrl.Unregister(at);
+		Tap();
+		Assert.False(panel.gameObject.activeSelf);
+		Assert.Equal(GlobalStringManager.dict["error_data_missing"], ui.uiMessage.txtNotice.text);
+	}
 }
