@@ -77,7 +77,7 @@ public static partial class GameScene
 
 		// the panels: all but the playing screen start hidden
 		UIRoot uiRoot = Add<UIRoot>("UI Root");
-		GameSceneController controller = (GameSceneController)shared.Find(c => c is GameSceneController);
+		GameSceneController controller = Shared<GameSceneController>();
 		controller.uiRoot = uiRoot;
 		controller.uiPlaying = Add<NewUIPlaying>("UIPlaying", uiRoot.transform);
 		controller.uiVideoComfirmation = Add<UIVideoComfirmation>("UIVideoComfirmation", uiRoot.transform);
@@ -96,7 +96,7 @@ public static partial class GameScene
 			Add(type, type.Name, uiRoot.transform);
 		}
 
-		UIMessage message = (UIMessage)shared.Find(c => c is UIMessage);
+		UIMessage message = Shared<UIMessage>();
 		message.messageEntrys = new[] { Add<UITutorialMessageEntry>("SmallMessage", message.transform), Add<UITutorialMessageEntry>("MediumMessage", message.transform) };
 		message.positions = new[] { Child("Top", message.transform), Child("Center", message.transform) };
 		WirePlayer(controller);
@@ -122,6 +122,12 @@ public static partial class GameScene
 	static partial void WireAnimals(GameSceneController controller);
 	static partial void WireMissions(GameSceneController controller);
 	static partial void WirePortals(GameSceneController controller);
+
+	// the scene's own object of that type (the controller's fields are filled after the wiring)
+	static T Shared<T>() where T : Component
+	{
+		return (T)shared.Find(c => c is T);
+	}
 
 	static T Add<T>(string name, Transform parent = null) where T : Component
 	{

@@ -99,12 +99,6 @@ public static partial class GameScene
 		OnClick(chest.imgClose = Add<UISprite>("imgClose", chest.transform), controller.HideChestInterface);
 	}
 
-	// the scene's own object of that type (the controller's fields are filled after the wiring)
-	static T Shared<T>() where T : Component
-	{
-		return (T)shared.Find(c => c is T);
-	}
-
 	// An entry of a list as the editor holds it: its clickable part (the field named button, with a listener, the
 	// click event and button given) and its parts of the game's own types; the rest filled from its own parts
 	static T Entry<T>(string name, Transform parent, string button, params Type[] types) where T : Component

@@ -7,12 +7,10 @@ public static partial class GameScene
 {
 	static partial void WireMissions(GameSceneController controller)
 	{
-		T Own<T>() => (T)(object)shared.Find(c => c is T);
-		Own<UIItemIconFactory>().spriteNames ??= new string[Item.itemList.Length];
 		(controller.uiPlaying.btPause ??= Add<UIButton>("BtPause", controller.uiPlaying.transform)).onClick.Add(new EventDelegate(controller.OnPause));
 
 		// the pause menu: one quest entry prefab, its claim button; resume and back to title
-		UIPause pause = Own<UIPause>();
+		UIPause pause = Shared<UIPause>();
 		UIQuestEntry quest = (UIQuestEntry)Prefab("QuestEntry", typeof(UIQuestEntry));
 		quest.btComfirm.AddComponent<UIButton>();
 		quest.btComfirm.AddComponent<UIEventListener>();
@@ -23,7 +21,7 @@ public static partial class GameScene
 		Button("BtBackToTitle", pause.transform, controller.BackToTitle);
 
 		// the shop: ten sales, the player's package, the amount, sell, refresh and top-up buttons
-		UIShop shop = Own<UIShop>();
+		UIShop shop = Shared<UIShop>();
 		shop.saleItemList = new UIShopSaleItemEntry[Shop.SALE_COUNT];
 		for (int i = 0; i < Shop.SALE_COUNT; i++)
 		{
@@ -55,12 +53,12 @@ public static partial class GameScene
 		VideoButton<TabVideo>("TabVideo", shop.transform, controller);
 
 		// the purchase confirmation and the in-app purchase packs
-		UIPurchaseComfirmation confirmation = Own<UIPurchaseComfirmation>();
+		UIPurchaseComfirmation confirmation = Shared<UIPurchaseComfirmation>();
 		Button("BtComfirm", confirmation.transform, confirmation.OnComfirm);
 		Button("BtCancel", confirmation.transform, confirmation.Hide);
 		Button("BtCoins", confirmation.transform, confirmation.ShowInAppPurchaseCoin);
 		Button("BtGems", confirmation.transform, confirmation.ShowInAppPurchaseGem);
-		UIInAppPurchase inApp = Own<UIInAppPurchase>();
+		UIInAppPurchase inApp = Shared<UIInAppPurchase>();
 		inApp.coinPacks = new[] { 500, 3000, 7000 };
 		inApp.gemPacks = new[] { 10, 60, 140 };
 		inApp.ojCoinPacks = Child("CoinPacks", inApp.transform).gameObject;

@@ -1,4 +1,4 @@
-// The player's panels as the editor wires them: the playing screen's hot-bar, jump, package and mount buttons,
+// The player's panels as the editor wires them: the playing screen's hot-bar, jump and mount buttons,
 // and the revive panel's button, which brings the player back at the spawn point and closes the panel.
 using UnityEngine;
 
@@ -6,11 +6,9 @@ public static partial class GameScene
 {
 	static partial void WirePlayer(GameSceneController controller)
 	{
-		CameraController cameraController = (CameraController)shared.Find(c => c is CameraController);
+		CameraController cameraController = Shared<CameraController>();
 		cameraController.cameraHolder = cameraController.transform;
-		// an icon for each item id, which the hot-bar and the package show
-		((UIItemIconFactory)shared.Find(c => c is UIItemIconFactory)).spriteNames = System.Array.ConvertAll(Item.itemList, item => item == null ? "" : "item" + item.id);
-		IndicatorManager indicators = (IndicatorManager)shared.Find(c => c is IndicatorManager);
+		IndicatorManager indicators = Shared<IndicatorManager>();
 		indicators.indicators = new[] { Child("Indicator", indicators.transform), Child("IndicatorRed", indicators.transform), Child("IndicatorYellow", indicators.transform), Child("IndicatorBlue", indicators.transform) };
 		NewUIPlaying playing = controller.uiPlaying;
 		playing.itemEntrys = new NewUIItemPackageEntry[6];
@@ -24,15 +22,14 @@ public static partial class GameScene
 			Attach<UIPlayingItemButtonEvent>(entry.gameObject).index = i;
 		}
 		Attach<UIPlayingJumpButtonEvent>(Add<UIEventListener>("BtJump", playing.transform).gameObject);
-		Add<UIButton>("BtPackage", playing.transform).onClick.Add(new EventDelegate(playing, "ShowUIPackage"));
 		playing.objBtMount = Add<UIEventListener>("BtMount", playing.transform).gameObject;
 		Attach<UIPlayingDismountButtonEvent>(playing.objBtMount);
 
-		UIRevive revive = (UIRevive)shared.Find(c => c is UIRevive);
+		UIRevive revive = Shared<UIRevive>();
 		revive.coinSpriteName = "coin";
 		revive.gemSpriteName = "gem";
 		UIButton btRevive = Add<UIButton>("BtRevive", revive.transform);
-		btRevive.onClick.Add(new EventDelegate((World)shared.Find(c => c is World), "RespawnPlayer"));
+		btRevive.onClick.Add(new EventDelegate(Shared<World>(), "RespawnPlayer"));
 		btRevive.onClick.Add(new EventDelegate(controller, "HideRevive"));
 	}
 }
