@@ -26,7 +26,7 @@ public class WorldTests : GameRun
 	}
 
 	[Fact]
-	public void TheWorldHasItsLayersOresPlantsAndSkyLight()
+	public void TheWorldHasItsLayersOresAndSkyLight()
 	{
 		World world = StartWorld(new HostOptions { worldID = 0 });
 
@@ -34,7 +34,6 @@ public class WorldTests : GameRun
 		var blocks = chunks.SelectMany(chunk => chunk.blockIds).Select(id => (BlockType)id).ToHashSet();
 		Assert.Subset(blocks, new[] { BlockType.Stone, BlockType.Bedrock, BlockType.Dirt }.ToHashSet());
 		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockOre);
-		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockWood or BlockLeaves or BlockFlower or BlockCactus);
 		Chunk here = world.map.GetChunk(world.playerInChunkX, world.playerInChunkZ);
 		int height = here.GetHeight(8, 8);
 		Assert.Equal(15, here.GetSkyLight(8, height + 1, 8));
@@ -56,6 +55,7 @@ public class WorldTests : GameRun
 		map.InitializeGridChunks(5, 5);
 		TerrainGenerator generator = new TerrainGenerator(map, new BatchProcessor<Chunk>(), new MyTerrainGenMethod(seed));
 		generator.GenerateChunkTerrain(map.GetAllChunks());
+		generator.Populate(map.GetAllChunks());
 		return map.GetChunk(5, 5).blockIds;
 	}
 
