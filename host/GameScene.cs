@@ -102,6 +102,7 @@ public static partial class GameScene
 		WirePlayer(controller);
 		WireItems(controller);
 		WireAnimals(controller);
+		WireSkills(controller);
 		WireMissions(controller);
 		WirePortals(controller);
 
@@ -120,6 +121,7 @@ public static partial class GameScene
 	static partial void WirePlayer(GameSceneController controller);
 	static partial void WireItems(GameSceneController controller);
 	static partial void WireAnimals(GameSceneController controller);
+	static partial void WireSkills(GameSceneController controller);
 	static partial void WireMissions(GameSceneController controller);
 	static partial void WirePortals(GameSceneController controller);
 
