@@ -72,4 +72,56 @@ public class SkillsTests : GameRun
 		Assert.True(ui.uiInAppPurchase.gameObject.activeSelf);
 		Assert.Equal(1, skills.skillTree.combatSkills.routes[0][0].level);
 	}
+
+	NewUITabMount MountTab => ui.uiPackage.uiTabMount;
+
+	[Fact]
+	public void AMountIsBrowsedBoughtChosenFedForFavourAndSummonedBesideThePlayer()
+	{
+		OpenTab(4);
+		NewUITabMount tab = MountTab;
+		TamedEntity horse = world.tamedEntityManager.entitiesCanBeTamed[4];
+		Assert.Equal((0, "500"), (tab.selectedPage, tab.unlockPrice.text));
+		Click(tab.pageNext);
+		Assert.Equal((1, "300"), (tab.selectedPage, tab.unlockPrice.text));
+		Click(tab.pageFlag[4]);
+		Assert.Equal((12, "1000", "coin"), (horse.id, tab.unlockPrice.text, tab.unlockMoneyType.spriteName));
+		Assert.True(tab.lockedGroup.activeSelf && !tab.unlockedGroup.activeSelf);
+
+		GlobalData.coins = 1000;
+		Click(Find(tab, "BtBuy"));
+		Click(Find(ui.uiPurchaseComfirmation, "BtComfirm"));
+		Assert.Equal(0, GlobalData.coins);
+		Assert.True(horse.isUnlocked && GlobalData.mountUnlockArray[4] && tab.unlockedGroup.activeSelf);
+		Click(tab.imgSummonBack);
+		Assert.Equal(4, world.tamedEntityManager.selectedEntity);
+		Assert.True(tab.pageFlag[4].imgCheck.enabled && tab.selectedMountFlag.enabled);
+
+		world.itemPackage.AddItem(284, 2);
+		Click(tab.imgFeedItem);
+		Assert.True(tab.ojDialogFeedList.activeSelf);
+		Click(tab.GetFeedEntry(284).imgBt);
+		Assert.Equal((284, 1, 1), (horse.feedController.currentFeedItem, horse.feedController.currentFeedCount, world.itemPackage.GetItemCount(284)));
+		float favour = horse.summoningFavorability;
+		RunUntil(() => horse.feedController.currentFeedItem < 0, 300);
+		Assert.Equal(favour + Item.GetItemProperty(284).summoningFavorInc, horse.summoningFavorability, 0);
+
+		Click(ui.uiPackage.imgClose);
+		Click(ui.uiPlaying.objBtMount.transform);
+		EntityLiving summoned = horse.summonedEntity;
+		Assert.True(summoned is EntityHorse && summoned.isTamed && summoned.gameObject.activeSelf);
+		Assert.InRange(Vector3.Distance(summoned.transform.position, world.player.pos), 1f, 4f);
+	}
+
+	[Fact]
+	public void BuyingAMountIsRefusedWithoutTheMoney()
+	{
+		OpenTab(4);
+		GlobalData.coins = 499;
+		Click(Find(MountTab, "BtBuy"));
+		Click(Find(ui.uiPurchaseComfirmation, "BtComfirm"));
+		Assert.True(ui.uiInAppPurchase.gameObject.activeSelf);
+		Assert.Equal(499, GlobalData.coins);
+		Assert.False(world.tamedEntityManager.entitiesCanBeTamed[0].isUnlocked);
+	}
 }
