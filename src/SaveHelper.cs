@@ -94,6 +94,7 @@ public class SaveHelper
 		}
 		MonoInstance<MissionController>.instance.SetMissionProgress(missions);
 
+		world.tamedEntityManager.selectedEntity = GetInt(data, "selectedMount");
 		foreach (NbtTag tag in data.Get<NbtList>("mounts").Tags)
 		{
 			NbtCompound mount = (NbtCompound)tag;
@@ -134,6 +135,7 @@ public class SaveHelper
 			}
 		}
 		data.Tags.Add(mounts);
+		data.Tags.Add(new NbtInt("selectedMount", world.tamedEntityManager.selectedEntity));
 
 		WriteFile(WORLD_FILE_NAME, data);
 	}
@@ -150,6 +152,17 @@ public class SaveHelper
 		MonoInstance<World>.instance.playerSpawnPosition = new Vector3(GetFloat(data, "x"), GetFloat(data, "y"), GetFloat(data, "z"));
 		player.SetHealth(GetFloat(data, "health"));
 		player.hungerController.Reset(GetInt(data, "foodLevel"), GetFloat(data, "foodSaturation"), GetFloat(data, "foodExhaustion"));
+		player.skillManager.experience = GetInt(data, "experience");
+		player.skillManager.skillTree.combatSkills.selected = GetInt(data, "combatRoute");
+		byte[] levels = data.Get<NbtByteArray>("skills").Value;
+		int skill = 0;
+		foreach (SkillType type in new[] { SkillType.Combat, SkillType.Passive })
+		{
+			foreach (Skill learned in player.skillManager.skillTree.GetSkills(type))
+			{
+				learned.level = levels[skill++];
+			}
+		}
 
 		//The armour goes on from the still empty package, as the equip tab puts it on
 		List<NbtTag> armor = data.Get<NbtList>("armor").Tags;
@@ -189,6 +202,17 @@ public class SaveHelper
 		data.Tags.Add(new NbtFloat("foodSaturation", player.hungerController.GetFoodSaturationLevel()));
 		data.Tags.Add(new NbtFloat("foodExhaustion", player.hungerController.GetFoodExhuastionLevel()));
 		data.Tags.Add(new NbtInt("capacity", itemPackage.currentCapacity));
+		data.Tags.Add(new NbtInt("experience", player.skillManager.experience));
+		data.Tags.Add(new NbtInt("combatRoute", player.skillManager.skillTree.combatSkills.selected));
+		List<byte> levels = new List<byte>();
+		foreach (SkillType type in new[] { SkillType.Combat, SkillType.Passive })
+		{
+			foreach (Skill skill in player.skillManager.skillTree.GetSkills(type))
+			{
+				levels.Add((byte)skill.level);
+			}
+		}
+		data.Tags.Add(new NbtByteArray("skills", levels.ToArray()));
 
 		NbtList inventory = new NbtList("inventory", new NbtTag[0], NbtTagType.TAG_Compound);
 		for (int i = 0; i < itemPackage.currentCapacity; i++)

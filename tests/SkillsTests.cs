@@ -15,9 +15,10 @@ public class SkillsTests : GameRun
 
 	static Transform Find(Component panel, string name) => panel.GetComponentsInChildren<Transform>(true).First(child => child.name == name);
 
-	// starts the world, opens the package with its button and picks a tab (3 skill, 4 mount)
+	// starts the world with every mount locked, opens the package with its button and picks a tab (3 skill, 4 mount)
 	void OpenTab(int tab)
 	{
+		System.Array.Clear(GlobalData.mountUnlockArray);
 		world = StartWorld(new HostOptions { worldID = 0 });
 		ui = GameSceneController.instance;
 		Click(ui.uiPlaying.imgPackage);
@@ -71,6 +72,18 @@ public class SkillsTests : GameRun
 		Click(Find(ui.uiPurchaseComfirmation, "BtComfirm"));
 		Assert.True(ui.uiInAppPurchase.gameObject.activeSelf);
 		Assert.Equal(1, skills.skillTree.combatSkills.routes[0][0].level);
+
+		Reload();
+		skills = world.player.skillManager;
+		Assert.Equal((1, 0, EnchantType.Fire), (skills.Level, skills.SkillPoints, skills.enchantType));
+	}
+
+	// back to the title, which saves, and the same world again
+	void Reload()
+	{
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+		world = StartWorld(new HostOptions { worldID = 0 });
 	}
 
 	NewUITabMount MountTab => ui.uiPackage.uiTabMount;
@@ -111,6 +124,11 @@ public class SkillsTests : GameRun
 		EntityLiving summoned = horse.summonedEntity;
 		Assert.True(summoned is EntityHorse && summoned.isTamed && summoned.gameObject.activeSelf);
 		Assert.InRange(Vector3.Distance(summoned.transform.position, world.player.pos), 1f, 4f);
+
+		Reload();
+		Assert.Equal(4, world.tamedEntityManager.selectedEntity);
+		Assert.True(world.tamedEntityManager.entitiesCanBeTamed[4].isUnlocked);
+		GlobalData.mountUnlockArray[4] = false;
 	}
 
 	[Fact]
