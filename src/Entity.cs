@@ -229,8 +229,8 @@ public abstract class Entity : MonoBehaviour
 		lastRotation = base.transform.rotation;
 		if (!isRecycled && !MonoInstance<World>.instance.isInBossStage)
 		{
-			int num = (MathHelper.FastFloor(vector.x) + MonoInstance<World>.instance.centerAxis.x) / 16;
-			int num2 = (MathHelper.FastFloor(vector.z) + MonoInstance<World>.instance.centerAxis.z) / 16;
+			int num = (MathHelper.FastFloor(vector.x) + MonoInstance<World>.instance.centerAxis.x) >> 4;
+			int num2 = (MathHelper.FastFloor(vector.z) + MonoInstance<World>.instance.centerAxis.z) >> 4;
 			if (!MonoInstance<World>.instance.map.IsChunkExist(num, num2))
 			{
 				return;

@@ -447,6 +447,7 @@ public class World : MonoInstance<World>
 
                     genChunk.chunkGameObject.CreateFromChunk(genChunk);
                     genChunk.chunkGameObject.transform.position = genChunk.chunkGameObject.newPos;
+                    MonoInstance<AnimalCreator>.instance.SpawnRandomAnimalsOnChunkLoaded(genChunk);
                 }
             }
             else
