@@ -189,8 +189,10 @@ public class AnimalsTests : GameRun
 		Assert.Equal(kills + 1, MissionController.instance.killCounter.killCount[(int)AnimalType.wolf]);
 		Assert.Equal(hunter + 1, GlobalData.achievementManager.achievementArray.Single(a => a is AchievementKill && a.id == (int)AnimalType.wolf).count);
 		Assert.Equal(experience + wolf.exp, player.skillManager.experience);
-		RunUntil(() => !wolf.gameObject.activeSelf && world.itemPackage.GetItemCount(307) > 0, 300);
+		RunUntil(() => !wolf.gameObject.activeSelf, 120);
 		Assert.False(wolf.gameObject.activeSelf);
+		player.Transport(wolf.pos);
+		RunUntil(() => world.itemPackage.GetItemCount(307) > 0, 60);
 		Assert.Equal(1, world.itemPackage.GetItemCount(307));
 	}
 
@@ -227,5 +229,155 @@ public class AnimalsTests : GameRun
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.arrow.id));
 		Step();
 		Assert.False(arrow.gameObject.activeSelf);
+	}
+
+	int HorseRow => System.Array.FindIndex(world.tamedEntityManager.entitiesCanBeTamed, e => e.id == (int)AnimalType.horse);
+
+	[Fact]
+	public void FeedingAWildHorseItsOrangesTamesItTheMountIsUnlockedAndChosenAndTheMountButtonShows()
+	{
+		// no kind unlocked yet (a kind once unlocked is not tamed again)
+		System.Array.Clear(GlobalData.mountUnlockArray, 0, GlobalData.mountUnlockArray.Length);
+		Site(35f);
+		Hold(Item.orange.id, 20);
+		EntityLiving horse = Spawn(AnimalType.horse, 1.5f);
+		int feeds = 0;
+		for (; feeds < 12 && !horse.isTamed; feeds++)
+		{
+			// the horse wanders off and jostles the player between feeds: both are set back in place
+			player.Transport(new Vector3(o.x - world.centerAxis.x + 0.5f, 113f, o.z - world.centerAxis.z + 0.5f));
+			horse.Transport(player.pos + new Vector3(0f, 0f, 2f));
+			Tap();
+			Frames(31);
+		}
+
+		Assert.True(horse.isTamed);
+		Assert.Equal(20 - feeds, world.itemPackage.GetItemCount(Item.orange.id));
+		Assert.True(world.tamedEntityManager.entitiesCanBeTamed[HorseRow].isUnlocked);
+		Assert.True(GlobalData.mountUnlockArray[HorseRow]);
+		Assert.Equal(HorseRow, world.tamedEntityManager.selectedEntity);
+		Assert.True(horse.saddle.enabled);
+		Assert.True(GameSceneController.instance.uiPlaying.objBtMount.activeSelf);
+	}
+
+	static GameObject JumpButton => GameSceneController.instance.uiPlaying.GetComponentsInChildren<UIPlayingJumpButtonEvent>()[0].gameObject;
+
+	[Fact]
+	public void TappingATamedHorseMountsItTheJoystickRidesItFastItJumpsHighAndTheDismountButtonSetsThePlayerDown()
+	{
+		Site(35f);
+		for (int i = 0; i < 49; i++)
+		{
+			world.map.SetBlockType(o.x - 3 + i % 7, 112, o.z + 4 + i / 7, BlockType.Stone);
+		}
+		Hold(Item.orange.id, 1);
+		EntityLiving horse = Spawn(AnimalType.horse, 1.5f);
+		horse.isTamed = true;
+		world.tamedEntityManager.AddTamedEntity(horse);
+		Frames(2);
+		Tap();
+		Step();
+		Assert.True(player.isRiding);
+		Assert.Same(horse, player.ridingEntity);
+		Assert.True(horse.isRiding);
+		Assert.True(GameSceneController.instance.uiPlaying.imgDismount.enabled);
+
+		float z = player.pos.z;
+		Touch(1, 100f, 100f, TouchPhase.Began);
+		Touch(1, 100f, 160f, TouchPhase.Moved);
+		Frames(9);
+		Touch(1, 100f, 160f, TouchPhase.Ended);
+		Input.SetTouches();
+		Assert.InRange(player.pos.z - z, horse.ridingSpeedForward / 3f - 0.3f, horse.ridingSpeedForward / 3f + 0.3f);
+		Assert.Equal(player.pos, horse.pos);
+
+		float top = 0f;
+		UICamera.Notify(JumpButton, "OnPress", true);
+		for (int i = 0; i < 20; i++, Step())
+		{
+			top = Mathf.Max(top, player.pos.y);
+		}
+		UICamera.Notify(JumpButton, "OnPress", false);
+		RunUntil(() => player.isGrounded, 60);
+		Assert.InRange(top, 113f + 2f, 113f + 2.3f);
+
+		UICamera.Notify(GameSceneController.instance.uiPlaying.objBtMount, "OnClick", null);
+		Assert.False(player.isRiding);
+		Assert.Null(player.ridingEntity);
+		Assert.False(horse.isRiding);
+		Assert.Equal(player.pos, horse.pos);
+	}
+
+	// a leaf that runs while runnable and counts its ticks and exits
+	class Leaf : BevNodeTerminal
+	{
+		public bool runnable;
+		public int ticks, exits;
+		public Leaf(BevNode parent, bool runnable) : base(parent) { this.runnable = runnable; }
+		protected override bool _DoEvaluate(object input) => runnable;
+		protected override BevRunningStatus _DoExecute(object input, object output) { ticks++; return BevRunningStatus.k_BRS_Executing; }
+		protected override void _DoExit(object input, BevRunningStatus status) { exits++; }
+	}
+
+	[Fact]
+	public void APrioritySelectorRunsItsFirstRunnableChildAndLeavesItForAnEarlierOneThatBecomesRunnable()
+	{
+		System.IO.Directory.CreateDirectory(dataPath);	// no game runs: only the folder that GameRun clears
+		BevNodePrioritySelector root = new BevNodePrioritySelector(null);
+		Leaf first = new Leaf(root, false), second = new Leaf(root, true), third = new Leaf(root, true);
+		root.AddChildNode(first).AddChildNode(second).AddChildNode(third);
+		Assert.True(root.Evaluate(null));
+		root.Tick(null, null);
+		Assert.Equal((0, 1, 0), (first.ticks, second.ticks, third.ticks));
+
+		first.runnable = true;
+		Assert.True(root.Evaluate(null));
+		root.Tick(null, null);
+		Assert.Equal((1, 1, 0), (first.ticks, second.ticks, third.ticks));
+		Assert.Equal(1, second.exits);
+
+		first.runnable = second.runnable = third.runnable = false;
+		Assert.False(root.Evaluate(null));
+	}
+
+	[Fact]
+	public void FeedingBelowTheThresholdOrTooSoonDoesNotTameAtTheThresholdTheRollTamesAndAFedEnoughWolfIsFriendly()
+	{
+		Site(0f);
+		RunUntil(() => TimeManager.instance.time > 1f);
+		EntityLiving below = Spawn(AnimalType.horse, 2f), at = Spawn(AnimalType.horse, -2f), wolf = Spawn(AnimalType.wolf, 3f);
+		below.SetTamingState(below.tamingSucceedFavorability - 2, 100);
+		at.SetTamingState(at.tamingSucceedFavorability - 1, 100);
+		wolf.SetTamingState(wolf.tamingSucceedFavorability - 1, 0);
+
+		Assert.True(below.AddFavorability());
+		Assert.False(below.AddFavorability());
+		Assert.False(below.isTamed || below.IsFriendly());
+		Assert.True(at.AddFavorability());
+		Assert.True(at.isTamed);
+		Assert.True(wolf.AddFavorability());
+		Assert.False(wolf.isTamed);
+		Assert.True(wolf.IsFriendly());
+		Frames(20);
+		Assert.Contains(wolf.bevInputData.curState, new[] { "Wander", "Idle" });
+	}
+
+	[Fact]
+	public void AnAnimalsArmourLowersADamageAHitWithinASecondAndAFallDoNotCountAndATamedOneTakesNone()
+	{
+		Site(0f);
+		RunUntil(() => TimeManager.instance.time > 1f);
+		EntityLiving wolf = Spawn(AnimalType.wolf, 6f), horse = Spawn(AnimalType.horse, -2f);
+		wolf.defense = 5f;
+		wolf.OnDamage(DamageType.Entity, 10f);
+		wolf.OnDamage(DamageType.Entity, 10f);
+		Assert.Equal(wolf.maxHealth - 10f * (25f - 5f) / 25f, wolf.GetHealth(), 0.001f);
+		Frames(31);
+		wolf.OnDamage(DamageType.Fall, 10f);
+		Assert.Equal(wolf.maxHealth - 8f, wolf.GetHealth(), 0.001f);
+
+		horse.isTamed = true;
+		horse.OnDamage(DamageType.Entity, 10f);
+		Assert.Equal(horse.maxHealth, horse.GetHealth());
 	}
 }
