@@ -119,8 +119,9 @@ public class AnimalsTests : GameRun
 		List<Vector3> at = new List<Vector3>();
 		WalkTo(4 * 16 + 8.5f, spawned, at);
 		Assert.Equal(0, world.map.chunkRectMinX);
-		Assert.False(cow.gameObject.activeSelf);
-		Assert.Contains(cow, AnimalCreator.instance.storedEntityTable[(int)AnimalType.cow]);
+		// the cow is gone with its chunk (its pooled object may already stand for a cow spawned ahead)
+		Assert.All(Living, e => Assert.True(world.map.IsChunkExist((MathHelper.FastFloor(e.pos.x) + world.centerAxis.x) >> 4, (MathHelper.FastFloor(e.pos.z) + world.centerAxis.z) >> 4)));
+		Assert.True(!cow.gameObject.activeSelf || cow.pos.x + world.centerAxis.x > 0);
 		WalkTo(8 * 16 + 8.5f, spawned, at);
 
 		Assert.NotEmpty(spawned);
