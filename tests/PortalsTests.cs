@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -82,5 +83,32 @@ public class PortalsTests : GameRun
 		panel.inputField.value = "Home";
 		panel.inputField.Submit();
 		Assert.Equal("Home", portals.GetPortalList(PortalType.Main)[0].name.ToString());
+		Click(panel.GetComponentsInChildren<UIButton>().First(button => button.name == "BtClose"));
+		Assert.True(ui.uiPlaying.gameObject.activeSelf);
+
+		// far away, a second portal takes him back home: the chunks there are read back with the portal in them
+		world.TransportPlayer(new Vector3(home.x + 1000, 120, home.z));
+		RunUntil(() => world.isLoaded);
+		Vector3i away = Build(Site());
+		Tap(world, away);
+		Step();
+		Click(panel.imgPortalState);
+		Assert.Equal(0, world.itemPackage.GetItemCount(Item.amethystOre.id));
+		UIPortalEntry entry = panel.GetFirstPortalEntry();
+		Assert.Equal("Home", entry.portalName.text);
+		Click(entry);
+		Click(panel.imgPortalEnter);
+		Assert.False(panel.gameObject.activeSelf);
+		RunUntil(() => world.isLoaded);
+		Vector3 at = world.player.pos + world.centerAxis;
+		Assert.InRange(at.x, home.x - 0.5f, home.x + 1.5f);
+		Assert.InRange(at.z, home.z - 0.5f, home.z + 1.5f);
+		Assert.Equal(BlockType.Portal, world.map.GetBlockType(home.x, home.y, home.z));
+
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+		world = StartWorld(new HostOptions { worldID = 0 });
+		Assert.Equal(new[] { "Home:True", "Portal 2:True" }, world.portalController.GetPortalList(PortalType.Main).ConvertAll(p => p.name + ":" + p.isActive));
+		Assert.Equal(away, world.portalController.GetPortalList(PortalType.Main)[1].key);
 	}
 }
