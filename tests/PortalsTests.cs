@@ -37,16 +37,24 @@ public class PortalsTests : GameRun
 		return new Vector3i(MathHelper.FastFloor(p.x) + c.x, at.y + 1, MathHelper.FastFloor(p.z) + c.z);
 	}
 
-	// a portal built of its blocks on the floor, as the player places them: its eight bases, then its core (the portal's key)
-	Vector3i Build(Vector3i core)
+	static readonly int[] ring = { -1, -1, 0, -1, 1, -1, -1, 0, 1, 0, -1, 1, 0, 1, 1, 1 };
+
+	// a block placed on the floor as the player places it
+	void Place(BlockType type, int x, int y, int z)
 	{
 		Vector3i c = world.centerAxis;
-		for (int i = 0; i < 9; i++)
+		world.blockAdder.ChangeCurrentBlockType(type);
+		Assert.True(world.blockAdder.AddBlockAt(new Vector3(x - c.x + 0.5f, y - 0.01f - c.y, z - c.z + 0.5f)));
+	}
+
+	// a portal built of its blocks on the floor: the first of its eight bases, then its core (the portal's key)
+	Vector3i Build(Vector3i core, int bases = 8)
+	{
+		for (int i = 0; i < bases; i++)
 		{
-			int x = core.x + (i == 8 ? 0 : i % 3 - 1 + (i == 4 ? 1 : 0)), z = core.z + (i == 8 ? 0 : i < 3 ? -1 : i < 5 ? 0 : 1);
-			world.blockAdder.ChangeCurrentBlockType(i < 8 ? BlockType.PortalBase : BlockType.Portal);
-			Assert.True(world.blockAdder.AddBlockAt(new Vector3(x - c.x + 0.5f, core.y - 0.01f - c.y, z - c.z + 0.5f)));
+			Place(BlockType.PortalBase, core.x + ring[2 * i], core.y, core.z + ring[2 * i + 1]);
 		}
+		Place(BlockType.Portal, core.x, core.y, core.z);
 		Step();
 		return core;
 	}
@@ -110,5 +118,58 @@ public class PortalsTests : GameRun
 		world = StartWorld(new HostOptions { worldID = 0 });
 		Assert.Equal(new[] { "Home:True", "Portal 2:True" }, world.portalController.GetPortalList(PortalType.Main).ConvertAll(p => p.name + ":" + p.isActive));
 		Assert.Equal(away, world.portalController.GetPortalList(PortalType.Main)[1].key);
+	}
+
+	[Fact]
+	public void APortalIsMadeOnlyByACoreInACompleteRingAndIsActivatedOnlyWithAnAmethyst()
+	{
+		Begin();
+		Vector3i core = Build(Site(), 7);
+		Assert.Empty(world.portalController.GetPortalList(PortalType.Main));
+		world.blockRemover.DigBlockAt(core);
+		Place(BlockType.PortalBase, core.x + 1, core.y, core.z + 1);
+		Build(core, 0);
+		PortalInfo portal = Assert.Single(world.portalController.GetPortalList(PortalType.Main));
+		Assert.Equal(core, portal.key);
+
+		world.itemPackage.RemoveItem(Item.amethystOre.id, world.itemPackage.GetItemCount(Item.amethystOre.id));
+		world.portalController.TryCreate(core);
+		Assert.False(portal.isActive);
+		world.itemPackage.AddItem(Item.amethystOre.id, 1);
+		world.portalController.TryCreate(core);
+		Assert.True(portal.isActive);
+		Assert.Equal(1, world.map.GetBlockMetaData(core.x - 1, core.y, core.z));
+	}
+
+	[Fact]
+	public void ThePanelRefusesToGoWithoutAChoiceOrFromAnInactivePortalAndToDeactivateIntoAFullPackage()
+	{
+		Begin();
+		world.itemPackage.AddItem(Item.amethystOre.id, 1);
+		Vector3i site = Site(), player = world.player.pos + world.centerAxis;
+		Vector3i other = Build(new Vector3i(2 * player.x - site.x, site.y, 2 * player.z - site.z));
+		world.portalController.TryCreate(other);
+		Vector3i here = Build(site);
+		Tap(world, here);
+		Step();
+
+		Click(panel.imgPortalEnter);
+		Assert.Equal(GlobalStringManager.dict["error_portal_not_select"], ui.uiMessage.txtNotice.text);
+		Click(panel.GetFirstPortalEntry());
+		Click(panel.imgPortalEnter);
+		Assert.Equal(GlobalStringManager.dict["error_portal_unative"], ui.uiMessage.txtNotice.text);
+		Assert.True(panel.gameObject.activeSelf);
+
+		world.itemPackage.AddItem(Item.amethystOre.id, 1);
+		Click(panel.imgPortalState);
+		Assert.True(world.itemPackage.AddItem(260, 40) > 0);
+		Click(panel.imgPortalState);
+		Assert.Equal(GlobalStringManager.dict["error_package_full"], ui.uiMessage.txtNotice.text);
+		Assert.True(panel.IsActived());
+		world.itemPackage.RemoveItem(260, 1);
+		Click(panel.imgPortalState);
+		Assert.False(panel.IsActived());
+		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
+		Assert.Equal(0, world.map.GetBlockMetaData(here.x - 1, here.y, here.z));
 	}
 }
