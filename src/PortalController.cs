@@ -89,12 +89,15 @@ public class PortalController
 		}
 	}
 
-	//Puts the way back on the boss stage's ground, under the player's spawn position; returns its height
+	//Puts the way back on the boss stage's ground (below its ceiling of air walls), under the player's spawn position; returns its height
 	public int CreateBossPortal()
 	{
 		int x = MathHelper.FastFloor(world.playerSpawnPositionInBossStage.x) + world.centerAxis.x;
 		int z = MathHelper.FastFloor(world.playerSpawnPositionInBossStage.z) + world.centerAxis.z;
-		int y = map.GetHeight(x, z) + 1;
+		int y = map.GetHeight(x, z);
+		while (y > 0 && !map.GetBlock(x, y, z).CanDigging())
+			y--;
+		y++;
 		map.SetBlockType(x, y, z, BlockType.PortalBoss);
 		return y;
 	}

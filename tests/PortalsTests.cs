@@ -172,4 +172,79 @@ public class PortalsTests : GameRun
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
 		Assert.Equal(0, world.map.GetBlockMetaData(here.x - 1, here.y, here.z));
 	}
+
+	// the player turns his view down, dragging a finger down the right of the screen
+	static void LookDown()
+	{
+		for (int drag = 0; drag < 2; drag++)
+		{
+			for (int y = 460; y >= 60; y -= 50)
+			{
+				Input.SetMouse(new Vector3(600f, y, 0f), true);
+				Step();
+			}
+			Input.SetMouse(new Vector3(600f, 60f, 0f), false);
+			Step();
+		}
+	}
+
+	[Fact]
+	public void FromADungeonPortalThePlayerFightsTheBossInItsStageWinsItsRewardAndGoesBackHome()
+	{
+		Begin();
+		world.itemPackage.AddItem(288, 1);
+		world.itemPackage.AddItem(Item.amethystOre.id, 1);
+		world.player.skillManager.AddExperience(SkillManager.GetLevelExperience(3));
+		Vector3i home = Build(Site());
+		Tap(world, home);
+		Step();
+		Click(panel.imgPortalState);
+		Click(panel.btDungeonTab);
+		UIPortalEntry werewolfDen = panel.GetFirstPortalEntry();
+		Assert.Equal("Werewolf Den", werewolfDen.portalName.text);
+		Click(werewolfDen);
+		Assert.Equal("1/1", panel.dungeonRequirements[0].txtNum.text);
+		Click(panel.imgPortalEnter);
+		RunUntil(() => world.isLoaded);
+
+		// the stage, the boss and its bar; the dungeon's crystal is spent
+		Assert.True(world.isInBossStage);
+		EntityWerewolf werewolf = Assert.IsType<EntityWerewolf>(world.boss);
+		Assert.Equal(0, world.itemPackage.GetItemCount(288));
+		Assert.True(ui.uiPlaying.ojBossHealth.activeSelf);
+		Vector3 start = world.player.pos;
+		RunUntil(() => werewolf.isGrounded);
+		world.player.Transport(werewolf.pos + new Vector3(0f, 3f, 2f));
+		bool attacks = false;
+		RunUntil(() => attacks |= werewolf.animation.IsPlaying("attack"), 1800);
+		Assert.True(attacks);
+		Assert.InRange(Vector3.Distance(werewolf.pos, world.player.pos), 0f, 3f);
+		werewolf.OnDamage(DamageType.Entity, werewolf.maxHealth / 2f);
+		Assert.Equal(0.5f, ui.uiPlaying.imgBossHealth.fillAmount);
+		Frames(40);
+		werewolf.OnDamage(DamageType.Entity, werewolf.maxHealth);
+		Assert.True(werewolf.IsDead);
+		Assert.False(ui.uiPlaying.ojBossHealth.activeSelf);
+		Assert.Equal(GlobalStringManager.dict["kill_boss"], ui.uiMessage.txtNotice.text);
+		world.player.Transport(werewolf.pos + new Vector3(0f, 1f, 0f));
+		RunUntil(() => world.itemPackage.GetItemCount(Item.amethystOre.id) > 0, 300);
+		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
+
+		// the way back stands under the player: a step back, a look down and a tap on it
+		Vector3i way = start + world.centerAxis - new Vector3i(0, 2, 0);
+		Assert.Equal(BlockType.PortalBoss, world.map.GetBlockType(way.x, way.y, way.z));
+		world.player.Transport(start - new Vector3(0f, 0f, 1.5f));
+		Frames(20);
+		LookDown();
+		Tap(world, way);
+		Assert.True(panel.gameObject.activeSelf);
+		Step();
+		Click(panel.GetFirstPortalEntry());
+		Click(panel.imgPortalEnter);
+		RunUntil(() => world.isLoaded);
+		Assert.False(world.isInBossStage);
+		Vector3 at = world.player.pos + world.centerAxis;
+		Assert.InRange(at.x, home.x - 0.5f, home.x + 1.5f);
+		Assert.Equal(BlockType.Portal, world.map.GetBlockType(home.x, home.y, home.z));
+	}
 }
