@@ -247,4 +247,66 @@ public class PortalsTests : GameRun
 		Assert.InRange(at.x, home.x - 0.5f, home.x + 1.5f);
 		Assert.Equal(BlockType.Portal, world.map.GetBlockType(home.x, home.y, home.z));
 	}
+
+	[Fact]
+	public void ADungeonIsOpenOnlyAtItsLevelWithItsItemsAndOtherwiseRefusedWithTheCodesMessage()
+	{
+		Begin();
+		world.itemPackage.AddItem(288, 1);
+		world.itemPackage.AddItem(Item.amethystOre.id, 1);
+		Vector3i home = Build(Site());
+		Tap(world, home);
+		Step();
+		Click(panel.imgPortalState);
+		Click(panel.btDungeonTab);
+		Click(panel.GetFirstPortalEntry());
+		Click(panel.imgPortalEnter);
+		Assert.Equal(GlobalStringManager.dict["error_dungeon_unsatisfied"], ui.uiMessage.txtNotice.text);
+		Assert.False(world.isInBossStage);
+
+		PortalInfo werewolfDen = world.portalController.GetPortalList(PortalType.Dungeon)[0];
+		world.player.skillManager.AddExperience(SkillManager.GetLevelExperience(3));
+		Assert.True(world.portalController.CheckDungeonPortalState(werewolfDen));
+		world.itemPackage.RemoveItem(288, 1);
+		Assert.False(world.portalController.CheckDungeonPortalState(werewolfDen));
+	}
+
+	[Fact]
+	public void TheStageIsGeneratedFromItsDungeonsRowItsBiomeItsBossAndItsFactors()
+	{
+		string data = CopyData();
+		string dungeons = System.IO.Path.Combine(data, "Dungeon_Basic.txt");
+		System.IO.File.WriteAllText(dungeons, System.IO.File.ReadAllText(dungeons).Replace("take its treasure,1,1,1,\nDragon", "take its treasure,2,1.5,1,\nDragon"));
+		Begin();
+		world.itemPackage.AddItem(288, 3);
+		world.EnterBossStage(null, 0);
+		Assert.False(world.isInBossStage);
+
+		world.EnterBossStage((DungeonPortalInfo)world.portalController.GetPortalList(PortalType.Dungeon)[1], 1);
+		RunUntil(() => world.isLoaded);
+		Assert.True(world.isInBossStage);
+		Assert.Equal(1, world.itemPackage.GetItemCount(288));
+		EntityVampire vampire = Assert.IsType<EntityVampire>(world.boss);
+		Assert.Equal((800, 10.5f), (vampire.maxHealth, vampire.damage));
+		Assert.All(world.map.GetChunk(0, 0).biomeList, biome => Assert.Equal(10, biome));
+		Assert.Equal(BlockType.AirWall, world.map.GetBlockType(-64, 60, 0));
+		Assert.Equal(BlockType.AirWall, world.map.GetBlockType(0, 125, 0));
+	}
+
+	[Fact]
+	public void ThePlayerWhoDiesInTheStageIsRevivedAtHome()
+	{
+		Begin();
+		world.EnterBossStage((DungeonPortalInfo)world.portalController.GetPortalList(PortalType.Dungeon)[0], 0);
+		RunUntil(() => world.isLoaded);
+		Frames(30);
+		world.player.OnDamage(DamageType.Entity, 100f, 0);
+		Assert.True(ui.uiRevive.gameObject.activeSelf);
+		UICamera.Notify(ui.uiRevive.GetComponentsInChildren<UIButton>()[0].gameObject, "OnClick", null);
+		RunUntil(() => world.isLoaded && world.player.isGrounded, 600);
+		Assert.False(world.isInBossStage);
+		Assert.False(ui.uiPlaying.ojBossHealth.activeSelf);
+		Assert.False(world.player.IsDead);
+		Assert.Equal(world.worldPlayerSpawnPosition.x, world.player.pos.x + world.centerAxis.x, 0.01f);
+	}
 }
