@@ -47,7 +47,7 @@ public class PortalsTests : GameRun
 		Assert.True(world.blockAdder.AddBlockAt(new Vector3(x - c.x + 0.5f, y - 0.01f - c.y, z - c.z + 0.5f)));
 	}
 
-	// a portal built of its blocks on the floor: the first of its eight bases, then its core (the portal's key)
+	// a portal built of its blocks on the floor: its eight bases (or the first few), then its core (the portal's key)
 	Vector3i Build(Vector3i core, int bases = 8)
 	{
 		for (int i = 0; i < bases; i++)
@@ -213,6 +213,7 @@ public class PortalsTests : GameRun
 		Assert.Equal(0, world.itemPackage.GetItemCount(288));
 		Assert.True(ui.uiPlaying.ojBossHealth.activeSelf);
 		Vector3 start = world.player.pos;
+		// he goes up to the boss once it has landed; it attacks him, and it takes one blow a second
 		RunUntil(() => werewolf.isGrounded);
 		world.player.Transport(werewolf.pos + new Vector3(0f, 3f, 2f));
 		bool attacks = false;
@@ -226,7 +227,7 @@ public class PortalsTests : GameRun
 		Assert.True(werewolf.IsDead);
 		Assert.False(ui.uiPlaying.ojBossHealth.activeSelf);
 		Assert.Equal(GlobalStringManager.dict["kill_boss"], ui.uiMessage.txtNotice.text);
-		world.player.Transport(werewolf.pos + new Vector3(0f, 1f, 0f));
+		world.player.Transport(werewolf.pos + new Vector3(0f, 1f, 0f)); // its loot: an amethyst for sure
 		RunUntil(() => world.itemPackage.GetItemCount(Item.amethystOre.id) > 0, 300);
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
 
@@ -274,6 +275,7 @@ public class PortalsTests : GameRun
 	[Fact]
 	public void TheStageIsGeneratedFromItsDungeonsRowItsBiomeItsBossAndItsFactors()
 	{
+		// the Vampire Crypt's row with twice the health and half as much damage again
 		string data = CopyData();
 		string dungeons = System.IO.Path.Combine(data, "Dungeon_Basic.txt");
 		System.IO.File.WriteAllText(dungeons, System.IO.File.ReadAllText(dungeons).Replace("take its treasure,1,1,1,\nDragon", "take its treasure,2,1.5,1,\nDragon"));
