@@ -6,40 +6,12 @@ using Xunit;
 
 public class AnimalsTests : GameRun
 {
-	World world;
-	EntityPlayer player;
-	Vector3i o;
-
 	static EntityLiving[] Living => AnimalCreator.instance.usingEntityTable.SelectMany(list => list).ToArray();
-
-	// a 7 x 7 stone floor high in the air beside the spawn, its top at y 113; the player stands on its middle
-	// block o, looking north (z+) and pitch degrees down (as in PlayerTests)
-	void Site(float pitch)
-	{
-		world = StartWorld(new HostOptions { worldID = 0 });
-		player = world.player;
-		Frames(30);
-		Vector3i c = world.centerAxis;
-		o = new Vector3i(MathHelper.FastFloor(player.pos.x) + c.x + 20, 112, MathHelper.FastFloor(player.pos.z) + c.z);
-		for (int i = 0; i < 98; i++)
-		{
-			world.map.SetBlockType(o.x - 3 + i % 7, 111 + i / 49, o.z - 3 + i / 7 % 7, BlockType.Stone);
-		}
-		player.Transport(new Vector3(o.x - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
-		MonoInstance<CameraController>.instance.cameraHolder.eulerAngles = new Vector3(pitch, 0f, 0f);
-		Frames(10);
-	}
 
 	// an animal of that kind on the floor, dz blocks ahead of the player
 	EntityLiving Spawn(AnimalType type, float dz)
 	{
 		return AnimalCreator.instance.Create(new AnimalCreateRequest(type, player.pos + new Vector3(0f, 0f, dz), Quaternion.identity, EntityFactory.instance.entityList[(int)type].GetComponent<EntityLiving>().maxHealth, 0));
-	}
-
-	static void Touch(int finger, float x, float y, TouchPhase phase)
-	{
-		Input.SetTouches(new Touch { fingerId = finger, position = new Vector2(x, y), phase = phase });
-		Step();
 	}
 
 	// a tap on the middle of the screen

@@ -4,7 +4,6 @@ using Xunit;
 
 public class ItemsTests : GameRun
 {
-	World world;
 	GameSceneController ui;
 
 	void Begin()

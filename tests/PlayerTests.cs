@@ -4,28 +4,6 @@ using Xunit;
 
 public class PlayerTests : GameRun
 {
-	World world;
-	EntityPlayer player;
-	Vector3i o;
-
-	// a two-layer 7 x 7 stone floor high in the air beside the spawn, its top at y 113; the player stands on its
-	// middle block o, looking north (z+) and pitch degrees down
-	void Site(float pitch)
-	{
-		world = StartWorld(new HostOptions { worldID = 0 });
-		player = world.player;
-		Frames(30);
-		Vector3i c = world.centerAxis;
-		o = new Vector3i(MathHelper.FastFloor(player.pos.x) + c.x + 20, 112, MathHelper.FastFloor(player.pos.z) + c.z);
-		for (int i = 0; i < 98; i++)
-		{
-			Set(o.x - 3 + i % 7, 111 + i / 49, o.z - 3 + i / 7 % 7, BlockType.Stone);
-		}
-		player.Transport(new Vector3(o.x - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
-		MonoInstance<CameraController>.instance.cameraHolder.eulerAngles = new Vector3(pitch, 0f, 0f);
-		Frames(10);
-	}
-
 	void Set(int x, int y, int z, BlockType type)
 	{
 		world.map.SetBlockType(x, y, z, type);
@@ -38,12 +16,6 @@ public class PlayerTests : GameRun
 
 	// the ground ahead, where the player looks from Site(60)
 	BlockType Ahead => At(o.x, 112, o.z + 1);
-
-	static void Touch(int finger, float x, float y, TouchPhase phase)
-	{
-		Input.SetTouches(new Touch { fingerId = finger, position = new Vector2(x, y), phase = phase });
-		Step();
-	}
 
 	// runs frames until done() holds, for at most maxFrames
 	static void Until(System.Func<bool> done, int maxFrames)

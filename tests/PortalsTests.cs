@@ -4,7 +4,6 @@ using Xunit;
 
 public class PortalsTests : GameRun
 {
-	World world;
 	GameSceneController ui;
 	UIPortal panel;
 

@@ -4,7 +4,6 @@ using Xunit;
 
 public class SkillsTests : GameRun
 {
-	World world;
 	GameSceneController ui;
 
 	static void Click(Component widget)

@@ -5,8 +5,6 @@ using Xunit;
 
 public class TickTests : GameRun
 {
-	World world;
-
 	string At(int x, int y, int z)
 	{
 		BlockType type = world.map.GetBlockType(x, y, z);
