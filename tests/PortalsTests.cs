@@ -79,12 +79,16 @@ public class PortalsTests : GameRun
 		Assert.Single(portals.GetPortalList(PortalType.Main));
 		Assert.False(portals.GetPortalList(PortalType.Main)[0].isActive);
 
+		TopologyNode mission = new TopologyNode(new MissionPortal("Activate {0} portal", 1, null, 80, 1, 2));
+		MissionController.instance.ActivedMission.Add(mission);
 		Tap(world, home);
 		Assert.True(panel.gameObject.activeSelf);
 		Assert.False(panel.imgCrystal.enabled);
 		Step();
+		Assert.False(mission.mission.IsCompleted);
 		Click(panel.imgPortalState);
 		Assert.True(portals.GetPortalList(PortalType.Main)[0].isActive);
+		Assert.True(mission.mission.IsCompleted);
 		Assert.True(panel.imgCrystal.enabled);
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
 		panel.inputField.value = "Home";

@@ -40,9 +40,13 @@ public class SkillsTests : GameRun
 		Click(ui.uiPackage.uiTabHolder.btTabs[3]);
 		Assert.Equal("1", tab.skillPoints.text);
 
+		TopologyNode mission = new TopologyNode(new MissionSkill("Learn {0} passive skills", 1, null, SkillType.Passive, 50, 0, 100));
+		MissionController.instance.ActivedMission.Add(mission);
 		Click(tab.passiveSkillEntrys[SkillTree.MINING].buttonEvent);
 		Assert.Equal("Mining", tab.skillName.text);
+		Assert.False(mission.mission.IsCompleted);
 		Click(Find(tab, "BtUpgrade"));
+		Assert.True(mission.mission.IsCompleted);
 		Assert.Equal(("0", "1"), (tab.skillPoints.text, tab.passiveSkillEntrys[SkillTree.MINING].txtLevel.text));
 		Assert.Equal(1.1f, skills.PickaxeSpeedUp, 3);
 
