@@ -382,4 +382,35 @@ public class MissionsTests : GameRun
 		Assert.Equal(owned, world.itemPackage.GetItemCount(sale.itemID));
 		Assert.False(sale.isSoldOut);
 	}
+
+	//The explore mission's biome is the first that differs from the start's, a thousand blocks at a time to the east
+	[Fact]
+	public void AnExploreMissionCompletesOnlyOnceThePlayerIsInItsBiome()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		Step();
+		Vector3 home = world.player.pos + (Vector3)world.centerAxis;
+		int x = 0, start = world.player.currentBiomeID;
+		while (world.player.currentBiomeID == start)
+		{
+			x += 1000;
+			world.TransportPlayer(home + new Vector3(x, 0, 0));
+			RunUntil(() => world.isLoaded);
+			Step();
+		}
+		TopologyNode node = new TopologyNode(new MissionExplore("Explore the {0}", 0, null, world.player.currentBiomeID, 60, 0, 100));
+		world.TransportPlayer(home);
+		RunUntil(() => world.isLoaded);
+		Step();
+		node.mission.SetActive();
+		MissionController.instance.ActivedMission.Add(node);
+		Step();
+		Assert.False(node.mission.IsCompleted);
+
+		world.TransportPlayer(home + new Vector3(x, 0, 0));
+		RunUntil(() => world.isLoaded);
+		Frames(2);
+		Assert.True(node.mission.IsCompleted);
+		Assert.Equal(node.mission.GetDescription() + " is completed", Scene.uiMessage.txtNotice.text);
+	}
 }
