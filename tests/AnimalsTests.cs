@@ -239,9 +239,9 @@ public class AnimalsTests : GameRun
 	public void TappingATamedHorseMountsItTheJoystickRidesItFastItJumpsHighAndTheDismountButtonSetsThePlayerDown()
 	{
 		Site(35f);
-		for (int i = 0; i < 49; i++)
+		for (int i = 0; i < 49 * 5; i++)
 		{
-			world.map.SetBlockType(o.x - 3 + i % 7, 112, o.z + 4 + i / 7, BlockType.Stone);
+			world.map.SetBlockType(o.x - 3 + i % 7, 112 + i / 49, o.z + 4 + i / 7 % 7, i < 49 ? BlockType.Stone : BlockType.Air);
 		}
 		Hold(Item.orange.id, 1);
 		EntityLiving horse = Spawn(AnimalType.horse, 1.5f);

@@ -20,7 +20,7 @@ public class GameRun : IDisposable
 	protected EntityPlayer player;
 	protected Vector3i o;
 
-	//A two-layer 7 x 7 stone floor high in the air beside the spawn, its top at y 113; the player stands on its
+	//A two-layer 7 x 7 stone floor high in the air beside the spawn (the air cleared above), its top at y 113; the player stands on its
 	//middle block o, looking north (z+) and pitch degrees down
 	protected void Site(float pitch)
 	{
@@ -29,9 +29,9 @@ public class GameRun : IDisposable
 		Frames(30);
 		Vector3i c = world.centerAxis;
 		o = new Vector3i(MathHelper.FastFloor(player.pos.x) + c.x + 20, 112, MathHelper.FastFloor(player.pos.z) + c.z);
-		for (int i = 0; i < 98; i++)
+		for (int i = 0; i < 49 * 6; i++)
 		{
-			world.map.SetBlockType(o.x - 3 + i % 7, 111 + i / 49, o.z - 3 + i / 7 % 7, BlockType.Stone);
+			world.map.SetBlockType(o.x - 3 + i % 7, 111 + i / 49, o.z - 3 + i / 7 % 7, i < 98 ? BlockType.Stone : BlockType.Air);
 		}
 		player.Transport(new Vector3(o.x - c.x + 0.5f, 113f, o.z - c.z + 0.5f));
 		MonoInstance<CameraController>.instance.cameraHolder.eulerAngles = new Vector3(pitch, 0f, 0f);
