@@ -38,6 +38,23 @@ public class GameRun : IDisposable
 		Frames(10);
 	}
 
+	//A stone floor at y 112 reaching half blocks around the player, the air cleared above, with the player on it; returns
+	//the block two ahead of his eyes
+	protected Vector3i Floor(int half)
+	{
+		Vector3i c = world.centerAxis, at = new Vector3i(MathHelper.FastFloor(world.player.pos.x) + c.x, 112, MathHelper.FastFloor(world.player.pos.z) + c.z);
+		int side = 2 * half + 1, area = side * side;
+		for (int i = 0; i < area * 5; i++)
+		{
+			world.map.SetBlockType(at.x - half + i % side, at.y + i / area, at.z - half + i / side % side, i < area ? BlockType.Stone : BlockType.Air);
+		}
+		world.player.Transport(new Vector3(at.x - c.x + 0.5f, at.y + 1, at.z - c.z + 0.5f));
+		Frames(30);
+		Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		Vector3 p = ray.origin + ray.direction * 2f;
+		return new Vector3i(MathHelper.FastFloor(p.x) + c.x, MathHelper.FastFloor(p.y) + c.y, MathHelper.FastFloor(p.z) + c.z);
+	}
+
 	protected static void Touch(int finger, float x, float y, TouchPhase phase)
 	{
 		Input.SetTouches(new Touch { fingerId = finger, position = new Vector2(x, y), phase = phase });

@@ -23,16 +23,7 @@ public class ItemsTests : GameRun
 	// ahead (on a stone if it is not on the floor); returns the block's world position
 	Vector3i Site(BlockType type)
 	{
-		Vector3i c = world.centerAxis, at = new Vector3i(MathHelper.FastFloor(world.player.pos.x) + c.x, 112, MathHelper.FastFloor(world.player.pos.z) + c.z);
-		for (int i = 0; i < 49 * 5; i++)
-		{
-			world.map.SetBlockType(at.x - 3 + i % 7, at.y + i / 49, at.z - 3 + i / 7 % 7, i < 49 ? BlockType.Stone : BlockType.Air);
-		}
-		world.player.Transport(new Vector3(at.x - c.x + 0.5f, at.y + 1, at.z - c.z + 0.5f));
-		Frames(30);
-		Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector2(Screen.width / 2f, Screen.height / 2f));
-		Vector3 p = ray.origin + ray.direction * 2f;
-		Vector3i block = new Vector3i(MathHelper.FastFloor(p.x) + c.x, MathHelper.FastFloor(p.y) + c.y, MathHelper.FastFloor(p.z) + c.z);
+		Vector3i c = world.centerAxis, block = Floor(3);
 		world.map.SetBlockType(block.x, block.y - 1, block.z, BlockType.Stone);
 		world.blockAdder.ChangeCurrentBlockType(type);
 		Assert.True(world.blockAdder.AddBlockAt(new Vector3(block.x - c.x + 0.5f, block.y - 0.01f - c.y, block.z - c.z + 0.5f)));

@@ -24,16 +24,8 @@ public class PortalsTests : GameRun
 	// a stone floor at y 112 (the air cleared above) with the player on it; returns the block on the floor two ahead of him
 	Vector3i Site()
 	{
-		Vector3i c = world.centerAxis, at = new Vector3i(MathHelper.FastFloor(world.player.pos.x) + c.x, 112, MathHelper.FastFloor(world.player.pos.z) + c.z);
-		for (int i = 0; i < 81 * 5; i++)
-		{
-			world.map.SetBlockType(at.x - 4 + i % 9, at.y + i / 81, at.z - 4 + i / 9 % 9, i < 81 ? BlockType.Stone : BlockType.Air);
-		}
-		world.player.Transport(new Vector3(at.x - c.x + 0.5f, at.y + 1, at.z - c.z + 0.5f));
-		Frames(30);
-		Ray ray = Camera.mainCamera.ScreenPointToRay(new Vector2(Screen.width / 2f, Screen.height / 2f));
-		Vector3 p = ray.origin + ray.direction * 2f;
-		return new Vector3i(MathHelper.FastFloor(p.x) + c.x, at.y + 1, MathHelper.FastFloor(p.z) + c.z);
+		Vector3i ahead = Floor(4);
+		return new Vector3i(ahead.x, 113, ahead.z);
 	}
 
 	static readonly int[] ring = { -1, -1, 0, -1, 1, -1, -1, 0, 1, 0, -1, 1, 0, 1, 1, 1 };
