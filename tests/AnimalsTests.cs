@@ -81,11 +81,11 @@ public class AnimalsTests : GameRun
 		world = StartWorld(new HostOptions { worldID = 0 });
 		player = world.player;
 		Frames(30);
-		Assert.Contains(Living, e => e.bevInputData.curState == "Wander" || e.bevInputData.curState == "Idle");
 		// a cow in chunk -1, which leaves the map when the player is in chunk 4
 		Vector3 behind = new Vector3(-12.5f, world.map.GetHeight(-13 + world.centerAxis.x, 8 + world.centerAxis.z) + 1, 8.5f);
 		EntityLiving cow = AnimalCreator.instance.Create(new AnimalCreateRequest(AnimalType.cow, behind, Quaternion.identity, 10f, 0));
 		Frames(2);
+		Assert.Contains(cow.bevInputData.curState, new[] { "Wander", "Idle" });
 
 		List<EntityLiving> spawned = new List<EntityLiving>();
 		List<Vector3> at = new List<Vector3>();

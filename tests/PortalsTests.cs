@@ -222,8 +222,9 @@ public class PortalsTests : GameRun
 		Assert.True(werewolf.IsDead);
 		Assert.False(ui.uiPlaying.ojBossHealth.activeSelf);
 		Assert.Equal(GlobalStringManager.dict["kill_boss"], ui.uiMessage.txtNotice.text);
-		world.player.Transport(werewolf.pos + new Vector3(0f, 1f, 0f)); // its loot: an amethyst for sure
-		RunUntil(() => world.itemPackage.GetItemCount(Item.amethystOre.id) > 0, 300);
+		// its loot, an amethyst for sure: he stays on it, as the body and the night's monsters push him about
+		Vector3 loot = werewolf.pos + new Vector3(0f, 1f, 0f);
+		RunUntil(() => { world.player.Transport(loot); return world.itemPackage.GetItemCount(Item.amethystOre.id) > 0; }, 300);
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
 
 		// the way back stands under the player: a step back, a look down and a tap on it
