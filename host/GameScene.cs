@@ -30,7 +30,7 @@ public static partial class GameScene
 		world.chunkPrefab = Prefab("Chunk", typeof(ChunkGameObject), typeof(MeshFilter), typeof(MeshRenderer)).transform;
 		world.chunksParent = new GameObject("Chunks").transform;
 		world.worldPlayerSpawnPosition = new Vector3(8.5f, 100f, 8.5f);
-		world.worldTutorialPlayerSpawnPosition = new Vector3(8.5f, 100f, 8.5f);
+		world.worldTutorialPlayerSpawnPosition = new Vector3(68.5f, 33f, 68.5f);
 		Add<ChunkProvider>("ChunkProvider");
 
 		foreach (Type type in new[] { typeof(TimeManager), typeof(DayNightCycleController), typeof(GameSceneController), typeof(TutorialManager),
@@ -105,6 +105,7 @@ public static partial class GameScene
 		WireSkills(controller);
 		WireMissions(controller);
 		WirePortals(controller);
+		WireTutorials(controller);
 
 		foreach (Component component in shared.ToArray())
 		{
@@ -124,6 +125,7 @@ public static partial class GameScene
 	static partial void WireSkills(GameSceneController controller);
 	static partial void WireMissions(GameSceneController controller);
 	static partial void WirePortals(GameSceneController controller);
+	static partial void WireTutorials(GameSceneController controller);
 
 	// the scene's own object of that type (the controller's fields are filled after the wiring)
 	static T Shared<T>() where T : Component

@@ -147,6 +147,14 @@ public class SaveHelper
 		NbtCompound data = ReadFile(PLAYER_FILE_NAME);
 		if (data == null)
 		{
+			//A tutorial saves nothing: its package is the one its map ships with
+			foreach (string[] cols in GlobalData.isTutorial ? ReadTutorialMap() : new List<string[]>())
+			{
+				if (cols[0] == "item")
+				{
+					itemPackage.AddItem(int.Parse(cols[4]), int.Parse(cols[5]));
+				}
+			}
 			return;
 		}
 		MonoInstance<World>.instance.playerSpawnPosition = new Vector3(GetFloat(data, "x"), GetFloat(data, "y"), GetFloat(data, "z"));
@@ -188,6 +196,19 @@ public class SaveHelper
 			entry.maxDurability = GetInt(entryTag, "max");
 			itemPackage.SetItemEntry(i, entry, false);
 		}
+	}
+
+	// The tutorial's map as it ships, Resources/Tutorial<N>.txt: a row for each item of the player's package, block, item in
+	// a chest and animal (kind,x,y,z,id,count)
+	public static List<string[]> ReadTutorialMap()
+	{
+		List<string[]> rows = new List<string[]>();
+		string[] lines = (Resources.Load("Tutorial" + GlobalData.worldID) as TextAsset).text.Trim().Split('\n');
+		for (int i = 1; i < lines.Length; i++)
+		{
+			rows.Add(lines[i].Trim().Split(','));
+		}
+		return rows;
 	}
 
 	public static void SavePlayerData(EntityPlayer player, ItemPackage itemPackage)

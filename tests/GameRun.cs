@@ -72,6 +72,18 @@ public class GameRun : IDisposable
 		return World.instance;
 	}
 
+	//Starts tutorial n as the host does, and runs frames until its first step has begun
+	protected TutorialManager StartTutorial(int n)
+	{
+		world = StartWorld(new HostOptions { worldID = n, isTutorial = true });
+		player = world.player;
+		RunUntil(() => StepIndex >= 0, 300);
+		return TutorialManager.instance;
+	}
+
+	//The index of the tutorial's step that runs now
+	protected static int StepIndex => (int)typeof(TutorialManager).GetField("currentTutorialIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TutorialManager.instance);
+
 	//Runs one frame; the world's background work (light and meshes) ends before the next, as it would at 30 frames a second
 	public static void Step()
 	{
