@@ -17,5 +17,8 @@ public static partial class GameScene
 		Button("BtStay", tutorial.quitMenu.transform, tutorial.Continue);
 		Button("BtQuit", tutorial.quitMenu.transform, tutorial.RecordTutorialQuit).onClick.Add(new EventDelegate(controller.BackToTitle));
 		tutorial.quitMenu.SetActive(false);
+		// tutorial 5 lifts the mount button and the feed slot's wear bar above its mask: their sprites
+		Attach<UISprite>(controller.uiPlaying.objBtMount);
+		Attach<UISprite>(Shared<NewUITabMount>().prefabFeedEntry.GetComponent<NewUIItemPackageEntry>().durabilityBar.gameObject);
 	}
 }

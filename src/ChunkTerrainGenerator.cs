@@ -388,7 +388,7 @@ public class ChunkTerrainGenerator
         foreach (string[] cols in SaveHelper.ReadTutorialMap())
         {
             int x = int.Parse(cols[1]), y = int.Parse(cols[2]), z = int.Parse(cols[3]), id = int.Parse(cols[4]);
-            if (cols[0] == "item" || x >> 4 != chunk.chunkX || z >> 4 != chunk.chunkZ)
+            if (cols[0] == "item" || cols[0] == "mount" || x >> 4 != chunk.chunkX || z >> 4 != chunk.chunkZ)
                 continue;
             if (cols[0] == "block")
             {

@@ -147,12 +147,16 @@ public class SaveHelper
 		NbtCompound data = ReadFile(PLAYER_FILE_NAME);
 		if (data == null)
 		{
-			//A tutorial saves nothing: its package is the one its map ships with
+			//A tutorial saves nothing: its package and unlocked mounts (with their favour) are the ones its map ships with
 			foreach (string[] cols in GlobalData.isTutorial ? ReadTutorialMap() : new List<string[]>())
 			{
 				if (cols[0] == "item")
 				{
 					itemPackage.AddItem(int.Parse(cols[4]), int.Parse(cols[5]));
+				}
+				else if (cols[0] == "mount")
+				{
+					MonoInstance<World>.instance.tamedEntityManager.SetTamedEntity(int.Parse(cols[4]), int.Parse(cols[5]), -1, 0, 0);
 				}
 			}
 			return;
@@ -199,7 +203,7 @@ public class SaveHelper
 	}
 
 	// The tutorial's map as it ships, Resources/Tutorial<N>.txt: a row for each item of the player's package, block, item in
-	// a chest and animal (kind,x,y,z,id,count)
+	// a chest, animal and unlocked mount (kind,x,y,z,id,count)
 	public static List<string[]> ReadTutorialMap()
 	{
 		List<string[]> rows = new List<string[]>();
