@@ -17,5 +17,7 @@ public static partial class GameScene
 		Button("BtStay", tutorial.quitMenu.transform, tutorial.Continue);
 		Button("BtQuit", tutorial.quitMenu.transform, tutorial.RecordTutorialQuit).onClick.Add(new EventDelegate(controller.BackToTitle));
 		tutorial.quitMenu.SetActive(false);
+		controller.uiPlaying.ojShortPackage = Child("ShortPackage", controller.uiPlaying.transform).gameObject;
+		foreach (NewUIItemPackageEntry entry in controller.uiPlaying.itemEntrys) entry.transform.SetParent(controller.uiPlaying.ojShortPackage.transform, false);
 	}
 }
