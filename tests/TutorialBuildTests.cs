@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -45,7 +46,15 @@ public class TutorialBuildTests : TutorialPlay
 		Fill(64.5f, 36f, 48.5f); // the wall's underside above the last hole
 		Assert.Equal(8, StepIndex);
 		Assert.Equal((BlockType.Stone, BlockType.Stone, BlockType.Stone, BlockType.Stone), (At(64, 33, 48), At(64, 33, 47), At(64, 34, 48), At(64, 35, 48)));
-		EndAndNext(tutorial, 1);
+		// the end menu's stay button goes on playing, moving only; the skip button then leads to the next tutorial
+		RunUntil(() => tutorial.quitMenu.activeSelf, 200);
+		Click(tutorial.quitMenu.GetComponentsInChildren<UIButton>().First(b => b.name == "BtStay"));
+		Assert.False(tutorial.quitMenu.activeSelf);
+		Assert.Equal((true, true, false, false), (tutorial.inputHandler.isMovable, tutorial.inputHandler.isRotatable, tutorial.inputHandler.isInteractable, tutorial.inputHandler.isDiggable));
+		Assert.Equal(1f, Time.timeScale);
+		Click(tutorial.btSkip.GetComponent<UIButton>());
+		RunUntil(() => World.instance != null && World.instance.isLoaded, 600);
+		Assert.Equal(2, GlobalData.worldID);
 	}
 
 	[Fact]
