@@ -405,6 +405,7 @@ public class ChunkTerrainGenerator
                     ((EntityLiving)EntityFactory.instance.GetEntityByID(id)).maxHealth, 0));
             }
         }
+        chunk.isTerrainPopulated = true;
     }
 
     public void GenerateBossTerrain(Chunk chunk, byte[] blockIdList) {
