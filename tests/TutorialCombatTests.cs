@@ -3,7 +3,7 @@ using Xunit;
 
 public class TutorialCombatTests : GameRun
 {
-	GameSceneController ui => MonoInstance<GameSceneController>.instance;
+	static GameSceneController UI => MonoInstance<GameSceneController>.instance;
 
 	// a click as NGUI delivers it, then a frame
 	static void Click(Component widget)
@@ -21,15 +21,14 @@ public class TutorialCombatTests : GameRun
 		Step();
 	}
 
-	// runs until step index `step` has begun
+	// runs until the step of that index has begun
 	static void Reach(int step, int frames = 300)
 	{
 		RunUntil(() => StepIndex >= step, frames);
-		System.Console.WriteLine("step " + StepIndex + " " + TutorialManager.instance.tutorialList[System.Math.Min(StepIndex, TutorialManager.instance.tutorialList.Count - 1)].GetType().Name);
 		Assert.Equal(step, StepIndex);
 	}
 
-	// the joystick pushed forward (once the move step lets it) until the player has reached the step's target
+	// the joystick pushed forward, once the move step unlocks it, until the step is done (the player turned to its target)
 	static void Walk()
 	{
 		int step = StepIndex;
@@ -43,76 +42,104 @@ public class TutorialCombatTests : GameRun
 		Input.SetTouches();
 	}
 
-	[Fact]
-	public void TutorialTwoLootsTheChestCraftsAWoodSwordAndKillsTheMummy()
+	// walks to the chest and taps it
+	UIChest OpenChest()
 	{
-		TutorialManager tutorial = StartTutorial(2);
+		StartTutorial(2);
 		Reach(1);
 		Walk();
 		Reach(3);
 		Tap();
 		Reach(4);
-		Assert.True(ui.uiChest.gameObject.activeSelf);
-		UIChestPackage chest = ui.uiChest.uiChestPackage, bag = ui.uiChest.uiChestPlayerPackage;
-		foreach (int id in new[] { 33, 258 })
+		Step();
+		return UI.uiChest;
+	}
+
+	[Fact]
+	public void TutorialTwoLootsTheChestCraftsAWoodSwordWithTheTableKillsTheMummyAndGoesOnToTutorialThree()
+	{
+		UIChest chest = OpenChest();
+		TutorialManager tutorial = TutorialManager.instance;
+		ItemPackage package = world.itemPackage;
+		Assert.True(chest.gameObject.activeSelf);
+		for (int step = 4; step < 8; step += 2)
 		{
-			Step();
-			Click(chest.GetItemEntry(id).imgBt);
-			System.Console.WriteLine("sel " + chest.currentSelect + " " + System.Array.IndexOf(chest.itemEntrys, chest.GetItemEntry(id)) + " " + chest.itemEntrys.Length);
-			Reach(id == 33 ? 5 : 7);
-			Click(bag.GetEmptyEntry().imgBt);
-			Reach(id == 33 ? 6 : 8);
+			Click(chest.uiChestPackage.GetItemEntry(step == 4 ? 33 : 258).imgBt);
+			Reach(step + 1);
+			Click(chest.uiChestPlayerPackage.GetEmptyEntry().imgBt);
+			Reach(step + 2);
 		}
-		Assert.Equal((4, 2), (world.itemPackage.GetItemCount(33), world.itemPackage.GetItemCount(258)));
-		Click(ui.uiChest.imgClose);
+		Assert.Equal((4, 2), (package.GetItemCount(33), package.GetItemCount(258)));
+		Click(chest.imgClose);
 		Reach(10);
+		Assert.True(UI.uiPlaying.gameObject.activeSelf && !chest.gameObject.activeSelf);
+
 		Walk();
 		Reach(12);
 		Tap();
 		Reach(13);
-		NewUITabCrafting crafting = ui.uiPackage.uiTabCrafting;
+		NewUITabCrafting crafting = UI.uiPackage.uiTabCrafting;
+		Assert.True(crafting.gameObject.activeInHierarchy);
 		Step();
 		Click(crafting.GetCraftEntry(260).imgBt);
 		Reach(14);
 		Click(crafting.imgCrafting);
 		Reach(15);
-		Assert.Equal(1, world.itemPackage.GetItemCount(260));
-		Click(ui.uiPackage.imgClose);
+		Assert.Equal((1, 2, 1), (package.GetItemCount(260), package.GetItemCount(33), package.GetItemCount(258)));
+		Click(UI.uiPackage.imgClose);
 		Reach(17);
+
 		Walk();
 		Reach(19);
-		Assert.NotNull(tutorial.entityEnemy);
-		Frames(31);
-		Tap();
-		Reach(20);
-		Frames(31);
-		Tap();
-		Reach(21);
-		Reach(22, 600);
+		EntityLiving mummy = tutorial.entityEnemy;
+		Assert.Equal(AnimalType.mummy, (AnimalType)mummy.entityID);
+		for (int step = 20; step <= 21; step++)
+		{
+			Frames(31);
+			Tap();
+			Reach(step);
+		}
+		// the mummy has stood still while shown; now it comes and hits, and only the hit ends the step
+		Assert.True(player.IsFullHealth);
+		Reach(22);
 		Assert.False(player.IsFullHealth);
 		Frames(31);
 		Tap();
 		Reach(23);
-		NewUIPlaying playing = ui.uiPlaying;
-		int slot = System.Array.FindIndex(playing.itemEntrys, e => e.imgBt.spriteName == "icon260");
-		UICamera.Notify(playing.itemEntrys[slot].gameObject, "OnPress", true);
-		UICamera.Notify(playing.itemEntrys[slot].gameObject, "OnPress", false);
-		System.Console.WriteLine("act " + playing.itemEntrys[slot].gameObject.activeInHierarchy + " " + (playing.itemEntrys[slot].GetComponent<UIEventListener>().onPress != null) + " " + (playing.itemEntrys[slot].GetComponent<UIPlayingItemButtonEvent>().uiPlaying != null));
-		System.Console.WriteLine("slot " + slot + " " + world.handHolder.currentHoldItemId + " " + playing.currentSelect+ " " + string.Join(",", System.Linq.Enumerable.Select(playing.itemEntrys, e => e.imgBt.spriteName)));
+
+		NewUIPlaying playing = UI.uiPlaying;
+		Assert.True(playing.ojShortPackage.activeInHierarchy);
+		UICamera.Notify(playing.itemEntrys[2].gameObject, "OnPress", true);
+		UICamera.Notify(playing.itemEntrys[2].gameObject, "OnPress", false);
 		Reach(24);
-		EntityLiving enemy = tutorial.entityEnemy;
-		for (int i = 0; i < 5 && enemy.GetHealth() > 0; i++)
-		{
-			Tap();
-			Frames(15);
-			System.Console.WriteLine("hp " + enemy.GetHealth() + " " + enemy.pos + " " + player.pos);
-		}
-		Reach(25, 200);
-		System.Console.WriteLine("pk " + world.itemPackage.GetItemPackageEntry(1).id + " " + world.itemPackage.GetItemPackageEntry(1).count);
+		Assert.Equal(260, world.handHolder.currentHoldItemId);
+		Tap();
+		Reach(25, 120);
+		Assert.Equal(0f, mummy.GetHealth());
 		RunUntil(() => tutorial.quitMenu.activeSelf, 90);
 		Assert.True(tutorial.quitMenu.activeSelf);
+
 		Click(System.Array.Find(tutorial.quitMenu.GetComponentsInChildren<UIButton>(), b => b.gameObject.name == "BtNext"));
-		RunUntil(() => World.instance != null && World.instance.isLoaded && GlobalData.worldID == 3, 600);
+		RunUntil(() => World.instance != null && World.instance != world && World.instance.isLoaded, 600);
+		Assert.True(World.instance.isLoaded && World.instance.isTutorial);
 		Assert.Equal(3, GlobalData.worldID);
+	}
+
+	[Fact]
+	public void TheChestStepsWaitForThePlayerTheOpenChestForATapOnThePlanksThePlanksPickedInTheChestForTheirMoveToThePackage()
+	{
+		UIChest chest = OpenChest();
+		Frames(60);
+		Assert.Equal(4, StepIndex);
+		NewUIItemPackageEntry planks = chest.uiChestPackage.GetItemEntry(33);
+		Click(planks.imgBt);
+		Reach(5);
+		Click(planks.imgBt);
+		Click(planks.imgBt);
+		Frames(60);
+		Assert.Equal((5, 0), (StepIndex, world.itemPackage.GetItemCount(33)));
+		Click(chest.uiChestPlayerPackage.GetEmptyEntry().imgBt);
+		Reach(6);
+		Assert.Equal(4, world.itemPackage.GetItemCount(33));
 	}
 }
