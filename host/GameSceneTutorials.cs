@@ -17,5 +17,10 @@ public static partial class GameScene
 		Button("BtStay", tutorial.quitMenu.transform, tutorial.Continue);
 		Button("BtQuit", tutorial.quitMenu.transform, tutorial.RecordTutorialQuit).onClick.Add(new EventDelegate(controller.BackToTitle));
 		tutorial.quitMenu.SetActive(false);
+		// the hot-bar's slots sit in the short package, which a tutorial shows on its own (TutorialSelectItem)
+		controller.uiPlaying.ojShortPackage = Child("ShortPackage", controller.uiPlaying.transform).gameObject;
+		System.Array.ForEach(controller.uiPlaying.itemEntrys, slot => slot.transform.SetParent(controller.uiPlaying.ojShortPackage.transform, false));
+		// the portal panel's list is a scroll view with its own panel, as NGUI's scroll views are (TutorialOpenDungeon redraws it)
+		Attach<UIPanel>((Shared<UIPortal>().portalList = Add<UIScrollView>("PortalList", Shared<UIPortal>().transform)).gameObject);
 	}
 }

@@ -268,6 +268,15 @@ public class SaveHelper
 		NbtCompound data = ReadFile(TILE_ENTITIES_FILE_NAME);
 		if (data == null)
 		{
+			//A tutorial saves nothing: its portals are the active ones its map ships with, one at each core (Portal block row)
+			foreach (string[] cols in GlobalData.isTutorial ? ReadTutorialMap() : new List<string[]>())
+			{
+				if (cols[0] == "block" && cols[4] == ((int)BlockType.Portal).ToString())
+				{
+					portalController.GetPortalList(PortalType.Main).Add(new PortalInfo(new StringBuilder("Portal " + (portalController.GetPortalList(PortalType.Main).Count + 1)),
+						new Vector3i(int.Parse(cols[1]), int.Parse(cols[2]), int.Parse(cols[3])), true));
+				}
+			}
 			return;
 		}
 		foreach (NbtTag tag in data.Get<NbtList>("converters").Tags)
