@@ -67,15 +67,21 @@ public class TutorialPortalTests : GameRun
 		Input.SetTouches();
 	}
 
-	// a select step waits for the press on the hot-bar's slot that holds the item
-	void Select(int id, int step)
+	// a press on the hot-bar's slot that holds the item
+	void Press(int id)
 	{
-		Frames(5);
-		Assert.Equal(step, StepIndex);
 		int slot = Enumerable.Range(0, 6).First(i => world.itemPackage.GetItemPackageEntry(i)?.id == id);
 		GameObject button = MonoInstance<GameSceneController>.instance.uiPlaying.itemEntrys[slot].gameObject;
 		UICamera.Notify(button, "OnPress", true);
 		UICamera.Notify(button, "OnPress", false);
+	}
+
+	// a select step waits for the press
+	void Select(int id, int step)
+	{
+		Frames(5);
+		Assert.Equal(step, StepIndex);
+		Press(id);
 		Done(step);
 	}
 
@@ -162,5 +168,34 @@ public class TutorialPortalTests : GameRun
 		UICamera.Notify(tutorial.quitMenu.GetComponentsInChildren<UIButton>().First(button => button.name == "BtNext").gameObject, "OnClick", null);
 		RunUntil(() => World.instance != null && World.instance != world && World.instance.isLoaded, 1000);
 		Assert.Equal((5, true), (GlobalData.worldID, World.instance.isTutorial));
+	}
+
+	[Fact]
+	public void TheRingTakesOnlyPortalStonesInItsHolesADugStoneIsMarkedAgainAndTheStepWaitsForAllEight()
+	{
+		ToTheRing();
+		BlockType At(Vector3i c) => world.map.GetBlockType(c.x, c.y, c.z);
+		// a stone beside the ring is refused; seven holes filled are not enough
+		Tap(new Vector3i(68, 33, 80));
+		Assert.Equal(BlockType.Air, At(new Vector3i(68, 33, 80)));
+		Assert.Equal(8, world.itemPackage.GetItemCount(250));
+		foreach (Vector3i hole in ring.Take(7))
+		{
+			Tap(hole);
+		}
+		Frames(5);
+		Assert.Equal(8, StepIndex);
+		// the core does not go into a stone's hole
+		Press(248);
+		Tap(ring[7]);
+		Assert.Equal(BlockType.HintPortalBase, At(ring[7]));
+		// a stone dug out of its hole marks it again, and the last stone leaves that hole open
+		Press(250);
+		world.blockRemover.DigBlockAt(ring[5]);
+		Assert.Equal(BlockType.HintPortalBase, At(ring[5]));
+		Tap(ring[7]);
+		Assert.Equal(BlockType.PortalBase, At(ring[7]));
+		Frames(5);
+		Assert.Equal(8, StepIndex);
 	}
 }
