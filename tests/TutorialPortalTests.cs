@@ -46,14 +46,16 @@ public class TutorialPortalTests : GameRun
 		Assert.Equal(step + 1, StepIndex);
 	}
 
+	static void TapSky() => Tap(new Vector3(400f, 470f, 0f));
+
 	// a message step: a tap within its first second does not count, one after it goes on
 	static void Message(int step)
 	{
 		Frames(10);
-		Tap(new Vector3(400f, 470f, 0f));
+		TapSky();
 		Assert.Equal(step, StepIndex);
 		Frames(21);
-		Tap(new Vector3(400f, 470f, 0f));
+		TapSky();
 		Done(step);
 	}
 
@@ -149,9 +151,10 @@ public class TutorialPortalTests : GameRun
 		Assert.False(Panel.gameObject.activeSelf);
 
 		// shown around, he taps the old portal under his feet and its dungeons' tab
-		Done(18);
-		Done(19);
-		Done(20);
+		for (int step = 18; step <= 20; step++)
+		{
+			Done(step);
+		}
 		Message(21);
 		Done(22);
 		Tap(55.5f, 33.9f, 49.5f);
@@ -160,7 +163,7 @@ public class TutorialPortalTests : GameRun
 		Done(24);
 		Assert.Equal("Werewolf Den", Panel.GetFirstPortalEntry().portalName.text);
 		Frames(31);
-		Tap(new Vector3(400f, 470f, 0f));
+		TapSky();
 		Until(() => tutorial.quitMenu.activeSelf);
 		Assert.True(tutorial.unlockPortal && Panel.portalList.enabled);
 		Assert.False(player.forbidPortal);
