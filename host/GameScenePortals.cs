@@ -16,6 +16,7 @@ public static partial class GameScene
 		portal.listOffset = -60f;
 		portal.inputField = Add<UIInput>("InputName", portal.transform);
 		portal.inputField.label = Add<UILabel>("Label", portal.inputField.transform);
+		Attach<UIPanel>((portal.portalList = Add<UIScrollView>("PortalList", portal.transform)).gameObject);	//a scroll view has its own panel
 
 		// the tabs: their backgrounds are the buttons
 		portal.mainBackground = Add<UISprite>("TabMain", portal.transform);
