@@ -10,6 +10,7 @@ public class TutorialOvenWait : Tutorial
     public override void Enter()
     {
         messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, UIMessage.MessageSize.Small, UIMessage.MessagePosition.Center);
+        MonoInstance<TutorialManager>.instance.EnableUpdate = true;
     }
 
     public override bool CheckComplete()
@@ -20,5 +21,6 @@ public class TutorialOvenWait : Tutorial
     public override void OnComplete()
     {
         messageEntry.ShowOver();
+        MonoInstance<TutorialManager>.instance.EnableUpdate = false;
     }
 }
