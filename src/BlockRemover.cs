@@ -151,6 +151,7 @@ public class BlockRemover
 		this.world.player.OnActionComplete(PlayerAction.Dig, 1f);
 		this.world.player.skillManager.AddExperience(block.GetExperience());
 		this.RemoveBlockAt(hitPoint.x, hitPoint.y, hitPoint.z, (!block.NeedSpecifiedTool() || (holdToolProperty != null && (byte)holdToolProperty.toolType == (byte)block.material)));
+		this.diggingLocation = new Vector3i(0, -1, 0);
 		if (MonoInstance<World>.instance.isTutorial)
 		{
 			MonoInstance<TutorialManager>.instance.CheckAndRevert(hitPoint);
