@@ -125,6 +125,7 @@ public static partial class GameScene
 		NewUIItemPackageEntry slot = Entry<NewUIItemPackageEntry>(name, parent, button, [.. types, typeof(NewUIDurabilityBar)]);
 		slot.selectSpriteName = "slot_on";
 		slot.unselectSpriteName = "slot_off";
+		slot.durabilityBar.uiSprite = slot.durabilityBar.gameObject.AddComponent<UISprite>();	//the wear bar is a sprite itself (the tutorials raise its depth)
 		return slot;
 	}
 

@@ -12,9 +12,10 @@ public static partial class GameScene
 		indicators.indicators = new[] { Child("Indicator", indicators.transform), Child("IndicatorRed", indicators.transform), Child("IndicatorYellow", indicators.transform), Child("IndicatorBlue", indicators.transform) };
 		NewUIPlaying playing = controller.uiPlaying;
 		playing.itemEntrys = new NewUIItemPackageEntry[6];
+		playing.ojShortPackage = Child("ShortPackage", playing.transform).gameObject;
 		for (int i = 0; i < playing.itemEntrys.Length; i++)
 		{
-			NewUIItemPackageEntry entry = playing.itemEntrys[i] = Add<NewUIItemPackageEntry>("Item" + i, playing.transform);
+			NewUIItemPackageEntry entry = playing.itemEntrys[i] = Add<NewUIItemPackageEntry>("Item" + i, playing.ojShortPackage.transform);
 			entry.durabilityBar = Add<NewUIDurabilityBar>("Durability", entry.transform);
 			entry.selectSpriteName = "item_selected";
 			entry.unselectSpriteName = "item_unselected";

@@ -17,8 +17,5 @@ public static partial class GameScene
 		Button("BtStay", tutorial.quitMenu.transform, tutorial.Continue);
 		Button("BtQuit", tutorial.quitMenu.transform, tutorial.RecordTutorialQuit).onClick.Add(new EventDelegate(controller.BackToTitle));
 		tutorial.quitMenu.SetActive(false);
-		controller.uiPlaying.ojShortPackage = Child("ShortPackage", controller.uiPlaying.transform).gameObject;
-		System.Array.ForEach(controller.uiPlaying.itemEntrys, entry => entry.transform.SetParent(controller.uiPlaying.ojShortPackage.transform, false));
-		Attach<UISprite>(Shared<NewUIConverter>().prefabFuelList.GetComponent<NewUIItemPackageEntry>().durabilityBar.gameObject);
 	}
 }
