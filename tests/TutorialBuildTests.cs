@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,14 +8,14 @@ public class TutorialBuildTests : TutorialPlay
 	BlockType At(int x, int y, int z) => world.map.GetBlockType(x, y, z);
 
 	// a tap with the held stone on a face of the wall or the ground
-	void Fill(float x, float y, float z) => Press(OnScreen(x, y, z), () => true);
+	void Fill(float x, float y, float z) => Press(OnScreen(x, y, z));
 
 	// plays tutorial 1 up to its last step: digs the eight stones with the pickaxe, walks to the building and takes the stone
 	void PlayToTheHoles()
 	{
 		tutorial = StartTutorial(1);
 		Frames(30);
-		Press(middle, () => true); // the pickaxe was shown
+		Press(middle); // the pickaxe was shown
 		for (int i = 0; i < 8; i++)
 		{
 			int x = 68 + i % 2, y = 33 + i / 2;
@@ -26,11 +25,10 @@ public class TutorialBuildTests : TutorialPlay
 		Walk(() => StepIndex > 1);
 		Assert.Equal((8, BlockType.Air), (world.itemPackage.GetItemCount(4), At(70, 33, 64)));
 		Next(2);
-		RunUntil(() => tutorial.inputHandler.isMovable, 60);
 		Walk(() => StepIndex > 3);
 		Next(4);
 		Frames(30);
-		Press(middle, () => true); // the holes were shown
+		Press(middle); // the holes were shown
 		Hold(4);
 		Assert.Equal((7, BlockType.HintStone), (StepIndex, At(64, 35, 48)));
 	}
@@ -47,8 +45,7 @@ public class TutorialBuildTests : TutorialPlay
 		Assert.Equal(8, StepIndex);
 		Assert.Equal((BlockType.Stone, BlockType.Stone, BlockType.Stone, BlockType.Stone), (At(64, 33, 48), At(64, 33, 47), At(64, 34, 48), At(64, 35, 48)));
 		// the end menu's stay button goes on playing, moving only; the skip button then leads to the next tutorial
-		RunUntil(() => tutorial.quitMenu.activeSelf, 200);
-		Click(tutorial.quitMenu.GetComponentsInChildren<UIButton>().First(b => b.name == "BtStay"));
+		EndMenu("BtStay");
 		Assert.False(tutorial.quitMenu.activeSelf);
 		Assert.Equal((true, true, false, false), (tutorial.inputHandler.isMovable, tutorial.inputHandler.isRotatable, tutorial.inputHandler.isInteractable, tutorial.inputHandler.isDiggable));
 		Assert.Equal(1f, Time.timeScale);
