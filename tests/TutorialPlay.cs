@@ -91,6 +91,6 @@ public abstract class TutorialPlay : GameRun
 		EndMenu("BtNext");
 		Assert.Equal((n + 1, "interlude"), (GlobalData.worldID, Application.loadedLevelName));
 		RunUntil(() => World.instance != null && World.instance != world && World.instance.isLoaded, 1000);
-		Assert.Equal(("game", true), (Application.loadedLevelName, World.instance.isTutorial));
+		Assert.Equal(("game", true, true), (Application.loadedLevelName, World.instance.isLoaded, World.instance.isTutorial));
 	}
 }
