@@ -57,9 +57,10 @@ public abstract class TutorialPlay : GameRun
 		Frames(2);
 	}
 
-	// a press on the hot-bar slot that holds the item
+	// a press on the hot-bar slot that holds the item, a frame after the bar shows (its slots hear presses from their Start)
 	protected void Hold(int id)
 	{
+		Step();
 		GameObject slot = ui.uiPlaying.itemEntrys[Enumerable.Range(0, 6).First(i => world.itemPackage.GetItemPackageEntry(i)?.id == id)].gameObject;
 		UICamera.Notify(slot, "OnPress", true);
 		UICamera.Notify(slot, "OnPress", false);
