@@ -1,31 +1,14 @@
 using System;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class TutorialMountTests : GameRun
+public class TutorialMountTests : TutorialPlay
 {
-	GameSceneController ui;
 	NewUITabMount MountTab => ui.uiPackage.uiTabMount;
 	EntityLiving Horse => TutorialManager.instance.entityToBeTamed;
 
-	// a tap on the middle of the screen (where the horse stands), or on its corner (a message goes on)
-	static void Tap() => Tap(400f, 240f);
-
-	static void TapCorner() => Tap(700f, 420f);
-
-	static void Tap(float x, float y)
-	{
-		Touch(0, x, y, TouchPhase.Began);
-		Touch(0, x, y, TouchPhase.Ended);
-		Input.SetTouches();
-	}
-
-	static void Click(Component widget)
-	{
-		UICamera.Notify(widget.gameObject, "OnClick", null);
-		Step();
-	}
+	// a tap on the screen's corner goes on with a message; one on its middle, where the horse stands, feeds or mounts it
+	static readonly Vector2 corner = new Vector2(700f, 420f);
 
 	// the player does what step asks (again and again, at most 40 times, as a message waits a second for its tap),
 	// and the next step begins
@@ -40,31 +23,19 @@ public class TutorialMountTests : GameRun
 		Assert.Equal(step + 1, StepIndex);
 	}
 
-	// the left thumb holds the joystick fully forward (to y 160) or back (to y 40) for frames, and lets go
-	static void Ride(int frames, float y = 160f)
-	{
-		Touch(1, 100f, 100f, TouchPhase.Began);
-		Touch(1, 100f, y, TouchPhase.Moved);
-		Frames(frames);
-		Touch(1, 100f, y, TouchPhase.Ended);
-		Input.SetTouches();
-	}
-
 	// starts tutorial 5 and plays it up to the taming step: the camera turns to the horse, a tap goes on, the joystick
 	// walks the player up to it, the camera turns to it again, the orange is chosen in the item bar and a tap feeds it
 	void PlayToTaming()
 	{
 		StartTutorial(5);
-		ui = GameSceneController.instance;
-		RunUntil(() => StepIndex > 0, 300);
+		Next(0);
 		Assert.True(Horse is EntityHorse && !Horse.isTamed);
-		Play(1, TapCorner);
-		Play(2, () => Ride(10));
+		Play(1, () => Press(corner));
+		Play(2, () => Walk(() => false, 10));
 		Assert.InRange(Vector3.Distance(Horse.pos, player.pos), 0f, 3f);
-		RunUntil(() => StepIndex > 3, 300);
-		GameObject slot = ui.uiPlaying.itemEntrys[Enumerable.Range(0, 6).First(i => world.itemPackage.GetItemPackageEntry(i)?.id == Item.orange.id)].gameObject;
-		Play(4, () => { UICamera.Notify(slot, "OnPress", true); UICamera.Notify(slot, "OnPress", false); });
-		Play(5, Tap);
+		Next(3);
+		Play(4, () => Hold(Item.orange.id));
+		Play(5, () => Press(middle));
 		Assert.Equal(19, world.itemPackage.GetItemCount(Item.orange.id));
 	}
 
@@ -73,17 +44,17 @@ public class TutorialMountTests : GameRun
 	{
 		PlayToTaming();
 		// taps feed the horse, a second apart, until it is tamed
-		Play(6, () => { Tap(); Frames(30); });
+		Play(6, () => { Press(middle); Frames(30); });
 		Assert.True(Horse.isTamed && world.tamedEntityManager.entitiesCanBeTamed[4].isUnlocked);
-		Play(7, TapCorner);
+		Play(7, () => Press(corner));
 		// a tap mounts it; the joystick rides it to the field's edge and back, 30 m; the mount button sets the player down
-		Play(8, Tap);
+		Play(8, () => Press(middle));
 		Assert.Same(Horse, player.ridingEntity);
-		Ride(45);
-		Play(9, () => Ride(30, 40f));
+		Walk(() => false, 45);
+		Play(9, () => Walk(() => false, 30, -60f));
 		Play(10, () => Click(ui.uiPlaying.objBtMount.transform));
 		Assert.False(player.isRiding || Horse.isRiding);
-		Play(11, TapCorner);
+		Play(11, () => Press(corner));
 
 		// the package and its mount tab, which opens on the chosen mount's page, the tamed horse's: the step that asks
 		// for it is done at once; the favour bar
@@ -91,16 +62,15 @@ public class TutorialMountTests : GameRun
 		Step();
 		Assert.Equal(13, StepIndex);
 		Click(ui.uiPackage.uiTabHolder.btTabs[4]);
-		Frames(2);
 		Assert.Equal((4, 15), (MountTab.selectedPage, StepIndex));
-		Play(15, TapCorner);
-		Play(16, TapCorner);
+		Play(15, () => Press(corner));
+		Play(16, () => Press(corner));
 		// the feed slot, then an orange: the horse digests it
 		Play(17, () => Click(MountTab.imgFeedItem));
 		int oranges = world.itemPackage.GetItemCount(Item.orange.id);
 		Play(18, () => Click(MountTab.GetFeedEntry(Item.orange.id).imgBt));
 		Assert.Equal((Item.orange.id, oranges - 1), (world.tamedEntityManager.entitiesCanBeTamed[4].feedController.currentFeedItem, world.itemPackage.GetItemCount(Item.orange.id)));
-		Play(19, TapCorner);
+		Play(19, () => Press(corner));
 		// the unicorn's page; the horse chosen again does not do, the unicorn chosen does
 		Play(20, () => Click(MountTab.pageFlag[7]));
 		Click(MountTab.pageFlag[4]);
@@ -115,13 +85,11 @@ public class TutorialMountTests : GameRun
 		Play(23, () => Click(ui.uiPlaying.objBtMount.transform));
 		EntityLiving unicorn = TutorialManager.instance.entitySummoned;
 		Assert.True(unicorn is EntityUnicorn && unicorn.isTamed && unicorn.gameObject.activeSelf);
-		RunUntil(() => StepIndex > 24, 300);
-		Play(25, TapCorner);
+		Next(24);
+		Play(25, () => Press(corner));
 
 		// the end menu; next goes back to the title
-		RunUntil(() => TutorialManager.instance.quitMenu.activeSelf, 300);
-		Assert.True(TutorialManager.instance.quitMenu.activeSelf);
-		UICamera.Notify(TutorialManager.instance.quitMenu.GetComponentsInChildren<Transform>(true).First(child => child.name == "BtNext").gameObject, "OnClick", null);
+		EndMenu("BtNext");
 		Host.Run(-1);
 		Assert.Equal("main", Application.loadedLevelName);
 	}
@@ -134,7 +102,7 @@ public class TutorialMountTests : GameRun
 		for (int i = 0; i < 3; i++)
 		{
 			Frames(31);
-			Tap();
+			Press(middle);
 		}
 		Frames(5);
 		Assert.Equal(16, world.itemPackage.GetItemCount(Item.orange.id));
