@@ -16,7 +16,7 @@ public class TutorialCombatTests : TutorialPlay
 	}
 
 	[Fact]
-	public void TutorialTwoLootsTheChestCraftsAWoodSwordWithTheTableKillsTheMummyAndGoesOnToTutorialThree()
+	public void TutorialTwoLootsTheChestCraftsAWoodSwordWithTheTableKillsTheMummyAndItsEndMenuQuitsToTheTitle()
 	{
 		UIChest chest = OpenChest();
 		TutorialManager tutorial = TutorialManager.instance;
@@ -74,7 +74,10 @@ public class TutorialCombatTests : TutorialPlay
 		Press(middle);
 		Next(24, 120);
 		Assert.Equal(0f, mummy.GetHealth());
-		EndAndNext(2);
+		// the end menu's quit button goes back through the interlude to the title, where the run ends
+		EndMenu("BtQuit");
+		Host.Run(300);
+		Assert.Equal("main", UnityEngine.Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -90,7 +90,7 @@ public class TutorialMountTests : TutorialPlay
 
 		// the end menu; next goes back to the title
 		EndMenu("BtNext");
-		Host.Run(-1);
+		Host.Run(300);
 		Assert.Equal("main", Application.loadedLevelName);
 	}
 
