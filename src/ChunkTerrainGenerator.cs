@@ -388,7 +388,7 @@ public class ChunkTerrainGenerator
         foreach (string[] cols in SaveHelper.ReadTutorialMap())
         {
             int x = int.Parse(cols[1]), y = int.Parse(cols[2]), z = int.Parse(cols[3]), id = int.Parse(cols[4]);
-            if (cols[0] == "item" || cols[0] == "mount" || x >> 4 != chunk.chunkX || z >> 4 != chunk.chunkZ)
+            if (x >> 4 != chunk.chunkX || z >> 4 != chunk.chunkZ)
                 continue;
             if (cols[0] == "block")
             {
@@ -399,7 +399,7 @@ public class ChunkTerrainGenerator
                 Vector3i key = new Vector3i(x, y, z);
                 (World.instance.chestPackageController.GetPackage(key) ?? World.instance.chestPackageController.Register(key)).AddItem(id, int.Parse(cols[5]));
             }
-            else
+            else if (cols[0] == "animal")
             {
                 AnimalCreator.instance.AddCreateRequest(new AnimalCreateRequest((AnimalType)id, new Vector3(x + 0.5f, y, z + 0.5f), Quaternion.identity,
                     ((EntityLiving)EntityFactory.instance.GetEntityByID(id)).maxHealth, 0));

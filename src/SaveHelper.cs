@@ -148,7 +148,7 @@ public class SaveHelper
 		if (data == null)
 		{
 			//A tutorial saves nothing: its package and unlocked mounts (with their favour) are the ones its map ships with
-			foreach (string[] cols in GlobalData.isTutorial ? ReadTutorialMap() : new List<string[]>())
+			foreach (string[] cols in ReadTutorialMap())
 			{
 				if (cols[0] == "item")
 				{
@@ -203,11 +203,11 @@ public class SaveHelper
 	}
 
 	// The tutorial's map as it ships, Resources/Tutorial<N>.txt: a row for each item of the player's package, block, item in
-	// a chest, animal and unlocked mount (kind,x,y,z,id,count)
+	// a chest, animal and unlocked mount (kind,x,y,z,id,count); none outside a tutorial
 	public static List<string[]> ReadTutorialMap()
 	{
 		List<string[]> rows = new List<string[]>();
-		string[] lines = (Resources.Load("Tutorial" + GlobalData.worldID) as TextAsset).text.Trim().Split('\n');
+		string[] lines = !GlobalData.isTutorial ? new string[0] : (Resources.Load("Tutorial" + GlobalData.worldID) as TextAsset).text.Trim().Split('\n');
 		for (int i = 1; i < lines.Length; i++)
 		{
 			rows.Add(lines[i].Trim().Split(','));
@@ -273,7 +273,7 @@ public class SaveHelper
 		if (data == null)
 		{
 			//A tutorial saves nothing: its portals are the active ones its map ships with, one at each core (Portal block row)
-			foreach (string[] cols in GlobalData.isTutorial ? ReadTutorialMap() : new List<string[]>())
+			foreach (string[] cols in ReadTutorialMap())
 			{
 				if (cols[0] == "block" && cols[4] == ((int)BlockType.Portal).ToString())
 				{
