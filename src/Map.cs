@@ -89,9 +89,13 @@ public class Map
         return chunkX >= chunkRectMinX && chunkX < chunkRectMaxX && chunkZ >= chunkRectMinZ && chunkZ < chunkRectMaxZ;
     }
 
+    // locked: the streaming thread moves the grid and the rect under the same lock (World)
     public Chunk GetChunk(int chunkX, int chunkZ)
     {
-        return IsChunkExist(chunkX, chunkZ) ? chunks[chunkX - chunkRectMinX, chunkZ - chunkRectMinZ] : null;
+        lock (this)
+        {
+            return IsChunkExist(chunkX, chunkZ) ? chunks[chunkX - chunkRectMinX, chunkZ - chunkRectMinZ] : null;
+        }
     }
 
     private List<Chunk> GetChunks(int minX, int minZ, int maxX, int maxZ)

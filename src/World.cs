@@ -1174,6 +1174,7 @@ public class World : MonoInstance<World>
             }
         }
 
+        Monitor.Enter(map); // the main thread reads chunks meanwhile: it sees the grid and the rect move together
         for (var i = 0; i < chunksDontRemove.Count; i++)
         {                                               // 重新设置复用区块在矩形中的位置（矩形未发生大的偏移，由于这个矩阵是用来生成很多次，每一个可复用的就退到矩阵中一个位置）
             Chunk canUseReSetPosChunk = chunksDontRemove[i];
@@ -1190,6 +1191,7 @@ public class World : MonoInstance<World>
 
         map.chunkRectMinBlockZ = map.chunkRectMinZ << 4;
         map.chunkRectMaxBlockZ = map.chunkRectMaxZ << 4;
+        Monitor.Exit(map);
 
 
         List<Chunk> newChunks = new List<Chunk>();

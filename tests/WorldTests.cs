@@ -32,7 +32,8 @@ public class WorldTests : GameRun
 
 		var chunks = world.map.GetAllChunks();
 		var blocks = chunks.SelectMany(chunk => chunk.blockIds).Select(id => (BlockType)id).ToHashSet();
-		Assert.Subset(blocks, new[] { BlockType.Stone, BlockType.Bedrock, BlockType.Dirt }.ToHashSet());
+		// (not dirt: a world whose loaded chunks are all desert, sand mountain or corroded land has none)
+		Assert.Subset(blocks, new[] { BlockType.Stone, BlockType.Bedrock }.ToHashSet());
 		Assert.Contains(blocks, type => Block.blocks[(int)type] is BlockOre);
 		Chunk here = world.map.GetChunk(world.playerInChunkX, world.playerInChunkZ);
 		int height = here.GetHeight(8, 8);
