@@ -1,7 +1,6 @@
 using System;
 
-// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic; lava burns;
-// Drown: the player stayed under water too long.
+// Flags: a weapon hit is Entity, with Burning or Frozen added by an enchanted sword or a magic.
 [Flags]
 public enum DamageType
 {
@@ -12,5 +11,4 @@ public enum DamageType
     Hunger = 8,
     Burning = 16,
     Frozen = 32,
-    Drown = 64,
 }

@@ -6,7 +6,7 @@ public class DayNightCycleController : MonoInstance<DayNightCycleController>
 {
     public int totalTicksPerDay = 1200;
     public int sunriseTicks = 300;
-    public int sunsetTicks = 900;
+    public int sunsetTicks = 840;
     public int twilightTicks = 60;
     public int maxSkyLightReduce = 11;
 

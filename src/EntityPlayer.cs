@@ -10,8 +10,6 @@ public class EntityPlayer : EntityLiving
 	private const float WALK_EXHAUSTION = 0.01f;
 	private const float JUMP_EXHAUSTION = 0.2f;
 	private const float LADDER_SPEED = 2f;
-	private const float BREATH_TIME = 10f;
-	private const float LAVA_DAMAGE = 4f;
 
 	// food exhaustion of each PlayerAction
 	private static readonly float[] actionExhaustion = new float[] { 0.025f, 0.3f, 3f };
@@ -46,9 +44,6 @@ public class EntityPlayer : EntityLiving
 	public bool isJumpPressed;
 
 	private float lastDamageTime = -100f;
-
-	// seconds he can still stay under water before he drowns
-	private float breath = BREATH_TIME;
 
 	// from a spawn until he first stands: the drop from the spawn point onto the ground does not hurt
 	private bool isDroppingToSpawn = true;
@@ -100,11 +95,11 @@ public class EntityPlayer : EntityLiving
 
 	private new void Update()
 	{
+		maxHealth = PlayerFileReader.maxHealth[skillManager.Level];
 		if (!MonoInstance<World>.instance.isLoaded || IsDead)
 		{
 			return;
 		}
-		maxHealth = PlayerFileReader.maxHealth[skillManager.Level];
 		float dt = Mathf.Min(Time.deltaTime, 0.06f);
 		Vector3i blockPos = pos;
 		blockPos += MonoInstance<World>.instance.centerAxis;
@@ -113,15 +108,6 @@ public class EntityPlayer : EntityLiving
 		isInWater = isOnWater && map.IsBlockExist(blockPos.x, blockPos.y + 1, blockPos.z) && map.GetBlock(blockPos.x, blockPos.y + 1, blockPos.z).IsWater();
 		isInLadder = map.IsBlockExist(blockPos.x, blockPos.y, blockPos.z) && map.GetBlockType(blockPos.x, blockPos.y, blockPos.z) == BlockType.Ladder;
 		currentBiomeID = map.GetBiomeAt(blockPos.x, blockPos.z);
-		breath = isInWater ? breath - dt : BREATH_TIME;
-		if (breath < 0f)
-		{
-			OnDamage(DamageType.Drown, 1f);
-		}
-		if (map.IsBlockExist(blockPos.x, blockPos.y, blockPos.z) && map.GetBlock(blockPos.x, blockPos.y, blockPos.z).IsLava())
-		{
-			OnDamage(DamageType.Burning, LAVA_DAMAGE);
-		}
 
 		float forwardSpeed = moveSpeed;
 		float sideSpeed = moveSpeed;
@@ -146,7 +132,7 @@ public class EntityPlayer : EntityLiving
 			{
 				velocity.y = swimSpeed;
 			}
-			else if (isGrounded)
+			else if (isGrounded || isOnWater && isCollidedHorizontally)
 			{
 				velocity.y = upSpeed;
 				hungerController.AddFoodExhuastion(JUMP_EXHAUSTION);
@@ -280,6 +266,7 @@ public class EntityPlayer : EntityLiving
 	{
 		OnRecoveryAll();
 		velocity = Vector3.zero;
+		isGrounded = false;
 		isDroppingToSpawn = true;
 	}
 

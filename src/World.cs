@@ -663,7 +663,7 @@ public class World : MonoInstance<World>
                         Chunk currentChunk = map.GetRectLocalChunk(x, z);
                         if (currentChunk.isBlockDirty && !isTutorial && !isInBossStage)
                         {
-                            MonoInstance<ChunkProvider>.instance.SaveChunk(currentChunk);
+                            MonoInstance<ChunkProvider>.instance.SaveChunk(currentChunk, false);
                         }
                     }
                     else
@@ -671,7 +671,7 @@ public class World : MonoInstance<World>
                         Chunk needReuseChunk = map.GetRectLocalChunk(x, z);
                         if (needReuseChunk.isBlockDirty && !isTutorial && !isInBossStage)
                         {
-                            MonoInstance<ChunkProvider>.instance.SaveChunk(needReuseChunk);
+                            MonoInstance<ChunkProvider>.instance.SaveChunk(needReuseChunk, false);
                         }
 
                         // 这到不错大体意思是只需要将gameObject的一个区块对应到新的位置
@@ -1232,7 +1232,7 @@ public class World : MonoInstance<World>
                         Chunk currentChunk = map.GetRectLocalChunk(x, z);
                         if (currentChunk.isBlockDirty && !isTutorial && !isInBossStage)
                         {
-                            MonoInstance<ChunkProvider>.instance.SaveChunk(currentChunk);
+                            MonoInstance<ChunkProvider>.instance.SaveChunk(currentChunk, false);
                         }
                     }
                     else
@@ -1240,7 +1240,7 @@ public class World : MonoInstance<World>
                         Chunk needReuseChunk = map.GetRectLocalChunk(x, z);
                         if (needReuseChunk.isBlockDirty && !isTutorial && !isInBossStage)
                         {
-                            MonoInstance<ChunkProvider>.instance.SaveChunk(needReuseChunk);
+                            MonoInstance<ChunkProvider>.instance.SaveChunk(needReuseChunk, false);
                         }
 
                         // 这到不错大体意思是只需要将gameObject的一个区块对应到新的位置

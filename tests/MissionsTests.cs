@@ -26,7 +26,7 @@ public class MissionsTests : GameRun
 	static Mission Active(int index) => MissionController.instance.ActivedMission[index].mission;
 
 	[Fact]
-	public void CollectingTheFirstMissionsSticksCompletesItAndItsRewardIsClaimedInThePauseMenu()
+	public void CollectingTheFirstMissionsSticksCompletesItAndItsRewardIsClaimedInThePauseMenuWhereAnUnfinishedOnesButtonPaysNothing()
 	{
 		World world = StartWorld(new HostOptions { worldID = 0 });
 		Step();
@@ -49,6 +49,11 @@ public class MissionsTests : GameRun
 		Assert.Equal(new[] { "Bake 2 loaves of bread", "Defeat 3 wolves", "Activate 1 portal" },
 			MissionController.instance.ActivedMission.Select(node => node.mission.GetDescription()));
 		Assert.Equal("Defeat 3 wolves", Scene.uiPause.questEntrys[1].description.text);
+		// an unfinished mission's button is disabled: a click on it pays nothing
+		Mission wolves = Active(1);
+		Step();
+		Click(Scene.uiPause.questEntrys[1].btComfirm.transform);
+		Assert.False(wolves.IsFinished);
 
 		Click(Find(Scene.uiPause, "BtBackToTitle"));
 		Host.Run(-1);
@@ -319,14 +324,12 @@ public class MissionsTests : GameRun
 	public void WithNoVideoReadyTheVideoButtonsShowDisabledAndGrantNothing()
 	{
 		StartWorld(new HostOptions { worldID = 0 });
-		Platform.AndroidSDK = 9;
 		PlayerPrefs.SetInt("VideoAdCount", 5);
 		UIShop shop = OpenShop();
 		Click(Find(shop, "BtGems"));
 		Step();
 		ShowAdBtn video = Find(Scene.uiInAppPurchase, "ShowAdBtn").GetComponent<ShowAdBtn>();
 		TabVideo tab = Find(shop, "TabVideo").GetComponent<TabVideo>();
-		Platform.AndroidSDK = 0;
 		Assert.True(video.gameObject.activeSelf);
 		Assert.Equal(video.GetComponent<UIButton>().disabledColor, video.GetComponent<UISprite>().color);
 		Assert.Equal(tab.GetComponent<UIButton>().disabledColor, tab.GetComponent<UISprite>().color);
@@ -342,8 +345,6 @@ public class MissionsTests : GameRun
 		Assert.True(Find(Scene.uiVideoComfirmation, "NoVideo").gameObject.activeSelf);
 		Assert.Equal(coins, GlobalData.coins);
 		Assert.Equal(gems, GlobalData.gems);
-		Frames(5);
-		Assert.False(video.gameObject.activeSelf);
 	}
 
 	[Fact]

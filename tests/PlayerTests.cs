@@ -123,7 +123,7 @@ public class PlayerTests : GameRun
 	}
 
 	[Fact]
-	public void WalkingIntoALadderClimbsItAndTheJumpButtonSwimsUpInWater()
+	public void WalkingIntoALadderClimbsItTheJumpButtonSwimsUpInWaterAndOutOverABank()
 	{
 		Site(0f);
 		Vector3i c = world.centerAxis;
@@ -145,6 +145,15 @@ public class PlayerTests : GameRun
 		UICamera.Notify(JumpButton, "OnPress", true);
 		Frames(30);
 		Assert.True(player.pos.y > 115f);
+
+		// at the surface, with the bank a block above it, the joystick pushed against the bank and jump held bring him out
+		Set(o.x - 2, 117, o.z + 1, BlockType.Stone);
+		PushJoystick();
+		Until(() => player.pos.z + c.z > o.z + 1.5f, 60);
+		ReleaseJoystick();
+		UICamera.Notify(JumpButton, "OnPress", false);
+		Until(() => player.isGrounded, 60);
+		Assert.Equal(118f, player.pos.y, 0.01f);
 	}
 
 	// a shaft of water 4 deep beside the floor's middle, with the player at its bottom
@@ -332,12 +341,13 @@ public class PlayerTests : GameRun
 		RunUntil(() => player.isGrounded, 150);
 	}
 
-	// clicks the revive panel's button, as the player does
+	// clicks the revive panel's button, as the player does, and waits until he has landed
 	void Revive()
 	{
 		UIRevive revive = MonoInstance<GameSceneController>.instance.uiRevive;
 		UICamera.Notify(revive.GetComponentsInChildren<UIButton>()[0].gameObject, "OnClick", null);
-		RunUntil(() => player.isGrounded, 600);
+		// until he has dropped from the spawn onto the ground
+		RunUntil(() => world.isLoaded && player.isGrounded && player.pos.y < world.worldPlayerSpawnPosition.y - 1f, 600);
 	}
 
 	void AssertRevivedAtTheSpawn()
@@ -376,10 +386,11 @@ public class PlayerTests : GameRun
 	}
 
 	[Fact]
-	public void AWorldSavedWithADeadPlayerOpensOnTheRevivePanel()
+	public void AWorldSavedWithADeadPlayerOpensOnTheRevivePanelAndHeRevivesWithHisLevelsHealth()
 	{
 		world = StartWorld(new HostOptions { worldID = 0 });
 		Frames(30);
+		world.player.skillManager.AddExperience(SkillManager.GetLevelExperience(3));
 		world.player.OnDamage(DamageType.Entity, 100f, 0);
 		GameSceneController.instance.BackToTitle();
 		Host.Run(-1);
@@ -390,22 +401,7 @@ public class PlayerTests : GameRun
 		Assert.True(MonoInstance<GameSceneController>.instance.uiRevive.gameObject.activeSelf);
 		Revive();
 		AssertRevivedAtTheSpawn();
-	}
-
-	[Fact]
-	public void TenSecondsUnderWaterDrownThePlayerAndLavaBurnsHim()
-	{
-		Site(0f);
-		WaterShaft();
-		Frames(285);
-		Assert.Equal(player.maxHealth, player.GetHealth());
-		Frames(10);
-		Assert.Equal(player.maxHealth - 1, player.GetHealth());
-
-		Set(o.x + 2, 112, o.z, BlockType.LavaStill);
-		player.Transport(new Vector3(o.x + 2 - world.centerAxis.x + 0.5f, 113f, o.z - world.centerAxis.z + 0.5f));
-		Frames(20);
-		Assert.Equal(player.maxHealth - 5, player.GetHealth());
+		Assert.Equal(PlayerFileReader.maxHealth[3], player.GetHealth());
 	}
 
 	[Fact]

@@ -269,7 +269,7 @@ public class PortalsTests : GameRun
 	}
 
 	[Fact]
-	public void TheStageIsGeneratedFromItsDungeonsRowItsBiomeItsBossAndItsFactors()
+	public void TheStageIsGeneratedFromItsDungeonsRowItsBiomeItsBossAndItsFactorsAndIsANight()
 	{
 		// the Vampire Crypt's row with twice the health and half as much damage again
 		string data = CopyData();
@@ -289,6 +289,9 @@ public class PortalsTests : GameRun
 		Assert.All(world.map.GetChunk(0, 0).biomeList, biome => Assert.Equal(10, biome));
 		Assert.Equal(BlockType.AirWall, world.map.GetBlockType(-64, 60, 0));
 		Assert.Equal(BlockType.AirWall, world.map.GetBlockType(0, 125, 0));
+		// a dark night, where a bed is refused as in any dungeon
+		Assert.True(Block.bedHead.OnHit(null));
+		Assert.Equal(GlobalStringManager.dict["error_sleep_dungeon"], ui.uiMessage.txtNotice.text);
 	}
 
 	[Fact]

@@ -69,4 +69,26 @@ public class StreamingTests : GameRun
 		Assert.True(map.GetChunk(4, -6).GetHeight(8, 8) > 0);
 		Assert.True(map.GetChunk(4, -6).chunkGameObject.hasConvertToUnityMesh);
 	}
+
+	[Fact]
+	public void AChestKeepsItsContentWhenTheRectMovesOnWithItsChangedChunkStillLoadedAndItIsSavedWithIt()
+	{
+		World world = StartWorld(new HostOptions { worldID = 0 });
+		// high in the air, out of the animals' way
+		Vector3i at = new Vector3i(5, 111, 5);
+		world.map.SetBlockType(5, 110, 5, BlockType.Stone);
+		world.map.SetBlockType(5, 111, 5, BlockType.Air);
+		world.blockAdder.ChangeCurrentBlockType(BlockType.Chest);
+		Assert.True(world.blockAdder.AddBlockAt(new Vector3(5.5f, 110.99f, 5.5f)));
+		world.chestPackageController.GetPackage(at).AddItem(5, 7);
+
+		WalkTo(world, 16 + 8.5f);
+		Assert.Equal(7, world.chestPackageController.GetPackage(at)?.GetItemCount(5));
+		world.blockRemover.RemoveBlockAt(2, world.map.GetHeight(2, 2), 2, false);
+		GameSceneController.instance.BackToTitle();
+		Host.Run(-1);
+
+		world = StartWorld(new HostOptions { worldID = 0 });
+		Assert.Equal(7, world.chestPackageController.GetPackage(at)?.GetItemCount(5));
+	}
 }

@@ -34,6 +34,9 @@ public class TutorialMountTests : TutorialPlay
 		Play(2, () => Walk(() => false, 10));
 		Assert.InRange(Vector3.Distance(Horse.pos, player.pos), 0f, 3f);
 		Next(3);
+		// the orange is not in the slot the hot bar selects at first: the step waits for its press
+		Frames(10);
+		Assert.Equal(4, StepIndex);
 		Play(4, () => Hold(Item.orange.id));
 		Play(5, () => Press(middle));
 		Assert.Equal(19, world.itemPackage.GetItemCount(Item.orange.id));

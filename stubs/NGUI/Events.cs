@@ -18,9 +18,11 @@ public class UICamera : MonoBehaviour
     public static MouseOrTouch currentTouch = new MouseOrTouch();
 
     // Sends funcName(obj) to every behaviour of an active object; behaviours without such a method are skipped.
+    // A disabled UIButton has turned its collider off, so its object gets nothing.
     public static void Notify(GameObject go, string funcName, object obj)
     {
-        if (go == null || !go.activeInHierarchy) return;
+        UIButton button = go == null ? null : go.GetComponent<UIButton>();
+        if (go == null || !go.activeInHierarchy || button != null && !button.isEnabled) return;
         go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the phone's platform bridge (ads, video ads, Flurry analytics, feature views): nothing is
-// ever ready to show, analytics calls and show/close calls write one log line, and the SDK level is 0.
+// ever ready to show, analytics calls and show/close calls write one log line, and the SDK level is 19
+// (Android 4.4), at which the video buttons show.
 // Billing answers every purchase unpaid; only a test's own call of PayNextPurchase makes the next one paid.
 using System;
 using UnityEngine;
@@ -8,7 +9,7 @@ public static class Platform
 {
     public enum ScreenType { Pause }
 
-    public static int AndroidSDK = 0;
+    public static int AndroidSDK = 19;
 
     static bool payNext;
 
