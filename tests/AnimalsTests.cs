@@ -6,8 +6,6 @@ using Xunit;
 
 public class AnimalsTests : GameRun
 {
-	static EntityLiving[] Living => AnimalCreator.instance.usingEntityTable.SelectMany(list => list).ToArray();
-
 	// an animal of that kind on the floor, dz blocks ahead of the player
 	EntityLiving Spawn(AnimalType type, float dz)
 	{

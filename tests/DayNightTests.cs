@@ -13,7 +13,7 @@ public class DayNightTests : GameRun
 
 	static EntityLiving[] DarkMonsters()
 	{
-		return AnimalCreator.instance.usingEntityTable.SelectMany(list => list).Where(e => e.isDarkMonster).ToArray();
+		return Living.Where(e => e.isDarkMonster).ToArray();
 	}
 
 	[Fact]

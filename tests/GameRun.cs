@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -54,6 +55,9 @@ public class GameRun : IDisposable
 		Vector3 p = ray.origin + ray.direction * 2f;
 		return new Vector3i(MathHelper.FastFloor(p.x) + c.x, MathHelper.FastFloor(p.y) + c.y, MathHelper.FastFloor(p.z) + c.z);
 	}
+
+	//The animals and monsters that AnimalCreator has handed out
+	protected static EntityLiving[] Living => AnimalCreator.instance.usingEntityTable.SelectMany(list => list).ToArray();
 
 	protected static void Touch(int finger, float x, float y, TouchPhase phase)
 	{

@@ -227,6 +227,11 @@ public class PortalsTests : GameRun
 		RunUntil(() => { world.player.Transport(loot); return world.itemPackage.GetItemCount(Item.amethystOre.id) > 0; }, 300);
 		Assert.Equal(1, world.itemPackage.GetItemCount(Item.amethystOre.id));
 
+		// no night monster comes once the boss is dead: those left go, as at daybreak, so that none stands in the aim
+		foreach (EntityLiving monster in Living.Where(e => e.isDarkMonster))
+		{
+			monster.Recycle(true);
+		}
 		// the way back stands under the player: a step back, a look down and a tap on it
 		Vector3i way = start + world.centerAxis - new Vector3i(0, 2, 0);
 		Assert.Equal(BlockType.PortalBoss, world.map.GetBlockType(way.x, way.y, way.z));
