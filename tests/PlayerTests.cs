@@ -346,7 +346,6 @@ public class PlayerTests : GameRun
 	{
 		UIRevive revive = MonoInstance<GameSceneController>.instance.uiRevive;
 		UICamera.Notify(revive.GetComponentsInChildren<UIButton>()[0].gameObject, "OnClick", null);
-		// until he has dropped from the spawn onto the ground
 		RunUntil(() => world.isLoaded && player.isGrounded && player.pos.y < world.worldPlayerSpawnPosition.y - 1f, 600);
 	}
 
