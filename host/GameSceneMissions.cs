@@ -72,10 +72,12 @@ public static partial class GameScene
 		Button("BtClose", inApp.transform, inApp.Hide);
 		VideoButton<ShowAdBtn>("ShowAdBtn", inApp.transform, controller);
 
-		// the video confirmation: what shows when a video is ready, and what shows when none is
+		// the video confirmation: what shows when a video is ready, and what shows when none is (each its text)
 		Button("BtClose", controller.uiVideoComfirmation.transform, controller.uiVideoComfirmation.Hide);
-		Add<CheckVideo>("VideoReady", controller.uiVideoComfirmation.transform).flag = true;
-		Add<CheckVideo>("NoVideo", controller.uiVideoComfirmation.transform);
+		CheckVideo ready = Add<CheckVideo>("VideoReady", controller.uiVideoComfirmation.transform);
+		ready.flag = true;
+		Add<UILabel>("Text", ready.transform);
+		Add<UILabel>("Text", Add<CheckVideo>("NoVideo", controller.uiVideoComfirmation.transform).transform);
 	}
 
 	static UIButton Button(string name, Transform parent, EventDelegate.Callback call)

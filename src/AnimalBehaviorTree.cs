@@ -190,7 +190,7 @@ public class AnimalBehavior_WanderInAir : BevNodeTerminal
         thisEntity.transform.rotation = Quaternion.Lerp(thisEntity.transform.rotation, Quaternion.LookRotation(direction), deltaTime * thisEntity.rotateSpeed);
 
         float heightLerp = Mathf.Clamp01((agent.entity.pos.y - heightRange.x) / (heightRange.y - heightRange.x));
-        velocityY = Mathf.Lerp(UnityEngine.Random.Range(0, 2), UnityEngine.Random.Range(-2, 0), heightLerp);
+        velocityY = Mathf.Lerp(UnityEngine.Random.Range(0f, 2f), UnityEngine.Random.Range(-2f, 0f), heightLerp);
         thisEntity.velocity.y = velocityY;
 
         timeFlag += deltaTime;

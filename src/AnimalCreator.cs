@@ -150,7 +150,16 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
         return maxAnimalCount;
     }
     public int GetCurrentCount(AnimalType type ) {
-        return (usingEntityTable[((int)(type))].Count + createRequest.Count);
+        int count = usingEntityTable[((int)(type))].Count;
+        lock (createRequest)
+        {
+            foreach (AnimalCreateRequest request in createRequest) {
+                if (request.animalType == type) {
+                    count++;
+                }
+            }
+        }
+        return count;
     }
     public int GetMaxCount(AnimalType type ) {
         int divisor = 1;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -32,11 +33,11 @@ public class AnimalFileReader
                 entity.id = Int32.Parse(cols[0]);
                 entity.moneyType = (MoneyType)Int32.Parse(cols[8]);
                 entity.price = Int32.Parse(cols[1]);
-                entity.summoningFavorability = Single.Parse(cols[2]);
+                entity.summoningFavorability = Single.Parse(cols[2], CultureInfo.InvariantCulture);
                 entity.maxSummoningFavorability = Int32.Parse(cols[3]);
                 entity.summoningSucceedFavorability = Int32.Parse(cols[4]);
-                entity.summoningFavorDec = Single.Parse(cols[5]);
-                entity.summoningFavorDecPerMeter = Single.Parse(cols[6]);
+                entity.summoningFavorDec = Single.Parse(cols[5], CultureInfo.InvariantCulture);
+                entity.summoningFavorDecPerMeter = Single.Parse(cols[6], CultureInfo.InvariantCulture);
                 string[] items = cols[7].Trim().Split('#');
                 List<int> foodList = new List<int>();
                 foreach(string subCol in items)
@@ -77,9 +78,9 @@ public class AnimalFileReader
                 dungeonInfo.levelLimit = Int32.Parse(cols[3]);
                 
                 dungeonInfo.description = cols[9].Replace('#', ',');
-                dungeonInfo.healthRadio = Single.Parse(cols[10]);
-                dungeonInfo.damageRadio = Single.Parse(cols[11]);
-                dungeonInfo.defenseRadio = Single.Parse(cols[12]);
+                dungeonInfo.healthRadio = Single.Parse(cols[10], CultureInfo.InvariantCulture);
+                dungeonInfo.damageRadio = Single.Parse(cols[11], CultureInfo.InvariantCulture);
+                dungeonInfo.defenseRadio = Single.Parse(cols[12], CultureInfo.InvariantCulture);
                 int rewards = -1;
                 if (!string.IsNullOrEmpty(cols[13]))
                 {

@@ -342,10 +342,10 @@ public class Block {
     }
 
     public bool IsNormalCube() {
-        return this.IsTranslucent() && this.RenderAsNormalBlock();
+        return !this.IsTranslucent() && this.RenderAsNormalBlock();
     }
     public bool IsBlockTopFacingSurfaceSolid() {
-        return this.IsTranslucent() && this.RenderAsNormalBlock();
+        return !this.IsTranslucent() && this.RenderAsNormalBlock();
     }
 
     public bool CanPlaceBlockAt(World world, int worldX, int worldY, int worldZ) {

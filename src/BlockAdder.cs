@@ -232,10 +232,6 @@ public class BlockAdder
 		{
 			return false;
 		}
-		if (hitBlock.type == BlockType.Water)
-		{
-			MonoInstance<World>.instance.blockRemover.RemoveBlockAt(x, y, z, true);
-		}
 		int headDir = 0;
 		if (addBlock.type == BlockType.BedFeet)
 		{
@@ -266,6 +262,10 @@ public class BlockAdder
 			{
 				return false;
 			}
+		}
+		if (hitBlock.type == BlockType.Water)
+		{
+			MonoInstance<World>.instance.blockRemover.RemoveBlockAt(x, y, z, true);
 		}
 		if (addBlock.IsDirectional() || addBlock.type == BlockType.Vine || addBlock.HasFrontFace())
 		{

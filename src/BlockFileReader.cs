@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class BlockFileReader
 {
@@ -18,7 +19,7 @@ public class BlockFileReader
                 string[] cols = lines[i].Trim().Split(',');
                 
                 int blockId = Int32.Parse(cols[0]);
-                Block.blocks[blockId].blockProperty.SetHardness(Single.Parse(cols[2]));
+                Block.blocks[blockId].blockProperty.SetHardness(Single.Parse(cols[2], CultureInfo.InvariantCulture));
                 Block.blocks[blockId].blockProperty.SetExperience(Int32.Parse(cols[3]));
             }
         } catch (Exception e)

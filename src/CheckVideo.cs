@@ -13,11 +13,11 @@ public class CheckVideo : MonoBehaviour
     {	
 		if(flag)
         {
-			NGUITools.SetActive(gameObject, Platform.IsVideoReady());
+			NGUITools.SetActiveChildren(gameObject, Platform.IsVideoReady());
 		}
         else
         {
-			NGUITools.SetActive(gameObject, !Platform.IsVideoReady());
+			NGUITools.SetActiveChildren(gameObject, !Platform.IsVideoReady());
 		}
 	}
 }

@@ -452,7 +452,8 @@ public class Chunk
             int x = seek & 0x0F;
             int z = (seek >> 6) & 0x0F;
             int y = this.heightMap[x * 16 + z] + i;
-            
+            if (y < 0 || y >= SIZE_Y) continue;
+
             int location = (x << 11) | (y << 4) | z;
             Block block = Block.blocks[this.blockIds[location]];
             if (block.NeedRandomUpdate())

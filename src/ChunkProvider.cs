@@ -288,7 +288,14 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
         {
             Chunk chunk = chunks[i];
 
-            LoadChunkFromFile(chunk, regionFile, chunk.chunkX, chunk.chunkZ);
+            try
+            {
+                LoadChunkFromFile(chunk, regionFile, chunk.chunkX, chunk.chunkZ);
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log(e);
+            }
         }
 
         regionFile.Close();

@@ -44,7 +44,7 @@ public class HoldItemState : HandState {
                 int currentItemID = World.instance.handHolder.currentHoldItemId;
                 if(currentItemID == Item.emptyBottle.id)
                 {
-                    if (entity.animalType == AnimalType.cow)
+                    if (entity != null && entity.animalType == AnimalType.cow)
                     {
                         // can get from now?
                         if(MonoInstance<World>.instance.timeTicks - entity.lastTimeTick < MonoInstance<DayNightCycleController>.instance.totalTicksPerDay) {

@@ -62,7 +62,7 @@ public class HoldToolWeaponState : HandState
 
                 if(toolProperty.toolType == ToolType.Shears)
                 {
-                    if(entity.animalType == AnimalType.sheep)
+                    if(entity != null && entity.animalType == AnimalType.sheep)
                     {
                         // can get from now?
                         if (MonoInstance<World>.instance.timeTicks - entity.lastTimeTick < MonoInstance<DayNightCycleController>.instance.totalTicksPerDay)

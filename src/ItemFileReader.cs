@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class ItemFileReader
@@ -50,7 +51,7 @@ public class ItemFileReader
 			{
 				string[] cols = lines[i].Trim().Split(',');
 
-				speedUps[Int32.Parse(cols[0])] = Single.Parse(cols[2]);
+				speedUps[Int32.Parse(cols[0])] = Single.Parse(cols[2], CultureInfo.InvariantCulture);
 			}
 			BlockRemover.SetMaterialSpeedUp(speedUps);
 		}
@@ -82,7 +83,7 @@ public class ItemFileReader
 					ItemToolProperty tool = new ItemToolProperty();
 					tool.toolType = (ToolType)Int32.Parse(cols[8]);
 					tool.itemMaterial = (ItemMaterial)Int32.Parse(cols[9]);
-					tool.damage = Single.Parse(cols[10]);
+					tool.damage = Single.Parse(cols[10], CultureInfo.InvariantCulture);
 					tool.durability = Int32.Parse(cols[11]);
 					tool.defense = Int32.Parse(cols[12]);
 					property = tool;
@@ -91,7 +92,7 @@ public class ItemFileReader
 				{
 					ItemFoodProperty food = new ItemFoodProperty();
 					food.foodLevelValue = Int32.Parse(cols[13]);
-					food.foodSaturationLevelValue = Single.Parse(cols[14]);
+					food.foodSaturationLevelValue = Single.Parse(cols[14], CultureInfo.InvariantCulture);
 					food.isEatable = food.foodLevelValue > 0;
 					property = food;
 				}
@@ -107,11 +108,11 @@ public class ItemFileReader
 					if (specific.Length > 0)
 					{
 						string[] pair = specific.Split(':');
-						property.description.specific.Add(new ItemSpecific(Int32.Parse(pair[0]), Single.Parse(pair[1])));
+						property.description.specific.Add(new ItemSpecific(Int32.Parse(pair[0]), Single.Parse(pair[1], CultureInfo.InvariantCulture)));
 					}
 				}
 				property.digestSpeed = Int32.Parse(cols[15]);
-				property.summoningFavorInc = Single.Parse(cols[16]);
+				property.summoningFavorInc = Single.Parse(cols[16], CultureInfo.InvariantCulture);
 				property.fuelEnergy = Int32.Parse(cols[17]);
 				property.isItemFue = property.fuelEnergy > 0;
 				Item.itemPropertyList[id] = property;

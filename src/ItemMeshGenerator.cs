@@ -62,6 +62,7 @@ public class ItemMeshGenerator {
 		mesh.uv = blockUVs.ToArray();
 		mesh.colors32 = blockColors.ToArray();
 		meshFilter.mesh = mesh;
+		if (BlockMaterialController.blockMaterials[(int)blockType] == null) return;
 		int textureIndex = BlockMaterialController.blockMaterials[(int)blockType].textureIndexs[0];
 		meshFilter.renderer.material = BlockMaterialController.instance.fallMaterials[textureIndex];
 	}

@@ -125,7 +125,7 @@ public class LightCorrodedDirtGenerator : DecorationGenerator
 
     private float GetGrowthProbability(int lx, int lz)
     {
-        float dist = Mathf.Max(Mathf.Abs(lx - SHAPE_SIZE / 2 + 0.5f), Mathf.Abs(lz - SHAPE_SIZE / 2 + 0.5f)) / SHAPE_SIZE / 2;
+        float dist = Mathf.Max(Mathf.Abs(lx - SHAPE_SIZE / 2 + 0.5f), Mathf.Abs(lz - SHAPE_SIZE / 2 + 0.5f));
         return MAX_PROBABILITY + k * dist;
     }
 

@@ -83,7 +83,7 @@ public class LightProcessor
 		}
 		if (World.isUseMultiThread)
 		{
-			m_BatchProcessor.Process(chunks, LightChunk, true);
+			m_BatchProcessor.Process(chunks, LightChunk, false);
 			return;
 		}
 		for (int j = 0; j < chunks.Count; j++)

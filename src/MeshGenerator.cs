@@ -648,7 +648,10 @@ public class MeshGenerator : IMeshGenerator
 			}
 		}
 		chunk.needGenMesh = false;
-		map.chunksNeedToMesh.Enqueue(chunk);
+		lock (map)
+		{
+			map.chunksNeedToMesh.Enqueue(chunk);
+		}
 	}
 
 	public void AddWaterStill(Chunk chunk, int blockX, int blockY, int blockZ, int x, int y, int z, byte blockLight)

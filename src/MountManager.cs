@@ -691,7 +691,7 @@ public class MountAnimalBehavior_Wander : BevNodeTerminal
 
         TamedEntityModel model = _bevInputData.entity;
         Vector3 newAngles = model.transform.localEulerAngles;
-        newAngles.y = Mathf.Lerp(newAngles.y, this.targetAngles, deltaTime * 2);
+        newAngles.y = Mathf.LerpAngle(newAngles.y, this.targetAngles, deltaTime * 2);
         model.transform.localEulerAngles = newAngles;
 
         this.timeFlag += deltaTime;

@@ -81,7 +81,8 @@ public static class MyExtensionMethods
 	public static Vector2 GetRandomPos (this Rect rect)
 	{
 		float rand = Random.Range(0.0f, 1.0f);
-		return new Vector2(rect.x, rect.y) * rand + new Vector2(rect.xMax, rect.yMax) * (1 - rand);
+		float randY = Random.Range(0.0f, 1.0f);
+		return new Vector2(rect.x * rand + rect.xMax * (1 - rand), rect.y * randY + rect.yMax * (1 - randY));
 	}
 
     public static void CalculateClipPlaneSize (this Camera camera, float zPosInCameraSpace, out float clipPlaneHeight, out float clipPlaneWidth)

@@ -48,7 +48,7 @@ public class OreGenerator : DecorationGenerator
         int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 4;
 
         // 確率に基づくジェネレートの判定
-        for (int i = 0; i <= countPerChunk; i++)
+        for (int i = 0; i < countPerChunk; i++)
         {
             if (probabilityPercentage >= 100 || rand.Next(100) < probabilityPercentage)
             {
@@ -61,7 +61,7 @@ public class OreGenerator : DecorationGenerator
 
                 for (int x = -oreSize; x <= oreSize; x++)
                 {
-                    if (x < 2) { continue; }
+                    if (posY + x < 2) { continue; }
                     int ySize = oreSize - Mathf.Abs(x);
                     for (int y = -ySize; y <= ySize; y++)
                     {

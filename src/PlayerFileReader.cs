@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 // The player's table by level (0..SkillManager.MAX_LEVEL): maximum health and bare-hand damage
@@ -22,7 +23,7 @@ public class PlayerFileReader
 				string[] cols = lines[i].Trim().Split(',');
 				int level = Int32.Parse(cols[0]);
 				maxHealth[level] = Int32.Parse(cols[1]);
-				damage[level] = Single.Parse(cols[2]);
+				damage[level] = Single.Parse(cols[2], CultureInfo.InvariantCulture);
 			}
 		}
 		catch (Exception e)

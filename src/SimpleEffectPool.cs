@@ -25,6 +25,7 @@ public class SimpleEffectPool : MonoInstance<SimpleEffectPool>
         }
 
         ret.transform.parent = transform;
+        ret.transform.position = targetTr.position;
         ret.SetActiveRecursively(true);
         return ret;
     }

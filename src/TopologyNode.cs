@@ -30,9 +30,10 @@ public class TopologyNode
 	
 	public void AddChild (TopologyNode childNode)
 	{
-		if (childNode != null)
+		if (childNode != null) {
 			childNodeList.Add (childNode);
-		childNode.IncreaseIndegree ();
+			childNode.IncreaseIndegree ();
+		}
 	}
 	
 	private void IncreaseIndegree ()

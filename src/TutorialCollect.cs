@@ -40,10 +40,10 @@ public class TutorialCollect : Tutorial {
             if (MonoInstance<TutorialManager>.instance.objBlackMask.active && !MonoInstance<TutorialManager>.instance.objCutoutMask.active) {
                 MonoInstance<TutorialManager>.instance.objCutoutMask.active = true;
                 Vector3 worldPosition = MonoInstance<FallObjectController>.instance.GetTargetPosition(itemID);
-                worldPosition.y += 0.1f;
                 if (worldPosition == Vector3.zero) {
                     MonoInstance<TutorialManager>.instance.trCutoutMask.localPosition = Vector3.zero;
                 } else {
+                    worldPosition.y += 0.1f;
                     Vector3 point = Camera.main.WorldToScreenPoint(worldPosition);
                     if (point.z < 0) {
                         point *= -1;

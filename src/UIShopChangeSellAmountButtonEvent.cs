@@ -41,7 +41,7 @@ public class UIShopChangeSellAmountButtonEvent : MonoBehaviour
 
     private void ButtonClick(GameObject go)
     {
-        if (isContinousChange)
+        if (MonoInstance<TimeManager>.instance.time - timeFlag > PRESS_TIME_DURATION)
         {
             return;
         }

@@ -432,6 +432,7 @@ public class World : MonoInstance<World>
                 isLastFrameToMesh = true;
                 Chunk genChunk = null;
 
+                Monitor.Enter(map); // the background thread queues meshes meanwhile
                 while (map.chunksNeedToMesh.Count > 0)
                 {
                     genChunk = map.chunksNeedToMesh.Dequeue();
@@ -440,6 +441,7 @@ public class World : MonoInstance<World>
                         break;
                     }
                 }
+                Monitor.Exit(map);
 
                 if (genChunk != null && !genChunk.chunkGameObject.hasConvertToUnityMesh)
                 {
@@ -502,8 +504,10 @@ public class World : MonoInstance<World>
     /// <param name="playerPos"></param>
     void UpdateChunkRectByPlayer(Vector3 playerPos)
     {
+        Monitor.Enter(map); // the rect as the background thread leaves it, not halfway moved
         int playerShiftToCenterX = map.chunkRectMinX + (map.chunkRectWidthX >> 1);
         int playerShiftToCenterZ = map.chunkRectMinZ + (map.chunkRectWidthZ >> 1);
+        Monitor.Exit(map);
 
         playerInChunkX = ((MathHelper.FastFloor(playerPos.x) + centerAxis.x) >> 4);//区块在Chunk矩阵中x下标
         playerInChunkZ = ((MathHelper.FastFloor(playerPos.z) + centerAxis.z) >> 4);

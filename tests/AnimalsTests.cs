@@ -103,6 +103,29 @@ public class AnimalsTests : GameRun
 	}
 
 	[Fact]
+	public void ChunksPopulatedBeforeTheirAnimalsAreCreatedSpawnEachKindOfTheBiomeUpToThatKindsOwnLimit()
+	{
+		world = StartWorld(new HostOptions { worldID = 0 });
+		player = world.player;
+		Frames(30);
+		AnimalCreator.instance.RecycleAllUnused();
+		// the plain's kinds, populated in many chunks before the next frame creates them, as the world's first load does
+		System.Random random = new System.Random(1);
+		int x = MathHelper.FastFloor(player.pos.x) + world.centerAxis.x - 16, z = MathHelper.FastFloor(player.pos.z) + world.centerAxis.z - 16;
+		for (int i = 0; i < 100; i++)
+		{
+			AnimalCreator.instance.SpawnAnimalsOnChunkLoaded(world.map, random, Biome.plain, x, z);
+		}
+		Step();
+
+		foreach (EntityGroupEntry group in Biome.plain.GetSpawnListByType(EntityLivingType.Animal))
+		{
+			AnimalType type = (AnimalType)group.entityID;
+			Assert.InRange(AnimalCreator.instance.usingEntityTable[(int)type].Count, 1, AnimalCreator.instance.GetMaxCount(type) + group.maxGroupCount - 1);
+		}
+	}
+
+	[Fact]
 	public void AHurtCowFleesAWolfChasesAndBitesThePlayerAndAMummyRunsFromTheDaylight()
 	{
 		Site(0f);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,25 @@ public class LoadingTests : GameRun
 		Assert.False(GlobalData.firstOpenGame);
 		Assert.Equal(0, PlayerPrefs.GetInt("FirstOpen", 1));
 		Assert.Equal("game", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheDataFilesDecimalsReadTheSameWhereTheLocaleWritesACommaForThePoint()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			StartWorld(new HostOptions { worldID = 0 });
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+
+		Assert.Equal(0.5f, Block.dirt.blockProperty.blockHardness);
+		Assert.Equal(1.1f, PlayerFileReader.damage[1]);
+		Assert.Equal(0.01f, MonoInstance<World>.instance.tamedEntityManager.entitiesCanBeTamed[0].summoningFavorDec);
 	}
 
 	[Fact]

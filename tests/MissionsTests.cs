@@ -159,9 +159,12 @@ public class MissionsTests : GameRun
 		world.itemPackage.AddItem(5, 3 - world.itemPackage.GetItemCount(5));
 		int coins = GlobalData.coins;
 		Click(shop.uiShopPackage.GetItemEntry(5).imgBt);
-		Click(Find(shop, "BtPlus"));
-		Click(Find(shop, "BtPlus"));
-		Click(Find(shop, "BtPlus"));
+		for (int i = 0; i < 3; i++)
+		{
+			UICamera.Notify(Find(shop, "BtPlus").gameObject, "OnPress", true);
+			UICamera.Notify(Find(shop, "BtPlus").gameObject, "OnPress", false);
+			Click(Find(shop, "BtPlus"));
+		}
 		Assert.Equal("x3", shop.sellTxtNum.text);
 		Click(Find(shop, "BtSell"));
 		Assert.Equal(coins + 3 * Item.GetItemPrice(5), GlobalData.coins);
@@ -341,8 +344,8 @@ public class MissionsTests : GameRun
 		Click(video);
 		Step();
 		Assert.True(Scene.uiVideoComfirmation.gameObject.activeSelf);
-		Assert.False(Find(Scene.uiVideoComfirmation, "VideoReady").gameObject.activeSelf);
-		Assert.True(Find(Scene.uiVideoComfirmation, "NoVideo").gameObject.activeSelf);
+		Assert.False(Find(Scene.uiVideoComfirmation, "VideoReady").GetChild(0).gameObject.activeSelf);
+		Assert.True(Find(Scene.uiVideoComfirmation, "NoVideo").GetChild(0).gameObject.activeSelf);
 		Assert.Equal(coins, GlobalData.coins);
 		Assert.Equal(gems, GlobalData.gems);
 	}

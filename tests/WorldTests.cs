@@ -39,6 +39,16 @@ public class WorldTests : GameRun
 		int height = here.GetHeight(8, 8);
 		Assert.Equal(15, here.GetSkyLight(8, height + 1, 8));
 		Assert.Equal(0, here.GetSkyLight(8, 5, 8));
+
+		// a cluster of ore (one for a count of one) fills the whole diamond of its size around its centre in stone
+		int x0 = here.chunkX << 4, z0 = here.chunkZ << 4;
+		for (int i = 0; i < 32 * 32 * 44; i++)
+		{
+			world.map.SetBlockType(x0 + i % 32, 2 + i / 1024, z0 + i / 32 % 32, BlockType.Stone);
+		}
+		new OreGenerator(BlockType.GoldOre, 5, 40, 1, 100).Decorate(here, new System.Random(1));
+		int placed = Enumerable.Range(0, 32 * 32 * 44).Count(i => world.map.GetBlockType(x0 + i % 32, 2 + i / 1024, z0 + i / 32 % 32) == BlockType.GoldOre);
+		Assert.Contains(placed, new[] { 7, 25, 63 });
 	}
 
 	[Fact]
