@@ -159,11 +159,12 @@ public class MissionsTests : GameRun
 		world.itemPackage.AddItem(5, 3 - world.itemPackage.GetItemCount(5));
 		int coins = GlobalData.coins;
 		Click(shop.uiShopPackage.GetItemEntry(5).imgBt);
+		Transform plus = Find(shop, "BtPlus");
 		for (int i = 0; i < 3; i++)
 		{
-			UICamera.Notify(Find(shop, "BtPlus").gameObject, "OnPress", true);
-			UICamera.Notify(Find(shop, "BtPlus").gameObject, "OnPress", false);
-			Click(Find(shop, "BtPlus"));
+			UICamera.Notify(plus.gameObject, "OnPress", true);
+			UICamera.Notify(plus.gameObject, "OnPress", false);
+			Click(plus);
 		}
 		Assert.Equal("x3", shop.sellTxtNum.text);
 		Click(Find(shop, "BtSell"));

@@ -42,12 +42,13 @@ public class WorldTests : GameRun
 
 		// a cluster of ore (one for a count of one) fills the whole diamond of its size around its centre in stone
 		int x0 = here.chunkX << 4, z0 = here.chunkZ << 4;
-		for (int i = 0; i < 32 * 32 * 44; i++)
+		Vector3i[] cells = Enumerable.Range(0, 32 * 32 * 44).Select(i => new Vector3i(x0 + i % 32, 2 + i / 1024, z0 + i / 32 % 32)).ToArray();
+		foreach (Vector3i cell in cells)
 		{
-			world.map.SetBlockType(x0 + i % 32, 2 + i / 1024, z0 + i / 32 % 32, BlockType.Stone);
+			world.map.SetBlockType(cell.x, cell.y, cell.z, BlockType.Stone);
 		}
 		new OreGenerator(BlockType.GoldOre, 5, 40, 1, 100).Decorate(here, new System.Random(1));
-		int placed = Enumerable.Range(0, 32 * 32 * 44).Count(i => world.map.GetBlockType(x0 + i % 32, 2 + i / 1024, z0 + i / 32 % 32) == BlockType.GoldOre);
+		int placed = cells.Count(cell => world.map.GetBlockType(cell.x, cell.y, cell.z) == BlockType.GoldOre);
 		Assert.Contains(placed, new[] { 7, 25, 63 });
 	}
 
