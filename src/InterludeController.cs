@@ -13,17 +13,17 @@ public class InterludeController : MonoBehaviour
 
 	private void Start()
 	{
-		int num = 800;
-		int num2 = 480;
+		int width = 800;
+		int height = 480;
 		if (uiRoot != null)
 		{
-			if (Screen.height / (float)Screen.width > (float)num2 / (float)num)
+			if (Screen.height / (float)Screen.width > (float)height / width)
 			{
-				uiRoot.manualHeight = Mathf.RoundToInt((float)num / (float)Screen.width * (float)Screen.height);
+				uiRoot.manualHeight = Mathf.RoundToInt((float)width / Screen.width * Screen.height);
 			}
 			else
 			{
-				uiRoot.manualHeight = num2;
+				uiRoot.manualHeight = height;
 			}
 		}
 		if (GlobalData.interludeType == GlobalData.InterludeType.ToGame)

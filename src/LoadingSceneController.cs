@@ -29,17 +29,17 @@ public class LoadingSceneController : MonoBehaviour
 
 	private void Start()
 	{
-		int num = 800;
-		int num2 = 480;
+		int width = 800;
+		int height = 480;
 		if (uiRoot != null)
 		{
-			if (Convert.ToSingle(Screen.height) / (float)Screen.width > Convert.ToSingle(num2) / (float)num)
+			if (Convert.ToSingle(Screen.height) / Screen.width > Convert.ToSingle(height) / width)
 			{
-				uiRoot.manualHeight = Mathf.RoundToInt((float)num / (float)Screen.width * (float)Screen.height);
+				uiRoot.manualHeight = Mathf.RoundToInt((float)width / Screen.width * Screen.height);
 			}
 			else
 			{
-				uiRoot.manualHeight = num2;
+				uiRoot.manualHeight = height;
 			}
 		}
 		SaveHelper.Init();
