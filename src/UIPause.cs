@@ -87,7 +87,7 @@ public class UIPause : MonoBehaviour
 		{
 			if(i<nodes.Count)
 			{
-				questEntrys[i].Show(nodes[i].mission.GetDescription(), nodes[i].mission.BonusExperience.ToString(), (int)(nodes[i].mission.BonusType), nodes[i].mission.BonusAmount.ToString(), nodes[i].mission.GetProgress(), nodes[i].mission.IsCompleted);
+				questEntrys[i].Show(nodes[i].mission.GetDescription(), nodes[i].mission.BonusExperience.ToString(), nodes[i].mission.BonusType, nodes[i].mission.BonusAmount.ToString(), nodes[i].mission.GetProgress(), nodes[i].mission.IsCompleted);
 			}
 			else
 			{

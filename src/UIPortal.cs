@@ -438,7 +438,7 @@ public class UIPortal : NewUIBase
 			}
 		}
 		
-		if((int)(dungeonInfo.coinRewards)>0)
+		if(dungeonInfo.coinRewards>0)
 		{
 			NGUITools.SetActive(objCoinRewards, true);
 			NGUITools.SetActive(objNormalRewards, false);
