@@ -240,8 +240,8 @@ public class GameSceneController : MonoInstance<GameSceneController>
 			return ;
 		}
 		if (uiChest.gameObject.active == false) {
-			int cx = key.x >> 4;
-			int cz = key.z >> 4;
+			int cx = key.x >> Chunk.SIZE_X_BITS;
+			int cz = key.z >> Chunk.SIZE_Z_BITS;
 			Chunk chunk = MonoInstance<World>.instance.map.GetChunk (cx, cz);
 
 			uiPlaying.Hide ();

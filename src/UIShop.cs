@@ -67,7 +67,7 @@ public class UIShop : MonoBehaviour
 			shop.RefreshSales();
 			salesScrollView.ResetPosition();
 		}
-		for(int i=0; i<10; i++)
+		for(int i=0; i<Shop.SALE_COUNT; i++)
 		{
 			ShopEntry saleEntry = shop.GetSaleEntry(i);
 			saleItemList[i].imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[saleEntry.itemID];
@@ -153,7 +153,7 @@ public class UIShop : MonoBehaviour
 	public void ClearSellItem()
 	{
 		sellItemEntry = null;
-		sellAmount = 1;
+		sellAmount = MIN_SELL_AMOUNT;
 		sellImgIcon.enabled = false;
 		sellTxtNum.enabled = false;
 		sellPrice.text = "0";
@@ -203,7 +203,7 @@ public class UIShop : MonoBehaviour
 	public void BuyItem(UIShopSaleItemEntry saleEntry)
 	{
 		MonoInstance<AudioManager>.instance.PlayButtonSound();
-		for(int i=0; i<10; i++)
+		for(int i=0; i<Shop.SALE_COUNT; i++)
 		{
 			if(saleEntry == saleItemList[i])
 			{
