@@ -24,7 +24,7 @@ public class AchievementFileReader
                 string[] cols = lines[i].Trim().Split(',');
 
                 string name = cols[0];
-                int ach = Int32.Parse(cols[1]);
+                int type = Int32.Parse(cols[1]);
                 string description = cols[2];
                 int id = Int32.Parse(cols[3]);
 
@@ -46,13 +46,13 @@ public class AchievementFileReader
                     chip[j] = Int32.Parse(cols[j + 10]);
                 }
 
-                if (ach == (int)AchievementType.Fabricate)
+                if (type == (int)AchievementType.Fabricate)
                 {
                     newMgr.achievementArray[i - 1] = new AchievementFabricate(name, description, id, rewardQuantity, rewardType, chip);
-                } else if(ach == (int)AchievementType.BlockBreak)
+                } else if(type == (int)AchievementType.BlockBreak)
                 {
                     newMgr.achievementArray[i - 1] = new AchievementBlockBreak(name, description, id, rewardQuantity, rewardType, chip);
-                } else if(ach == (int)AchievementType.MonsterKill)
+                } else if(type == (int)AchievementType.MonsterKill)
                 {
                     newMgr.achievementArray[i - 1] = new AchievementKill(name, description, id, rewardQuantity, rewardType, chip);
                 }

@@ -24,9 +24,9 @@ public class ShowAdBtn : MonoBehaviour
             gem.enabled = isGem;
             x3.enabled = isGem;
             coin.enabled = !isGem;
-            foreach (var a in GetComponents<UIButtonColor>())
+            foreach (var buttonColor in GetComponents<UIButtonColor>())
             {
-                a.enabled = Platform.IsVideoReady();
+                buttonColor.enabled = Platform.IsVideoReady();
             }
             if (Platform.IsVideoReady())
             {

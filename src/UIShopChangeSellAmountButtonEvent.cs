@@ -18,10 +18,10 @@ public class UIShopChangeSellAmountButtonEvent : MonoBehaviour
 
     void Start()
     {
-        UIEventListener l = GetComponent<UIEventListener>();
-        l.onClick = ButtonClick;
-        l.onDragOut = DragOut;
-        l.onPress = ButtonPress;
+        UIEventListener listener = GetComponent<UIEventListener>();
+        listener.onClick = ButtonClick;
+        listener.onDragOut = DragOut;
+        listener.onPress = ButtonPress;
 
         isContinousChange = false;
     }
@@ -61,7 +61,7 @@ public class UIShopChangeSellAmountButtonEvent : MonoBehaviour
         }
     }
 
-    private void DragOut(GameObject go1, GameObject go2)
+    private void DragOut(GameObject go, GameObject dragged)
     {
         isContinousChange = false;
     }
