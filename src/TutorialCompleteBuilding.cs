@@ -18,7 +18,7 @@ public class TutorialCompleteBuilding : Tutorial {
 
 	public override void Enter ()
 	{
-		messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[(int)Block.stone.blockID]
+		messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[Block.stone.blockID]
 				, UIMessage.MessagePosition.Top);
         FillHolesWithShadowBlock();
 

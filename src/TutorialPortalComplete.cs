@@ -19,7 +19,7 @@ public class TutorialPortalComplete : Tutorial
 
     public override void Enter()
     {
-        messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[(int)Block.portalBase.blockID], UIMessage.MessagePosition.Top);
+        messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[Block.portalBase.blockID], UIMessage.MessagePosition.Top);
         Map map = MonoInstance<World>.instance.map;
         for (int i = 0; i < holesPositionList.Count; i++)
         {

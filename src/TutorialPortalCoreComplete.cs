@@ -12,7 +12,7 @@ public class TutorialPortalCoreComplete : Tutorial
 
     public override void Enter()
     {
-        messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[(int)Block.portal.blockID], UIMessage.MessagePosition.Top);
+        messageEntry = MonoInstance<GameSceneController>.instance.uiMessage.ShowMessage(description, MonoInstance<UIItemIconFactory>.instance.spriteNames[Block.portal.blockID], UIMessage.MessagePosition.Top);
         Map map = MonoInstance<World>.instance.map;
         map.SetBlockType(corePosition.x, corePosition.y, corePosition.z, BlockType.HintPortal);
         map.MarkBlockUpdate(corePosition.x, corePosition.y, corePosition.z);
