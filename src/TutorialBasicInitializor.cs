@@ -32,17 +32,17 @@ public class TutorialBasicInitializor : ITutorialInitializor {
         tl.Add(new TutorialAutoDigging(GlobalStringManager.dict["tutorial_auto_digging_wood"],BlockType.Wood));
 		tl.Add(new TutorialShowTarget(new UnityEngine.Vector3(68.5f, 33.5f, 62.5f)));
         tl.Add(new TutorialDigging(GlobalStringManager.dict["tutorial_digging_wood"], BlockType.Wood));
-        tl.Add(new TutorialCollect(GlobalStringManager.dict["tutorial_collect_wood"], 5, 2));
+        tl.Add(new TutorialCollect(GlobalStringManager.dict["tutorial_collect_wood"], Block.wood.blockID, 2));
 
 		tl.Add(new TutorialOpenPackage(GlobalStringManager.dict["tutorial_open_package"]));
 		tl.Add(new TutorialOpenCraft());
-        tl.Add(new TutorialSelectCraft(GlobalStringManager.dict["tutorial_craft_select_woodplank"], 33));
-        tl.Add(new TutorialCraft(GlobalStringManager.dict["tutorial_craft_woodplank"], 33, 4));
+        tl.Add(new TutorialSelectCraft(GlobalStringManager.dict["tutorial_craft_select_woodplank"], Block.woodPlank.blockID));
+        tl.Add(new TutorialCraft(GlobalStringManager.dict["tutorial_craft_woodplank"], Block.woodPlank.blockID, 4));
         
-		tl.Add(new TutorialSelectCraft(GlobalStringManager.dict["tutorial_craft_select_crafttable"], 252));
-        tl.Add(new TutorialCraft(GlobalStringManager.dict["tutorial_craft_crafttable"], 252, 1));
+		tl.Add(new TutorialSelectCraft(GlobalStringManager.dict["tutorial_craft_select_crafttable"], Block.craftingTable.blockID));
+        tl.Add(new TutorialCraft(GlobalStringManager.dict["tutorial_craft_crafttable"], Block.craftingTable.blockID, 1));
         tl.Add(new TutorialClosePackage(GlobalStringManager.dict["tutorial_close_craft"],UIMessage.MessageSize.Medium));
-		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_crafttable"], 252));
+		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_crafttable"], Block.craftingTable.blockID));
 		tl.Add(new TutorialPlaceBlock(GlobalStringManager.dict["tutorial_place_crafttable"], BlockType.CraftingTable));
 		
 		MonoInstance<TutorialManager>.instance.tutorialList = tl;

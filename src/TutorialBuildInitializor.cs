@@ -30,7 +30,7 @@ public class TutorialBuildInitializor : ITutorialInitializor {
         tl.Add(new TutorialShowTarget(new UnityEngine.Vector3(64.5f, 34.5f, 48.5f)));
         tl.Add(new TutorialShowHoles());
         
-		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_stone"], 4));
+		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_stone"], Block.stone.blockID));
         List<Vector3i> holesPositionList = new List<Vector3i>();
 		holesPositionList.Add(new Vector3i(64, 33, 48));
 		holesPositionList.Add(new Vector3i(64, 34, 48));

@@ -29,7 +29,7 @@ public class TutorialPlantAndFoodInitializor : ITutorialInitializor {
 		// collect wheat seeds
 		tutorialList.Add(new TutorialShowTarget(new Vector3(69.5f, 33.5f, 74.5f)));
 		tutorialList.Add(new TutorialDigging(GlobalStringManager.dict["tutorial_digging_grass"], BlockType.Grass));
-		tutorialList.Add(new TutorialCollect(GlobalStringManager.dict["tutorial_collect_seed"], 12, 6));
+		tutorialList.Add(new TutorialCollect(GlobalStringManager.dict["tutorial_collect_seed"], Block.wheat.blockID, 6));
 
 		// ploughing soil
 		tutorialList.Add(new TutorialSetInputState(false, false, false, false, false, false, false, false));
@@ -38,7 +38,7 @@ public class TutorialPlantAndFoodInitializor : ITutorialInitializor {
 
 		// grow wheat
 		tutorialList.Add(new TutorialSetInputState(false, false, false, false, false, false, true, false));
-		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_seed"], 12));
+		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_seed"], Block.wheat.blockID));
 		tutorialList.Add(new TutorialPlaceBlock(GlobalStringManager.dict["tutorial_sow"], BlockType.Wheat));
 		tutorialList.Add(new TutorialWheatGrowth(GlobalStringManager.dict["tutorial_wheat_growth"]));
 
@@ -49,7 +49,7 @@ public class TutorialPlantAndFoodInitializor : ITutorialInitializor {
 
 		// build oven
 		tutorialList.Add(new TutorialSetInputState(false, false, false, false, false, false, false, false));
-		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_oven"], 241));
+		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_oven"], Block.oven.blockID));
 		tutorialList.Add(new TutorialPlaceBlock(GlobalStringManager.dict["tutorial_place_oven"], BlockType.Oven));
 
 		// create bread
@@ -58,7 +58,7 @@ public class TutorialPlantAndFoodInitializor : ITutorialInitializor {
 		tutorialList.Add(new TutorialSelectInOven(GlobalStringManager.dict["tutorial_select_oven_bread"], Item.bread.id));
 		tutorialList.Add(new TutorialAddMaterialInOven(GlobalStringManager.dict["tutorial_add_bread"], Item.bread.id));
 		tutorialList.Add(new TutorialOpenFuelDialog(GlobalStringManager.dict["tutorial_open_fuel"]));
-		tutorialList.Add(new TutorialSelectFuel(GlobalStringManager.dict["tutorial_select_fuel_woodplank"], 33));
+		tutorialList.Add(new TutorialSelectFuel(GlobalStringManager.dict["tutorial_select_fuel_woodplank"], Block.woodPlank.blockID));
 		tutorialList.Add(new TutorialOvenWait(GlobalStringManager.dict["tutorial_oven_wait_bread"]));
 		tutorialList.Add(new TutorialSelectConverterProduct(GlobalStringManager.dict["tutorial_oven_get_bread"], Item.bread.id, 1));
 		tutorialList.Add(new TutorialCloseOven(GlobalStringManager.dict["tutorial_close_oven"]));

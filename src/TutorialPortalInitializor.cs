@@ -72,9 +72,9 @@ public class TutorialPortalInitializor : ITutorialInitializor {
 		tutorialList.Add(new TutorialShowMessage(GlobalStringManager.dict["tutorial_build_portal"]));
 		tutorialList.Add(new TutorialMoveToTarget(new Vector3(70.5f, 34.5f, 76.5f)));
 		tutorialList.Add(new TutorialShowTarget(new Vector3(70.5f, 33.5f, 80.5f)));
-		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_portal"], 250));
+		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_portal"], Block.portalBase.blockID));
 		tutorialList.Add(new TutorialPortalComplete(blockList));
-		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_portal_core"], 248));
+		tutorialList.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_portal_core"], Block.portal.blockID));
 		tutorialList.Add(new TutorialPortalCoreComplete(new Vector3i (70, 33, 80)));
 		
 		// active portal
