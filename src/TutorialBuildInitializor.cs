@@ -41,9 +41,9 @@ public class TutorialBuildInitializor : ITutorialInitializor {
 		
 		MonoInstance<TutorialManager>.instance.tutorialList = tl;
 
-        for (int z = 46; z <= 91; z++) {
+        for (int x = 46; x <= 91; x++) {
             for (int y = 33; y <= 120; y++) {
-                MonoInstance<World>.instance.map.SetBlockType(z, y, 64, BlockType.AirWall);
+                MonoInstance<World>.instance.map.SetBlockType(x, y, 64, BlockType.AirWall);
             }
         }
 
