@@ -30,7 +30,7 @@ public class TutorialBuildInitializor : ITutorialInitializor {
         tl.Add(new TutorialShowTarget(new UnityEngine.Vector3(64.5f, 34.5f, 48.5f)));
         tl.Add(new TutorialShowHoles());
         
-		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_stone"], 4));
+		tl.Add(new TutorialSelectItem(GlobalStringManager.dict["tutorial_select_stone"], Block.stone.blockID));
         List<Vector3i> holesPositionList = new List<Vector3i>();
 		holesPositionList.Add(new Vector3i(64, 33, 48));
 		holesPositionList.Add(new Vector3i(64, 34, 48));
@@ -41,9 +41,9 @@ public class TutorialBuildInitializor : ITutorialInitializor {
 		
 		MonoInstance<TutorialManager>.instance.tutorialList = tl;
 
-        for (int z = 46; z <= 91; z++) {
+        for (int x = 46; x <= 91; x++) {
             for (int y = 33; y <= 120; y++) {
-                MonoInstance<World>.instance.map.SetBlockType(z, y, 64, BlockType.AirWall);
+                MonoInstance<World>.instance.map.SetBlockType(x, y, 64, BlockType.AirWall);
             }
         }
 
