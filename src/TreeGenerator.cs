@@ -23,28 +23,28 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 
 	public override void Decorate(Chunk chunk, Random rand)
 	{
-		int num = chunk.chunkX * 16 + 8;
-		int num2 = chunk.chunkZ * 16 + 8;
+		int blockX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 2;
+		int blockZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 2;
 		for (int i = 0; i < countPerChunk; i++)
 		{
 			if (rand.Next(100) >= probabilityPercentage)
 			{
 				continue;
 			}
-			int num3 = num + rand.Next(16);
-			int num4 = num2 + rand.Next(16);
-			int precipitationHeight = MonoInstance<World>.instance.map.GetPrecipitationHeight(num3, num4);
-			int num5 = rand.Next(minHeight, maxHeight);
+			int posX = blockX + rand.Next(Chunk.SIZE_X);
+			int posZ = blockZ + rand.Next(Chunk.SIZE_Z);
+			int precipitationHeight = MonoInstance<World>.instance.map.GetPrecipitationHeight(posX, posZ);
+			int treeHeight = rand.Next(minHeight, maxHeight);
 			if (precipitationHeight >= 1 && precipitationHeight < 100)
 			{
-				BlockType blockType = MonoInstance<World>.instance.map.GetBlockType(num3, precipitationHeight - 1, num4);
+				BlockType blockType = MonoInstance<World>.instance.map.GetBlockType(posX, precipitationHeight - 1, posZ);
 				switch (blockType)
 				{
 				case BlockType.Dirt:
 				case BlockType.GrassLand:
-					if (CheckValidity(num3, precipitationHeight, num4, num5))
+					if (CheckValidity(posX, precipitationHeight, posZ, treeHeight))
 					{
-						GenerateTree(num3, precipitationHeight, num4, num5, rand);
+						GenerateTree(posX, precipitationHeight, posZ, treeHeight, rand);
 					}
 					break;
 				}
@@ -55,12 +55,12 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 	public bool Generate(int worldX, int worldY, int worldZ)
 	{
 		Random worldRandom = MonoInstance<World>.instance.worldRandom;
-		int num = worldRandom.Next(minHeight, maxHeight);
-		if (!CheckValidity(worldX, worldY, worldZ, num))
+		int height = worldRandom.Next(minHeight, maxHeight);
+		if (!CheckValidity(worldX, worldY, worldZ, height))
 		{
 			return false;
 		}
-		GenerateTree(worldX, worldY, worldZ, num, worldRandom, true);
+		GenerateTree(worldX, worldY, worldZ, height, worldRandom, true);
 		return true;
 	}
 
@@ -77,16 +77,16 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 			{
 				continue;
 			}
-			int num = 0;
+			int airCount = 0;
 			for (int j = 0; j < Vector3i.Directions.Length - 1; j++)
 			{
 				blockType = MonoInstance<World>.instance.map.GetBlockType(x + Vector3i.Directions[j].x, y + i + Vector3i.Directions[j].y, z + Vector3i.Directions[j].z);
 				if (blockType == BlockType.Air)
 				{
-					num++;
+					airCount++;
 				}
 			}
-			if (num < 4)
+			if (airCount < 4)
 			{
 				return false;
 			}
@@ -100,18 +100,18 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 		{
 			MonoInstance<World>.instance.map.SetBlockType(x, y + i, z, BlockType.Wood);
 		}
-		int num = rand.Next(100);
-		if (num < 2)
+		int kind = rand.Next(100);
+		if (kind < 2)
 		{
 			y += height - 1;
 			DracaenaTree(x, y, z, rand, updateHeight);
 		}
-		else if (num < 8)
+		else if (kind < 8)
 		{
 			y += height - 1;
 			SmallTree(x, y, z, rand, updateHeight);
 		}
-		else if (num < 15)
+		else if (kind < 15)
 		{
 			y += height;
 			PalmTree(x, y, z, rand, updateHeight);
@@ -127,62 +127,62 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			int num = i;
+			int distance = i;
 			for (int j = 0; j < Vector2i.DiagonalDirections.Length; j++)
 			{
-				int num2 = Vector2i.DiagonalDirections[j].x * num;
-				int num3 = Vector2i.DiagonalDirections[j].z * num;
-				int num4 = centerX + num2;
-				int num5 = centerY + i;
-				int num6 = centerZ + num3;
-				int num7 = num4 >> 4;
-				int chunkZ = num6 >> 4;
-				int x = num4 & 0xF;
-				int num8 = num5;
-				int z = num6 & 0xF;
-				Chunk chunk = MonoInstance<World>.instance.map.GetChunk(num7, chunkZ);
-				BlockType blockType = chunk.GetBlockType(x, num8, z);
+				int dx = Vector2i.DiagonalDirections[j].x * distance;
+				int dz = Vector2i.DiagonalDirections[j].z * distance;
+				int blockX = centerX + dx;
+				int blockY = centerY + i;
+				int blockZ = centerZ + dz;
+				int chunkX = blockX >> 4;
+				int chunkZ = blockZ >> 4;
+				int x = blockX & 0xF;
+				int y = blockY;
+				int z = blockZ & 0xF;
+				Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
+				BlockType blockType = chunk.GetBlockType(x, y, z);
 				if (blockType == BlockType.Air)
 				{
-					chunk.SetBlockType(x, num8, z, BlockType.Leaves);
-					if (updateHeight && chunk.maxPrecipitationHeight < num8)
+					chunk.SetBlockType(x, y, z, BlockType.Leaves);
+					if (updateHeight && chunk.maxPrecipitationHeight < y)
 					{
-						chunk.maxPrecipitationHeight = num8;
+						chunk.maxPrecipitationHeight = y;
 					}
 				}
 			}
 		}
 		for (int k = 0; k < 3; k++)
 		{
-			int num9 = 4 - k;
+			int distance = 4 - k;
 			for (int l = 0; l < Vector2i.DiagonalDirections.Length; l++)
 			{
-				int num10 = Vector2i.DiagonalDirections[l].x * num9;
-				int num11 = Vector2i.DiagonalDirections[l].z * num9;
-				if (num11 < 0)
+				int dx = Vector2i.DiagonalDirections[l].x * distance;
+				int dz = Vector2i.DiagonalDirections[l].z * distance;
+				if (dz < 0)
 				{
-					num11++;
+					dz++;
 				}
 				else
 				{
-					num11--;
+					dz--;
 				}
-				int num12 = centerX + num10;
-				int num13 = centerY + k;
-				int num14 = centerZ + num11;
-				int num15 = num12 >> 4;
-				int chunkZ2 = num14 >> 4;
-				int x2 = num12 & 0xF;
-				int num16 = num13;
-				int z2 = num14 & 0xF;
-				Chunk chunk2 = MonoInstance<World>.instance.map.GetChunk(num15, chunkZ2);
-				BlockType blockType2 = chunk2.GetBlockType(x2, num16, z2);
-				if (blockType2 == BlockType.Air)
+				int blockX = centerX + dx;
+				int blockY = centerY + k;
+				int blockZ = centerZ + dz;
+				int chunkX = blockX >> 4;
+				int chunkZ = blockZ >> 4;
+				int x = blockX & 0xF;
+				int y = blockY;
+				int z = blockZ & 0xF;
+				Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
+				BlockType blockType = chunk.GetBlockType(x, y, z);
+				if (blockType == BlockType.Air)
 				{
-					chunk2.SetBlockType(x2, num16, z2, BlockType.Leaves);
-					if (updateHeight && chunk2.maxPrecipitationHeight < num16)
+					chunk.SetBlockType(x, y, z, BlockType.Leaves);
+					if (updateHeight && chunk.maxPrecipitationHeight < y)
 					{
-						chunk2.maxPrecipitationHeight = num16;
+						chunk.maxPrecipitationHeight = y;
 					}
 				}
 			}
@@ -193,31 +193,31 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 	{
 		for (int i = -1; i < 2; i++)
 		{
-			int num = 1;
-			for (int j = -num; j <= num; j++)
+			int radius = 1;
+			for (int j = -radius; j <= radius; j++)
 			{
-				for (int k = -num; k <= num; k++)
+				for (int k = -radius; k <= radius; k++)
 				{
-					int num2 = centerX + j;
-					int num3 = centerY + i;
-					int num4 = centerZ + k;
-					int chunkX = num2 >> 4;
-					int chunkZ = num4 >> 4;
-					int x = num2 & 0xF;
-					int num5 = num3;
-					int z = num4 & 0xF;
+					int blockX = centerX + j;
+					int blockY = centerY + i;
+					int blockZ = centerZ + k;
+					int chunkX = blockX >> 4;
+					int chunkZ = blockZ >> 4;
+					int x = blockX & 0xF;
+					int y = blockY;
+					int z = blockZ & 0xF;
 					Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
-					BlockType blockType = chunk.GetBlockType(x, num5, z);
-					if ((j == -num || k == -num || j == num || k == num) && rand.Next(32) == 0)
+					BlockType blockType = chunk.GetBlockType(x, y, z);
+					if ((j == -radius || k == -radius || j == radius || k == radius) && rand.Next(32) == 0)
 					{
 						continue;
 					}
 					if (blockType == BlockType.Air)
 					{
-						chunk.SetBlockType(x, num5, z, BlockType.Leaves);
-						if (updateHeight && chunk.maxPrecipitationHeight < num5)
+						chunk.SetBlockType(x, y, z, BlockType.Leaves);
+						if (updateHeight && chunk.maxPrecipitationHeight < y)
 						{
-							chunk.maxPrecipitationHeight = num5;
+							chunk.maxPrecipitationHeight = y;
 						}
 					}
 				}
@@ -229,35 +229,35 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 	{
 		for (int i = -1; i < 4; i++)
 		{
-			int num = 3 - i;
+			int radius = 3 - i;
 			if (i < 0)
 			{
-				num = 1;
+				radius = 1;
 			}
-			for (int j = -num; j <= num; j++)
+			for (int j = -radius; j <= radius; j++)
 			{
-				for (int k = -num; k <= num; k++)
+				for (int k = -radius; k <= radius; k++)
 				{
-					int num2 = centerX + j;
-					int num3 = centerY + i;
-					int num4 = centerZ + k;
-					int chunkX = num2 >> 4;
-					int chunkZ = num4 >> 4;
-					int x = num2 & 0xF;
-					int num5 = num3;
-					int z = num4 & 0xF;
+					int blockX = centerX + j;
+					int blockY = centerY + i;
+					int blockZ = centerZ + k;
+					int chunkX = blockX >> 4;
+					int chunkZ = blockZ >> 4;
+					int x = blockX & 0xF;
+					int y = blockY;
+					int z = blockZ & 0xF;
 					Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
-					BlockType blockType = chunk.GetBlockType(x, num5, z);
-					if ((j == -num || k == -num || j == num || k == num) && rand.Next(16) == 0)
+					BlockType blockType = chunk.GetBlockType(x, y, z);
+					if ((j == -radius || k == -radius || j == radius || k == radius) && rand.Next(16) == 0)
 					{
 						continue;
 					}
 					if (blockType == BlockType.Air)
 					{
-						chunk.SetBlockType(x, num5, z, BlockType.Leaves);
-						if (updateHeight && chunk.maxPrecipitationHeight < num5)
+						chunk.SetBlockType(x, y, z, BlockType.Leaves);
+						if (updateHeight && chunk.maxPrecipitationHeight < y)
 						{
-							chunk.maxPrecipitationHeight = num5;
+							chunk.maxPrecipitationHeight = y;
 						}
 					}
 				}
@@ -269,35 +269,35 @@ public class TreeGenerator : DecorationGenerator, ITreeGenerator
 	{
 		for (int i = -1; i < 4; i++)
 		{
-			int num = i + 2;
+			int radius = i + 2;
 			if (i > 2)
 			{
-				num = rand.Next(1, 3);
+				radius = rand.Next(1, 3);
 			}
-			for (int j = -num; j <= num; j++)
+			for (int j = -radius; j <= radius; j++)
 			{
-				for (int k = -num; k <= num; k++)
+				for (int k = -radius; k <= radius; k++)
 				{
-					int num2 = centerX + j;
-					int num3 = centerY + i;
-					int num4 = centerZ + k;
-					int chunkX = num2 >> 4;
-					int chunkZ = num4 >> 4;
-					int x = num2 & 0xF;
-					int num5 = num3;
-					int z = num4 & 0xF;
+					int blockX = centerX + j;
+					int blockY = centerY + i;
+					int blockZ = centerZ + k;
+					int chunkX = blockX >> 4;
+					int chunkZ = blockZ >> 4;
+					int x = blockX & 0xF;
+					int y = blockY;
+					int z = blockZ & 0xF;
 					Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
-					BlockType blockType = chunk.GetBlockType(x, num5, z);
-					if ((j == -num || k == -num || j == num || k == num) && rand.Next(16) == 0)
+					BlockType blockType = chunk.GetBlockType(x, y, z);
+					if ((j == -radius || k == -radius || j == radius || k == radius) && rand.Next(16) == 0)
 					{
 						continue;
 					}
 					if (blockType == BlockType.Air)
 					{
-						chunk.SetBlockType(x, num5, z, BlockType.Leaves);
-						if (updateHeight && chunk.maxPrecipitationHeight < num5)
+						chunk.SetBlockType(x, y, z, BlockType.Leaves);
+						if (updateHeight && chunk.maxPrecipitationHeight < y)
 						{
-							chunk.maxPrecipitationHeight = num5;
+							chunk.maxPrecipitationHeight = y;
 						}
 					}
 				}
