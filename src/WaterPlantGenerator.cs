@@ -18,26 +18,26 @@ public class WaterPlantGenerator : DecorationGenerator
 
 	public override void Decorate(Chunk chunk, Random rand)
 	{
-		int num = chunk.chunkX * 16 + 1;
-		int num2 = chunk.chunkZ * 16 + 1;
+		int blockX = chunk.chunkX * Chunk.SIZE_X + 1;
+		int blockZ = chunk.chunkZ * Chunk.SIZE_Z + 1;
 		for (int i = 0; i < countPerChunk; i++)
 		{
 			if (rand.Next(100) >= probabilityPercentage)
 			{
 				continue;
 			}
-			int num3 = num + rand.Next(30);
-			int num4 = num2 + rand.Next(30);
-			int precipitationHeight = MonoInstance<World>.instance.map.GetPrecipitationHeight(num3, num4);
+			int posX = blockX + rand.Next(30);
+			int posZ = blockZ + rand.Next(30);
+			int precipitationHeight = MonoInstance<World>.instance.map.GetPrecipitationHeight(posX, posZ);
 			if (precipitationHeight >= 1 && precipitationHeight < 100)
 			{
-				BlockType blockType = MonoInstance<World>.instance.map.GetBlockType(num3, precipitationHeight - 1, num4);
+				BlockType blockType = MonoInstance<World>.instance.map.GetBlockType(posX, precipitationHeight - 1, posZ);
 				if (blockType == BlockType.Water)
 				{
-					BlockType blockType2 = MonoInstance<World>.instance.map.GetBlockType(num3, precipitationHeight, num4);
-					if (blockType2 == BlockType.Air)
+					BlockType upBlockType = MonoInstance<World>.instance.map.GetBlockType(posX, precipitationHeight, posZ);
+					if (upBlockType == BlockType.Air)
 					{
-						MonoInstance<World>.instance.map.SetBlockType(num3, precipitationHeight, num4, (BlockType)plantBlockID);
+						MonoInstance<World>.instance.map.SetBlockType(posX, precipitationHeight, posZ, (BlockType)plantBlockID);
 					}
 				}
 			}
