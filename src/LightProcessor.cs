@@ -36,29 +36,29 @@ public class LightProcessor
 	{
 		for (int i = 0; i < map.chunkBlockCountX; i++)
 		{
-			int num = i << 11;
-			num--;
+			int columnIndex = i << 11;
+			columnIndex--;
 			for (int j = 0; j < map.chunkBlockCountZ; j++)
 			{
-				num++;
-				bool flag = false;
-				int num2 = (i << 4) | j;
-				for (int num3 = map.maxHeight - 1; num3 >= 0; num3--)
+				columnIndex++;
+				bool isPrecipitationSet = false;
+				int mapIndex = (i << 4) | j;
+				for (int y = map.maxHeight - 1; y >= 0; y--)
 				{
-					int num4 = num | (num3 << 4);
-					BlockType blockType = (BlockType)chunk.blockIds[num4];
-					if (!flag && blockType != 0 && blockType != BlockType.AirWall)
+					int blockIndex = columnIndex | (y << 4);
+					BlockType blockType = (BlockType)chunk.blockIds[blockIndex];
+					if (!isPrecipitationSet && blockType != 0 && blockType != BlockType.AirWall)
 					{
-						chunk.precipitationHeightMap[num2] = num3 + 1;
-						if (chunk.maxPrecipitationHeight < num3)
+						chunk.precipitationHeightMap[mapIndex] = y + 1;
+						if (chunk.maxPrecipitationHeight < y)
 						{
-							chunk.maxPrecipitationHeight = num3;
+							chunk.maxPrecipitationHeight = y;
 						}
-						flag = true;
+						isPrecipitationSet = true;
 					}
 					if (Block.blocks[(int)blockType].blockProperty.renderAsNormalBlock || blockType == BlockType.Water)
 					{
-						chunk.heightMap[num2] = num3;
+						chunk.heightMap[mapIndex] = y;
 						break;
 					}
 				}
@@ -128,29 +128,29 @@ public class LightProcessor
 	{
 		SetSkyLightInChunk(chunk);
 		SetBlockLightInChunk(chunk);
-		int num = chunk.chunkX << 4;
-		int num2 = chunk.chunkZ << 4;
+		int originX = chunk.chunkX << 4;
+		int originZ = chunk.chunkZ << 4;
 		for (int i = 0; i < map.chunkBlockCountX; i++)
 		{
-			int num3 = i << 11;
-			num3--;
-			int num4 = num + i;
+			int columnIndex = i << 11;
+			columnIndex--;
+			int worldX = originX + i;
 			for (int j = 0; j < map.chunkBlockCountZ; j++)
 			{
-				num3++;
-				int num5 = num2 + j;
+				columnIndex++;
+				int worldZ = originZ + j;
 				LightNeighborHeightInChunk(chunk, i, j);
 				for (int k = 0; k < 127; k++)
 				{
-					int num6 = num3 | (k << 4);
-					BlockType blockType = (BlockType)chunk.blockIds[num6];
+					int blockIndex = columnIndex | (k << 4);
+					BlockType blockType = (BlockType)chunk.blockIds[blockIndex];
 					if (blockType == BlockType.Torch || blockType == BlockType.Fire)
 					{
-						SpreadBlockLightAround(num4, k, num5, 1);
+						SpreadBlockLightAround(worldX, k, worldZ, 1);
 					}
 					else if (blockType == BlockType.LightFlower)
 					{
-						SpreadBlockLightAround(num4, k, num5, 5);
+						SpreadBlockLightAround(worldX, k, worldZ, 5);
 					}
 				}
 			}
@@ -161,39 +161,39 @@ public class LightProcessor
 	{
 		for (int i = 0; i < map.chunkBlockCountX; i++)
 		{
-			int num = i << 11;
-			num--;
+			int columnIndex = i << 11;
+			columnIndex--;
 			for (int j = 0; j < map.chunkBlockCountZ; j++)
 			{
-				num++;
-				for (int num2 = map.maxHeight + 1; num2 >= 0; num2--)
+				columnIndex++;
+				for (int y = map.maxHeight + 1; y >= 0; y--)
 				{
-					if (num2 > chunk.heightMap[i * 16 + j] + 1)
+					if (y > chunk.heightMap[i * 16 + j] + 1)
 					{
 						continue;
 					}
-					int num3 = num | (num2 << 4);
-					switch ((BlockType)chunk.blockIds[num3])
+					int blockIndex = columnIndex | (y << 4);
+					switch ((BlockType)chunk.blockIds[blockIndex])
 					{
 					case BlockType.Torch:
 					case BlockType.Fire:
 					{
-						byte b = chunk.lights[num3];
-						byte b2 = shadesOfLight[0];
-						b &= 15;
-						b2 <<= 4;
-						b |= b2;
-						chunk.lights[num3] = b;
+						byte light = chunk.lights[blockIndex];
+						byte blockLight = shadesOfLight[0];
+						light &= 15;
+						blockLight <<= 4;
+						light |= blockLight;
+						chunk.lights[blockIndex] = light;
 						break;
 					}
 					case BlockType.LightFlower:
 					{
-						byte b = chunk.lights[num3];
-						byte b2 = shadesOfLight[4];
-						b &= 15;
-						b2 <<= 4;
-						b |= b2;
-						chunk.lights[num3] = b;
+						byte light = chunk.lights[blockIndex];
+						byte blockLight = shadesOfLight[4];
+						light &= 15;
+						blockLight <<= 4;
+						light |= blockLight;
+						chunk.lights[blockIndex] = light;
 						break;
 					}
 					}
@@ -204,55 +204,55 @@ public class LightProcessor
 
 	private void SetSkyLightInChunk(Chunk chunk)
 	{
-		byte b = shadesOfLight[0];
+		byte fullLight = shadesOfLight[0];
 		for (int i = 0; i < map.chunkBlockCountX; i++)
 		{
-			int num = i << 11;
-			num--;
+			int columnIndex = i << 11;
+			columnIndex--;
 			for (int j = 0; j < map.chunkBlockCountZ; j++)
 			{
-				num++;
-				int num2 = map.maxHeight - 1;
-				byte b2 = 0;
-				bool flag = false;
-				bool flag2 = true;
-				while (num2 >= 0)
+				columnIndex++;
+				int y = map.maxHeight - 1;
+				byte waterReduce = 0;
+				bool isInWater = false;
+				bool isUncovered = true;
+				while (y >= 0)
 				{
-					int num3 = num | (num2 << 4);
-					if (num2 > chunk.precipitationHeightMap[i * 16 + j] - 1)
+					int blockIndex = columnIndex | (y << 4);
+					if (y > chunk.precipitationHeightMap[i * 16 + j] - 1)
 					{
-						byte b3 = chunk.lights[num3];
-						b3 &= 0xF0;
-						b3 |= b;
-						chunk.lights[num3] = b3;
-						num2--;
+						byte light = chunk.lights[blockIndex];
+						light &= 0xF0;
+						light |= fullLight;
+						chunk.lights[blockIndex] = light;
+						y--;
 						continue;
 					}
-					BlockType blockProperty = (BlockType)chunk.blockIds[num3];
-					if (flag2 && !Block.IsSolid(blockProperty))
+					BlockType blockType = (BlockType)chunk.blockIds[blockIndex];
+					if (isUncovered && !Block.IsSolid(blockType))
 					{
-						if (blockProperty == BlockType.Water)
+						if (blockType == BlockType.Water)
 						{
-							flag = true;
+							isInWater = true;
 						}
-						if (flag && b2 < numberOfLightShades - 2)
+						if (isInWater && waterReduce < numberOfLightShades - 2)
 						{
-							b2 += 2;
+							waterReduce += 2;
 						}
-						else if (flag)
+						else if (isInWater)
 						{
-							b2 = (byte)(numberOfLightShades - 1);
+							waterReduce = (byte)(numberOfLightShades - 1);
 						}
-						byte b3 = chunk.lights[num3];
-						b3 &= 0xF0;
-						b3 |= (byte)(b - b2);
-						chunk.lights[num3] = b3;
+						byte light = chunk.lights[blockIndex];
+						light &= 0xF0;
+						light |= (byte)(fullLight - waterReduce);
+						chunk.lights[blockIndex] = light;
 					}
 					else
 					{
-						flag2 = false;
+						isUncovered = false;
 					}
-					num2--;
+					y--;
 				}
 			}
 		}
@@ -280,28 +280,28 @@ public class LightProcessor
 	private void LightNeighborHeightInChunk(Chunk chunk, int x, int z)
 	{
 		int height = chunk.GetHeight(x, z);
-		int heightInChunk = GetHeightInChunk(chunk, x - 1, z);
-		int heightInChunk2 = GetHeightInChunk(chunk, x + 1, z);
-		int heightInChunk3 = GetHeightInChunk(chunk, x, z - 1);
-		int heightInChunk4 = GetHeightInChunk(chunk, x, z + 1);
-		int num = heightInChunk;
-		if (num < heightInChunk2)
+		int heightLeft = GetHeightInChunk(chunk, x - 1, z);
+		int heightRight = GetHeightInChunk(chunk, x + 1, z);
+		int heightBack = GetHeightInChunk(chunk, x, z - 1);
+		int heightForward = GetHeightInChunk(chunk, x, z + 1);
+		int maxNeighborHeight = heightLeft;
+		if (maxNeighborHeight < heightRight)
 		{
-			num = heightInChunk2;
+			maxNeighborHeight = heightRight;
 		}
-		if (num < heightInChunk3)
+		if (maxNeighborHeight < heightBack)
 		{
-			num = heightInChunk3;
+			maxNeighborHeight = heightBack;
 		}
-		if (num < heightInChunk4)
+		if (maxNeighborHeight < heightForward)
 		{
-			num = heightInChunk4;
+			maxNeighborHeight = heightForward;
 		}
-		if (height >= num)
+		if (height >= maxNeighborHeight)
 		{
 			return;
 		}
-		for (int i = height + 1; i <= num; i++)
+		for (int i = height + 1; i <= maxNeighborHeight; i++)
 		{
 			SpreadSkyLightAroundInChunk(chunk, x, i, z, 1);
 		}
@@ -310,28 +310,28 @@ public class LightProcessor
 	private void LightNeighborHeight(int xWorld, int zWorld)
 	{
 		int height = GetHeight(xWorld, zWorld);
-		int height2 = GetHeight(xWorld - 1, zWorld);
-		int height3 = GetHeight(xWorld + 1, zWorld);
-		int height4 = GetHeight(xWorld, zWorld - 1);
-		int height5 = GetHeight(xWorld, zWorld + 1);
-		int num = height2;
-		if (num < height3)
+		int heightLeft = GetHeight(xWorld - 1, zWorld);
+		int heightRight = GetHeight(xWorld + 1, zWorld);
+		int heightBack = GetHeight(xWorld, zWorld - 1);
+		int heightForward = GetHeight(xWorld, zWorld + 1);
+		int maxNeighborHeight = heightLeft;
+		if (maxNeighborHeight < heightRight)
 		{
-			num = height3;
+			maxNeighborHeight = heightRight;
 		}
-		if (num < height4)
+		if (maxNeighborHeight < heightBack)
 		{
-			num = height4;
+			maxNeighborHeight = heightBack;
 		}
-		if (num < height5)
+		if (maxNeighborHeight < heightForward)
 		{
-			num = height5;
+			maxNeighborHeight = heightForward;
 		}
-		if (height >= num)
+		if (height >= maxNeighborHeight)
 		{
 			return;
 		}
-		for (int i = height + 1; i <= num; i++)
+		for (int i = height + 1; i <= maxNeighborHeight; i++)
 		{
 			SpreadSkyLightAround(xWorld, i, zWorld, 1);
 		}
@@ -339,36 +339,36 @@ public class LightProcessor
 
 	private void LightNeighborInHeight(Chunk chunk, int localX, int localZ)
 	{
-		int num = (chunk.chunkX << 4) + localX;
-		int num2 = (chunk.chunkZ << 4) + localZ;
-		int num3 = chunk.precipitationHeightMap[localX * 16 + localZ] - 1;
-		if (num3 < 0)
+		int worldX = (chunk.chunkX << 4) + localX;
+		int worldZ = (chunk.chunkZ << 4) + localZ;
+		int startHeight = chunk.precipitationHeightMap[localX * 16 + localZ] - 1;
+		if (startHeight < 0)
 		{
-			num3 = 0;
+			startHeight = 0;
 		}
-		int height = GetHeight(num - 1, num2);
-		int height2 = GetHeight(num + 1, num2);
-		int height3 = GetHeight(num, num2 - 1);
-		int height4 = GetHeight(num, num2 + 1);
-		int num4 = height;
-		if (num4 < height2)
+		int heightLeft = GetHeight(worldX - 1, worldZ);
+		int heightRight = GetHeight(worldX + 1, worldZ);
+		int heightBack = GetHeight(worldX, worldZ - 1);
+		int heightForward = GetHeight(worldX, worldZ + 1);
+		int maxNeighborHeight = heightLeft;
+		if (maxNeighborHeight < heightRight)
 		{
-			num4 = height2;
+			maxNeighborHeight = heightRight;
 		}
-		if (num4 < height3)
+		if (maxNeighborHeight < heightBack)
 		{
-			num4 = height3;
+			maxNeighborHeight = heightBack;
 		}
-		if (num4 < height4)
+		if (maxNeighborHeight < heightForward)
 		{
-			num4 = height4;
+			maxNeighborHeight = heightForward;
 		}
-		for (int i = num3 + 1; i <= num4; i++)
+		for (int i = startHeight + 1; i <= maxNeighborHeight; i++)
 		{
-			int num5 = numberOfLightShades - chunk.GetSkyLight(localX, i, localZ);
-			if (num5 < numberOfLightShades)
+			int lightIndex = numberOfLightShades - chunk.GetSkyLight(localX, i, localZ);
+			if (lightIndex < numberOfLightShades)
 			{
-				SpreadSkyLightAround(num, i, num2, num5);
+				SpreadSkyLightAround(worldX, i, worldZ, lightIndex);
 			}
 		}
 	}
@@ -420,8 +420,8 @@ public class LightProcessor
 		{
 			return;
 		}
-		byte b = shadesOfLight[lightIndex];
-		if (chunk.GetBlockLight(xInChunk, yInChunk, zInChunk) >= b)
+		byte light = shadesOfLight[lightIndex];
+		if (chunk.GetBlockLight(xInChunk, yInChunk, zInChunk) >= light)
 		{
 			return;
 		}
@@ -429,16 +429,16 @@ public class LightProcessor
 		{
 			chunk.isLightDirt = true;
 		}
-		chunk.SetBlockLight(xInChunk, yInChunk, zInChunk, b);
-		int num = lightIndex + 1;
-		if (num < numberOfLightShades)
+		chunk.SetBlockLight(xInChunk, yInChunk, zInChunk, light);
+		int nextIndex = lightIndex + 1;
+		if (nextIndex < numberOfLightShades)
 		{
-			SpreadBlockLightRecursive(x - 1, y, z, num);
-			SpreadBlockLightRecursive(x + 1, y, z, num);
-			SpreadBlockLightRecursive(x, y, z + 1, num);
-			SpreadBlockLightRecursive(x, y, z - 1, num);
-			SpreadBlockLightRecursive(x, y + 1, z, num);
-			SpreadBlockLightRecursive(x, y - 1, z, num);
+			SpreadBlockLightRecursive(x - 1, y, z, nextIndex);
+			SpreadBlockLightRecursive(x + 1, y, z, nextIndex);
+			SpreadBlockLightRecursive(x, y, z + 1, nextIndex);
+			SpreadBlockLightRecursive(x, y, z - 1, nextIndex);
+			SpreadBlockLightRecursive(x, y + 1, z, nextIndex);
+			SpreadBlockLightRecursive(x, y - 1, z, nextIndex);
 		}
 	}
 
@@ -450,8 +450,8 @@ public class LightProcessor
 		}
 		if (!Block.IsSolid(chunk.GetBlockType(x, y, z)))
 		{
-			byte b = shadesOfLight[lightIndex];
-			if (chunk.GetSkyLight(x, y, z) >= b)
+			byte light = shadesOfLight[lightIndex];
+			if (chunk.GetSkyLight(x, y, z) >= light)
 			{
 				return;
 			}
@@ -459,20 +459,20 @@ public class LightProcessor
 			{
 				chunk.isLightDirt = true;
 			}
-			chunk.SetSkyLight(x, y, z, b);
-			int num = lightIndex + 1;
-			if (num < numberOfLightShades)
+			chunk.SetSkyLight(x, y, z, light);
+			int nextIndex = lightIndex + 1;
+			if (nextIndex < numberOfLightShades)
 			{
-				if (num < numberOfLightShades && y > 1 && chunk.precipitationHeightMap[x * 16 + z] > y + 1)
+				if (nextIndex < numberOfLightShades && y > 1 && chunk.precipitationHeightMap[x * 16 + z] > y + 1)
 				{
 					chunk.precipitationHeightMap[x * 16 + z] = y + 1;
 				}
-				SpreadSkyLightRecursiveInChunk(chunk, x - 1, y, z, num);
-				SpreadSkyLightRecursiveInChunk(chunk, x + 1, y, z, num);
-				SpreadSkyLightRecursiveInChunk(chunk, x, y, z + 1, num);
-				SpreadSkyLightRecursiveInChunk(chunk, x, y, z - 1, num);
-				SpreadSkyLightRecursiveInChunk(chunk, x, y + 1, z, num);
-				SpreadSkyLightRecursiveInChunk(chunk, x, y - 1, z, num);
+				SpreadSkyLightRecursiveInChunk(chunk, x - 1, y, z, nextIndex);
+				SpreadSkyLightRecursiveInChunk(chunk, x + 1, y, z, nextIndex);
+				SpreadSkyLightRecursiveInChunk(chunk, x, y, z + 1, nextIndex);
+				SpreadSkyLightRecursiveInChunk(chunk, x, y, z - 1, nextIndex);
+				SpreadSkyLightRecursiveInChunk(chunk, x, y + 1, z, nextIndex);
+				SpreadSkyLightRecursiveInChunk(chunk, x, y - 1, z, nextIndex);
 			}
 		}
 	}
@@ -493,8 +493,8 @@ public class LightProcessor
 		{
 			return;
 		}
-		byte b = shadesOfLight[lightIndex];
-		if (chunk.GetSkyLight(xInChunk, yInChunk, zInChunk) >= b)
+		byte light = shadesOfLight[lightIndex];
+		if (chunk.GetSkyLight(xInChunk, yInChunk, zInChunk) >= light)
 		{
 			return;
 		}
@@ -502,16 +502,16 @@ public class LightProcessor
 		{
 			chunk.isLightDirt = true;
 		}
-		chunk.SetSkyLight(xInChunk, yInChunk, zInChunk, b);
-		int num = lightIndex + 1;
-		if (num < numberOfLightShades - 1)
+		chunk.SetSkyLight(xInChunk, yInChunk, zInChunk, light);
+		int nextIndex = lightIndex + 1;
+		if (nextIndex < numberOfLightShades - 1)
 		{
-			SpreadSkyLightRecursive(x - 1, y, z, num);
-			SpreadSkyLightRecursive(x + 1, y, z, num);
-			SpreadSkyLightRecursive(x, y, z + 1, num);
-			SpreadSkyLightRecursive(x, y, z - 1, num);
-			SpreadSkyLightRecursive(x, y + 1, z, num);
-			SpreadSkyLightRecursive(x, y - 1, z, num);
+			SpreadSkyLightRecursive(x - 1, y, z, nextIndex);
+			SpreadSkyLightRecursive(x + 1, y, z, nextIndex);
+			SpreadSkyLightRecursive(x, y, z + 1, nextIndex);
+			SpreadSkyLightRecursive(x, y, z - 1, nextIndex);
+			SpreadSkyLightRecursive(x, y + 1, z, nextIndex);
+			SpreadSkyLightRecursive(x, y - 1, z, nextIndex);
 		}
 	}
 
@@ -603,19 +603,19 @@ public class LightProcessor
 
 	public void RecalculateSkyLightAround(int x, int y, int z)
 	{
-		byte b = map.GetSkyLight(x, y, z);
+		byte light = map.GetSkyLight(x, y, z);
 		if (map.GetHeight(x, z) < y)
 		{
-			b = shadesOfLight[0];
+			light = shadesOfLight[0];
 		}
-		bool flag = true;
-		if (b <= 1)
+		bool canSpread = true;
+		if (light <= 1)
 		{
-			flag = false;
+			canSpread = false;
 		}
-		if (flag)
+		if (canSpread)
 		{
-			RecalculateSkyLightAround(x, y, z, b);
+			RecalculateSkyLightAround(x, y, z, light);
 			isSetChunkLightDirt = true;
 			RecalculateSkyLightAroundRecursive(x - 1, y, z);
 			RecalculateSkyLightAroundRecursive(x + 1, y, z);
@@ -627,7 +627,7 @@ public class LightProcessor
 		}
 		else
 		{
-			map.SetSkyLight(x, y, z, b);
+			map.SetSkyLight(x, y, z, light);
 			isSetChunkLightDirt = true;
 			RecalculateSkyLightAroundRecursive(x - 1, y, z);
 			RecalculateSkyLightAroundRecursive(x + 1, y, z);
@@ -644,10 +644,10 @@ public class LightProcessor
 		byte skyLight = map.GetSkyLight(x, y, z);
 		if (skyLight != 0)
 		{
-			int num = numberOfLightShades - skyLight - 1;
-			if (num < numberOfLightShades - 1)
+			int lightIndex = numberOfLightShades - skyLight - 1;
+			if (lightIndex < numberOfLightShades - 1)
 			{
-				SpreadSkyLightAround(x, y, z, num + 1);
+				SpreadSkyLightAround(x, y, z, lightIndex + 1);
 			}
 		}
 	}
@@ -732,12 +732,12 @@ public class LightProcessor
 	public void RecalculateBlockLightAround(int x, int y, int z)
 	{
 		byte blockLight = map.GetBlockLight(x, y, z);
-		bool flag = true;
+		bool canSpread = true;
 		if (blockLight <= 1)
 		{
-			flag = false;
+			canSpread = false;
 		}
-		if (flag)
+		if (canSpread)
 		{
 			RecalculateBlockLightAround(x, y, z, blockLight);
 			isSetChunkLightDirt = true;
@@ -768,10 +768,10 @@ public class LightProcessor
 		byte blockLight = map.GetBlockLight(x, y, z);
 		if (blockLight != 0)
 		{
-			int num = numberOfLightShades - blockLight - 1;
-			if (num < numberOfLightShades - 1)
+			int lightIndex = numberOfLightShades - blockLight - 1;
+			if (lightIndex < numberOfLightShades - 1)
 			{
-				SpreadBlockLightAround(x, y, z, num + 1);
+				SpreadBlockLightAround(x, y, z, lightIndex + 1);
 			}
 		}
 	}
