@@ -491,7 +491,7 @@ public class MeshGenerator : IMeshGenerator
 					int blockIndex = i << 11 | k << 4 | j;
 					byte blockId = chunk.blockIds[blockIndex];
 					BlockType blockType = (BlockType)blockId;
-					Block block = Block.blocks[(int)blockId];
+					Block block = Block.blocks[blockId];
 					if (!block.blockProperty.renderAsNormalBlock)
 					{
 						blockColorMultiplier = Color.white;
@@ -569,7 +569,7 @@ public class MeshGenerator : IMeshGenerator
 																if (chunkLeftBack != null && !chunkLeftBack.GetBlock(16 + sampleX, sampleY, 16 + sampleZ).blockProperty.renderAsNormalBlock)
 																{
 																	lightCount++;
-																	lightSum += lightValue[(int)chunkLeftBack.GetLightValue(16 + sampleX, sampleY, 16 + sampleZ)];
+																	lightSum += lightValue[chunkLeftBack.GetLightValue(16 + sampleX, sampleY, 16 + sampleZ)];
 																}
 															}
 															else if (sampleZ < 16)
@@ -577,13 +577,13 @@ public class MeshGenerator : IMeshGenerator
 																if (chunkLeft != null && !chunkLeft.GetBlock(16 + sampleX, sampleY, sampleZ).blockProperty.renderAsNormalBlock)
 																{
 																	lightCount++;
-																	lightSum += lightValue[(int)chunkLeft.GetLightValue(16 + sampleX, sampleY, sampleZ)];
+																	lightSum += lightValue[chunkLeft.GetLightValue(16 + sampleX, sampleY, sampleZ)];
 																}
 															}
 															else if (chunkLeftForward != null && !chunkLeftForward.GetBlock(16 + sampleX, sampleY, sampleZ - 16).blockProperty.renderAsNormalBlock)
 															{
 																lightCount++;
-																lightSum += lightValue[(int)chunkLeftForward.GetLightValue(16 + sampleX, sampleY, sampleZ - 16)];
+																lightSum += lightValue[chunkLeftForward.GetLightValue(16 + sampleX, sampleY, sampleZ - 16)];
 															}
 														}
 														else if (sampleX < 16)
@@ -593,7 +593,7 @@ public class MeshGenerator : IMeshGenerator
 																if (chunkBack != null && !chunkBack.GetBlock(sampleX, sampleY, 16 + sampleZ).blockProperty.renderAsNormalBlock)
 																{
 																	lightCount++;
-																	lightSum += lightValue[(int)chunkBack.GetLightValue(sampleX, sampleY, 16 + sampleZ)];
+																	lightSum += lightValue[chunkBack.GetLightValue(sampleX, sampleY, 16 + sampleZ)];
 																}
 															}
 															else if (sampleZ < 16)
@@ -601,13 +601,13 @@ public class MeshGenerator : IMeshGenerator
 																if (!chunk.GetBlock(sampleX, sampleY, sampleZ).blockProperty.renderAsNormalBlock)
 																{
 																	lightCount++;
-																	lightSum += lightValue[(int)chunk.GetLightValue(sampleX, sampleY, sampleZ)];
+																	lightSum += lightValue[chunk.GetLightValue(sampleX, sampleY, sampleZ)];
 																}
 															}
 															else if (chunkForward != null && !chunkForward.GetBlock(sampleX, sampleY, sampleZ - 16).blockProperty.renderAsNormalBlock)
 															{
 																lightCount++;
-																lightSum += lightValue[(int)chunkForward.GetLightValue(sampleX, sampleY, sampleZ - 16)];
+																lightSum += lightValue[chunkForward.GetLightValue(sampleX, sampleY, sampleZ - 16)];
 															}
 														}
 														else if (sampleZ < 0)
@@ -615,7 +615,7 @@ public class MeshGenerator : IMeshGenerator
 															if (chunkRightBack != null && !chunkRightBack.GetBlock(sampleX - 16, sampleY, 16 + sampleZ).blockProperty.renderAsNormalBlock)
 															{
 																lightCount++;
-																lightSum += lightValue[(int)chunkRightBack.GetLightValue(sampleX - 16, sampleY, 16 + sampleZ)];
+																lightSum += lightValue[chunkRightBack.GetLightValue(sampleX - 16, sampleY, 16 + sampleZ)];
 															}
 														}
 														else if (sampleZ < 16)
@@ -623,13 +623,13 @@ public class MeshGenerator : IMeshGenerator
 															if (chunkRight != null && !chunkRight.GetBlock(sampleX - 16, sampleY, sampleZ).blockProperty.renderAsNormalBlock)
 															{
 																lightCount++;
-																lightSum += lightValue[(int)chunkRight.GetLightValue(sampleX - 16, sampleY, sampleZ)];
+																lightSum += lightValue[chunkRight.GetLightValue(sampleX - 16, sampleY, sampleZ)];
 															}
 														}
 														else if (chunkRightForward != null && !chunkRightForward.GetBlock(sampleX - 16, sampleY, sampleZ - 16).blockProperty.renderAsNormalBlock)
 														{
 															lightCount++;
-															lightSum += lightValue[(int)chunkRightForward.GetLightValue(sampleX - 16, sampleY, sampleZ - 16)];
+															lightSum += lightValue[chunkRightForward.GetLightValue(sampleX - 16, sampleY, sampleZ - 16)];
 														}
 													}
 												}
@@ -1533,7 +1533,7 @@ public class MeshGenerator : IMeshGenerator
 		}
 		addFace = true;
 		isReverseUV_U = false;
-		pos.y = (float)y + 0.06f;
+		pos.y = y + 0.06f;
 		if (blockMetaData == 1)
 		{
 			AddBlockFaceSimple(blockPosList[5] + pos, blockPosList[6] + pos, blockPosList[2] + pos, blockPosList[1] + pos, 1f, chunk, type, 0, blockLight);
@@ -1550,7 +1550,7 @@ public class MeshGenerator : IMeshGenerator
 		{
 			AddBlockFaceSimple(blockPosList[1] + pos, blockPosList[5] + pos, blockPosList[6] + pos, blockPosList[2] + pos, 1f, chunk, type, 0, blockLight);
 		}
-		pos.y = (float)y + 0.64f;
+		pos.y = y + 0.64f;
 		AddBlockFaceSimple(blockPosList[4] + pos, blockPosList[0] + pos, blockPosList[3] + pos, blockPosList[7] + pos, 1f, chunk, BlockType.Fence, 1, blockLight);
 	}
 
@@ -1560,7 +1560,7 @@ public class MeshGenerator : IMeshGenerator
 		{
 			return;
 		}
-		Vector3 pos = new Vector3((float)x + 0.5f, (float)y + 0.8f, (float)z + 0.5f);
+		Vector3 pos = new Vector3(x + 0.5f, y + 0.8f, z + 0.5f);
 		AddBlockFaceSimple(blockFacePosList_Y[3] + pos, blockFacePosList_Y[2] + pos, blockFacePosList_Y[1] + pos, blockFacePosList_Y[0] + pos, 1f, chunk, type, 0, blockLight);
 		AddBlockFaceSimple(blockFacePosList_Y[0] + pos, blockFacePosList_Y[1] + pos, blockFacePosList_Y[2] + pos, blockFacePosList_Y[3] + pos, 1f, chunk, type, 2, blockLight);
 	}
@@ -1626,10 +1626,10 @@ public class MeshGenerator : IMeshGenerator
 					if (block != null && !block.RenderAsNormalBlock())
 					{
 						lightCount++;
-						lightSum += lightValue[(int)map.GetBlockLightValue(x, y, z)];
+						lightSum += lightValue[map.GetBlockLightValue(x, y, z)];
 					}
 				}
-				blockPointLightList[j] = lightSum / (float)lightCount;
+				blockPointLightList[j] = lightSum / lightCount;
 			}
 		}
 	}
@@ -1766,7 +1766,7 @@ public class MeshGenerator : IMeshGenerator
 	{
 		chunk.genTextureIndex = BlockMaterialController.blockMaterials[(int)blockType].textureIndexs[0];
 		int currentVerticeIndex = GetCurrentVerticeIndex(chunk);
-		float faceLight = faceLightFactor * lightValue[(int)blockLight];
+		float faceLight = faceLightFactor * lightValue[blockLight];
 		BetterList<Vector3> vertices = GetVertices(chunk);
 		vertices.Add(new Vector3(x1, y1, z1));
 		vertices.Add(new Vector3(x2, y2, z2));
@@ -1888,7 +1888,7 @@ public class MeshGenerator : IMeshGenerator
 	{
 		chunk.genTextureIndex = BlockMaterialController.blockMaterials[(int)blockType].textureIndexs[0];
 		int currentVerticeIndex = GetCurrentVerticeIndex(chunk);
-		float faceLight = color * lightValue[(int)blockLight];
+		float faceLight = color * lightValue[blockLight];
 		float uvInset = 0.001f;
 		BetterList<Vector3> vertices = GetVertices(chunk);
 		vertices.Add(pos1);
