@@ -164,7 +164,7 @@ public class ChunkTerrainGenerator
             // River Generator 
             float riverZoneHeight = 14f * Mathf.Sqrt(Mathf.Abs(riverValue * 2.11f)) - 1.45f;
 
-            this.surfaceHeight[i] = (float)(seaLevel) + (float)(this.seaLevel) * ((baseNoiseArray[i] * 1.71f + 0.8f) / 2) * Mathf.Clamp01(riverZoneHeight * 0.1f);
+            this.surfaceHeight[i] = seaLevel + this.seaLevel * ((baseNoiseArray[i] * 1.71f + 0.8f) / 2) * Mathf.Clamp01(riverZoneHeight * 0.1f);
             this.topHeight[i] = this.surfaceHeight[i];
             
             // river
@@ -188,7 +188,7 @@ public class ChunkTerrainGenerator
                         biomeList[i] = Biome.sandMountain.id;
                         float sandHeight = Mathf.Clamp01(Mathf.Sqrt(16.11f * (tempValue - 0.3f)) - 0.08f);
                         riverZoneHeight -= 0.85f;
-                        this.topHeight[i] = (float)this.surfaceHeight[i] + 16f * sandHeight * Mathf.Clamp01(riverZoneHeight);
+                        this.topHeight[i] = this.surfaceHeight[i] + 16f * sandHeight * Mathf.Clamp01(riverZoneHeight);
                     }
                     else
                     {
@@ -247,7 +247,7 @@ public class ChunkTerrainGenerator
                         var v = riverZoneHeight * riverZoneHeight * riverZoneHeight;
 
                         riverZoneHeight = v / (v + (1.0f - riverZoneHeight) * (1.0f - riverZoneHeight) * (1.0f - riverZoneHeight));
-                        this.topHeight[i] = (float)this.surfaceHeight[i] + 32.0f * Mathf.Clamp01(tempValue3 * hValue3 * Mathf.Clamp01(riverZoneHeight) * hazerd);
+                        this.topHeight[i] = this.surfaceHeight[i] + 32.0f * Mathf.Clamp01(tempValue3 * hValue3 * Mathf.Clamp01(riverZoneHeight) * hazerd);
 
                         if (biomeList[i] == Biome.forest.id)
                         {
@@ -439,7 +439,7 @@ public class ChunkTerrainGenerator
 
         for (int i = 0; i < this.surfaceHeight.Length; i++)
         {
-            this.surfaceHeight[i] = (float)(seaLevel / 2) + (float)this.seaLevel * baseNoiseArray[i] * 0.44f;
+            this.surfaceHeight[i] = seaLevel / 2 + this.seaLevel * baseNoiseArray[i] * 0.44f;
         }
 
         if (chunkX == -3 || chunkX == 2 || chunkZ == -3 || chunkZ == 2)
@@ -467,7 +467,7 @@ public class ChunkTerrainGenerator
 
                 // generate terrain
                 int localPosition = x + z * 16;
-                for (int y = 0; (float)y < this.surfaceHeight[localPosition]; ++y)
+                for (int y = 0; y < this.surfaceHeight[localPosition]; ++y)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
                     blockIdList[blockIndex] = Biome.biomeList[biomeID].GetSurfaceBlock(MathHelper.FastFloor(this.surfaceHeight[localPosition]) - y,
