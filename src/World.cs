@@ -134,7 +134,7 @@ public class World : MonoInstance<World>
         //计算光的亮度，暗度受天黑的时间而改变
         for (int i = 0; i < 16; i++)
         {
-            float td = (float)(i + 1) / 16f;
+            float td = (i + 1) / 16f;
             World.lightValue[i] = 0.15f + td * td * (1.0f - 0.15f);
         }
 
@@ -411,14 +411,14 @@ public class World : MonoInstance<World>
             //拆分所有区块，用于更新已经生成的所有区块。
             UpdateChunkRectByPlayer(player.pos);
 
-            bool value = true;
+            bool canCreateMesh = true;
             if (isDynamicBuild)
             {
                 isLastFrameToMesh = false;
                 timeFlag += Time.deltaTime;
                 if (genTimeFlag > 0.2f)
                 {
-                    value = false;
+                    canCreateMesh = false;
                 }
 
                 if (timeFlag > 1f)
@@ -427,7 +427,7 @@ public class World : MonoInstance<World>
                     genTimeFlag = 0;
                 }
             }
-            if (value && !isLastFrameToMesh && map.chunksNeedToMesh.Count > 0)
+            if (canCreateMesh && !isLastFrameToMesh && map.chunksNeedToMesh.Count > 0)
             {
                 isLastFrameToMesh = true;
                 Chunk genChunk = null;
