@@ -81,19 +81,19 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
 
         for (int i = 1; i < chunks.Count; i++)
         {
-            bool flag = false;
+            bool isGrouped = false;
 
             for (int j = 0; j < groupedChunks.Count; j++)
             {
                 if (IsChunkGroupKeyEqual(chunks[i], groupedChunks[j][0]))
                 {
                     groupedChunks[j].Add(chunks[i]);
-                    flag = true;
+                    isGrouped = true;
                     break;
                 }
             }
 
-            if (!flag)
+            if (!isGrouped)
             {
                 groupedChunks.Add(new List<Chunk>());
                 groupedChunks[groupedChunks.Count - 1].Add(chunks[i]);
@@ -159,20 +159,20 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
             buffer = new byte[BUFFER_SIZE];
         }
 
-        for (int y = 0; y < 16; y++)
+        for (int x = 0; x < 16; x++)
         {
-            int yBase0 = y << 11;
-            yBase0--;
-            int yBase1 = y << 4;
-            yBase1--;
-            for (int x = 0; x < 16; x++)
+            int xBase0 = x << 11;
+            xBase0--;
+            int xBase1 = x << 4;
+            xBase1--;
+            for (int z = 0; z < 16; z++)
             {
-                ++yBase0;
-                ++yBase1;
-                for (int z = 0; z < 128; z++)
+                ++xBase0;
+                ++xBase1;
+                for (int y = 0; y < 128; y++)
                 {
-                    int index0 = yBase0 | (z << 4);
-                    int index1 = yBase1 | (z << 8);
+                    int index0 = xBase0 | (y << 4);
+                    int index1 = xBase1 | (y << 8);
 
                     blockTypeData[index1] = chunk.blockIds[index0];
                     blockMetaData[index1] = chunk.blockMetaDatas[index0];
@@ -378,20 +378,20 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
             NbtByteArray nbtBlockBiomes = dataNbt.Get<NbtByteArray>("blockBiomes");
             NbtList nbtEntityList = dataNbt.Get<NbtList>("entities");
 
-            for (int y = 0; y < 16; y++)
+            for (int x = 0; x < 16; x++)
             {
-                int yBase0 = y << 11;
-                yBase0--;
-                int yBase1 = y << 4;
-                yBase1--;
-                for (int x = 0; x < 16; x++)
+                int xBase0 = x << 11;
+                xBase0--;
+                int xBase1 = x << 4;
+                xBase1--;
+                for (int z = 0; z < 16; z++)
                 {
-                    ++yBase0;
-                    ++yBase1;
-                    for (int z = 0; z < 128; z++)
+                    ++xBase0;
+                    ++xBase1;
+                    for (int y = 0; y < 128; y++)
                     {
-                        int index0 = yBase0 | (z << 4);
-                        int index1 = yBase1 | (z << 8);
+                        int index0 = xBase0 | (y << 4);
+                        int index1 = xBase1 | (y << 8);
 
                         byte blockId = nbtBlockIds.Value[index1];
                         chunk.blockIds[index0] = blockId;
