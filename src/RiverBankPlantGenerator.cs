@@ -96,14 +96,14 @@ public class RiverBankPlantGenerator : DecorationGenerator
                     if (startType != BlockType.Dirt && startType != BlockType.GrassLand) { continue; }
 
                     // 植物の生成
-                    for (int i2 = 0; i2 < maxHeight; i2++)
+                    for (int dy = 0; dy < maxHeight; dy++)
                     {
-                        int yPos2 = yPos + i2;
-                        BlockType block = World.instance.map.GetBlockType(xPos, yPos2, zPos);
+                        int plantY = yPos + dy;
+                        BlockType block = World.instance.map.GetBlockType(xPos, plantY, zPos);
 
                         if (block == BlockType.Nothing)
                         {
-                            World.instance.map.SetBlockType(xPos, yPos2, zPos, blockType);
+                            World.instance.map.SetBlockType(xPos, plantY, zPos, blockType);
                         }
                     }
                 }

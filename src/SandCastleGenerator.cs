@@ -126,15 +126,15 @@ public class SandCastleGenerator : DecorationGenerator
                         }
                     }
                     posY = maxPosY + height + 2;
-                    for (int x2 = -2; x2 <= 2; x2++)
+                    for (int dx = -2; dx <= 2; dx++)
                     {
-                        for (int z2 = -2; z2 <= 2; z2++)
+                        for (int dz = -2; dz <= 2; dz++)
                         {
-                            if (x2 == 0 && z2 == 0) { continue; }
+                            if (dx == 0 && dz == 0) { continue; }
                             World.instance.map.SetBlockType(
-                                x + x2,
+                                x + dx,
                                 posY,
-                                z + z2,
+                                z + dz,
                                 BlockType.Sand);
                         }
                     }

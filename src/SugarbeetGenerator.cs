@@ -33,8 +33,8 @@ public class SugarbeetGenerator : DecorationGenerator
     public override void Decorate(Chunk chunk, System.Random rand)
     {
         // 植物の形状の決定
-        int size = this.size - rand.Next(2);
-        int size2 = this.size - rand.Next(2);
+        int sizeX = this.size - rand.Next(2);
+        int sizeZ = this.size - rand.Next(2);
         int lx = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 4 - 1;
         int lz = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 4 - 1;
 
@@ -55,11 +55,11 @@ public class SugarbeetGenerator : DecorationGenerator
             {
                 posY--;
             }
-            for (int dx = 0; dx < size; dx++)
+            for (int dx = 0; dx < sizeX; dx++)
             {
                 int xPos = posX + dx;
                 isFlat = true;
-                for (int dz = 0; dz < size2; dz++)
+                for (int dz = 0; dz < sizeZ; dz++)
                 {
                     int zPos = posZ + dz;
                     int height = World.instance.map.GetPrecipitationHeight(xPos, zPos);
@@ -86,10 +86,10 @@ public class SugarbeetGenerator : DecorationGenerator
             }
             if (!isFlat) { continue; }
 
-            for (int dx = 0; dx < size; dx++)
+            for (int dx = 0; dx < sizeX; dx++)
             {
                 int xPos = posX + dx;
-                for (int dz = 0; dz < size2; dz++)
+                for (int dz = 0; dz < sizeZ; dz++)
                 {
                     int zPos = posZ + dz;
 
