@@ -95,11 +95,11 @@ public class Chunk
     #region Terrain
     public void UpdateHeightMap()
     {
-        for (int i = 0; i < 16; i++)
+        for (int i = 0; i < SIZE_X; i++)
         {
-            for (int j = 0; j < 16; j++)
+            for (int j = 0; j < SIZE_Z; j++)
             {
-                precipitationHeightMap[i * 16 + j] = -1;
+                precipitationHeightMap[i * SIZE_Z + j] = -1;
                 int k = SIZE_Y_MASK;
                 for (; k >= 0; k--)
                 {
@@ -108,7 +108,7 @@ public class Chunk
                         break;
                     }
                 }
-                this.heightMap[i * 16 + j] = k;
+                this.heightMap[i * SIZE_Z + j] = k;
             }
         }
     }
@@ -123,7 +123,7 @@ public class Chunk
                 break;
             }
         }
-        heightMap[x * 16 + z] = height;
+        heightMap[x * SIZE_Z + z] = height;
     }
 
     /// <summary>
@@ -140,14 +140,14 @@ public class Chunk
                 break;
             }
         }
-        precipitationHeightMap[x * 16 + z] = height + 1;
+        precipitationHeightMap[x * SIZE_Z + z] = height + 1;
 
         if (height + 1 > maxPrecipitationHeight)
         {
             maxPrecipitationHeight = height + 1;
         }
 
-        return precipitationHeightMap[x * 16 + z];
+        return precipitationHeightMap[x * SIZE_Z + z];
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ public class Chunk
     /// </summary>
     public int GetPrecipitationHeight(int x, int z)
     {
-        int result = precipitationHeightMap[x * 16 + z];
+        int result = precipitationHeightMap[x * SIZE_Z + z];
         if (result < 0)
         {
             int height = SIZE_Y_MASK;
@@ -166,8 +166,8 @@ public class Chunk
                     break;
                 }
             }
-            precipitationHeightMap[x * 16 + z] = height + 1;
-            result = precipitationHeightMap[x * 16 + z];
+            precipitationHeightMap[x * SIZE_Z + z] = height + 1;
+            result = precipitationHeightMap[x * SIZE_Z + z];
 
             if (result > maxPrecipitationHeight)
             {
@@ -182,7 +182,7 @@ public class Chunk
     /// </summary>
     public int GetPrecipitationHeightInBossStage(int x, int z)
     {
-        int result = precipitationHeightMap[x * 16 + z];
+        int result = precipitationHeightMap[x * SIZE_Z + z];
         if (result < 0)
         {
             int height = SIZE_Y_MASK;
@@ -193,8 +193,8 @@ public class Chunk
                     break;
                 }
             }
-            precipitationHeightMap[x * 16 + z] = height + 1;
-            result = precipitationHeightMap[x * 16 + z];
+            precipitationHeightMap[x * SIZE_Z + z] = height + 1;
+            result = precipitationHeightMap[x * SIZE_Z + z];
 
             if (result > maxPrecipitationHeight)
             {
@@ -332,7 +332,7 @@ public class Chunk
 
     public int GetBiomeAt(int x, int z)
     {
-        return this.biomeList[x * 16 + z];
+        return this.biomeList[x * SIZE_Z + z];
     }
 
     #region Initialize And Reset
@@ -344,15 +344,15 @@ public class Chunk
         lastUpdateTicks = 0;
         updateBlockList = new BetterList<int>();
 
-        this.heightMap = new int[256];
-        this.biomeList = new int[256];
-        this.precipitationHeightMap = new int[256];
-        for (int i = 0; i < 16; i++)
+        this.heightMap = new int[SIZE_X * SIZE_Z];
+        this.biomeList = new int[SIZE_X * SIZE_Z];
+        this.precipitationHeightMap = new int[SIZE_X * SIZE_Z];
+        for (int i = 0; i < SIZE_X; i++)
         {
-            for (int j = 0; j < 16; j++)
+            for (int j = 0; j < SIZE_Z; j++)
             {
-                this.biomeList[i * 16 + j] = 1;
-                this.precipitationHeightMap[i * 16 + j] = -1;
+                this.biomeList[i * SIZE_Z + j] = 1;
+                this.precipitationHeightMap[i * SIZE_Z + j] = -1;
             }
         }
 
@@ -363,12 +363,12 @@ public class Chunk
 
     public int GetHeight(int x, int z)
     {
-        return this.heightMap[x * 16 + z];
+        return this.heightMap[x * SIZE_Z + z];
     }
 
     public void SetHeight(int x, int z, int height)
     {
-        this.heightMap[x * 16 + z] = height;
+        this.heightMap[x * SIZE_Z + z] = height;
     }
 
     public void Reset()
@@ -451,7 +451,7 @@ public class Chunk
             int seek = MonoInstance<World>.instance.worldRandom.Next(65536);//smaller = quicker
             int x = seek & 0x0F;
             int z = (seek >> 6) & 0x0F;
-            int y = this.heightMap[x * 16 + z] + i;
+            int y = this.heightMap[x * SIZE_Z + z] + i;
             if (y < 0 || y >= SIZE_Y) continue;
 
             int location = (x << 11) | (y << 4) | z;
@@ -472,7 +472,7 @@ public class Chunk
         int x = Mathf.Clamp(seek & 0x0F, 2, 15);//character has at least 4 blocks away
         int z = Mathf.Clamp((seek >> 6) & 0x0F, 2, 15);
 
-        Biome biome = Biome.biomeList[this.biomeList[x * 16 + z]];
+        Biome biome = Biome.biomeList[this.biomeList[x * SIZE_Z + z]];
 
         List<EntityGroupEntry> monsterList = biome.GetSpawnListByType(EntityLivingType.Monster);
         if (monsterList.Count < 1)
@@ -510,7 +510,7 @@ public class Chunk
                 {
                     int z1 = z - j;
 
-                    int height = this.heightMap[x1 * 16 + z1];
+                    int height = this.heightMap[x1 * SIZE_Z + z1];
 
                     if (y < height)
                     {
@@ -542,7 +542,7 @@ public class Chunk
         int x = Mathf.Clamp(seek & 0x0F, 2, 15);//character has at least 4 blocks away
         int z = Mathf.Clamp((seek >> 6) & 0x0F, 2, 15);
 
-        Biome biome = Biome.biomeList[this.biomeList[x * 16 + z]];
+        Biome biome = Biome.biomeList[this.biomeList[x * SIZE_Z + z]];
 
         List<EntityGroupEntry> animalList = biome.GetSpawnListByType(EntityLivingType.Animal);
         if (animalList.Count < 1)
@@ -563,7 +563,7 @@ public class Chunk
             {
                 int z1 = z - j;
 
-                int height = this.heightMap[x1 * 16 + z1];
+                int height = this.heightMap[x1 * SIZE_Z + z1];
 
                 if (y < height)
                 {
