@@ -168,7 +168,7 @@ public class LightProcessor
 				columnIndex++;
 				for (int y = map.maxHeight + 1; y >= 0; y--)
 				{
-					if (y > chunk.heightMap[i * 16 + j] + 1)
+					if (y > chunk.heightMap[i * Chunk.SIZE_Z + j] + 1)
 					{
 						continue;
 					}
@@ -219,7 +219,7 @@ public class LightProcessor
 				while (y >= 0)
 				{
 					int blockIndex = columnIndex | (y << 4);
-					if (y > chunk.precipitationHeightMap[i * 16 + j] - 1)
+					if (y > chunk.precipitationHeightMap[i * Chunk.SIZE_Z + j] - 1)
 					{
 						byte light = chunk.lights[blockIndex];
 						light &= 0xF0;
@@ -341,7 +341,7 @@ public class LightProcessor
 	{
 		int worldX = (chunk.chunkX << 4) + localX;
 		int worldZ = (chunk.chunkZ << 4) + localZ;
-		int startHeight = chunk.precipitationHeightMap[localX * 16 + localZ] - 1;
+		int startHeight = chunk.precipitationHeightMap[localX * Chunk.SIZE_Z + localZ] - 1;
 		if (startHeight < 0)
 		{
 			startHeight = 0;
@@ -444,7 +444,7 @@ public class LightProcessor
 
 	private void SpreadSkyLightRecursiveInChunk(Chunk chunk, int x, int y, int z, int lightIndex)
 	{
-		if (x < 0 || x >= 16 || y < 0 || y >= 128 || z < 0 || z >= 16)
+		if (x < 0 || x >= Chunk.SIZE_X || y < 0 || y >= Chunk.SIZE_Y || z < 0 || z >= Chunk.SIZE_Z)
 		{
 			return;
 		}
@@ -463,9 +463,9 @@ public class LightProcessor
 			int nextIndex = lightIndex + 1;
 			if (nextIndex < numberOfLightShades)
 			{
-				if (nextIndex < numberOfLightShades && y > 1 && chunk.precipitationHeightMap[x * 16 + z] > y + 1)
+				if (nextIndex < numberOfLightShades && y > 1 && chunk.precipitationHeightMap[x * Chunk.SIZE_Z + z] > y + 1)
 				{
-					chunk.precipitationHeightMap[x * 16 + z] = y + 1;
+					chunk.precipitationHeightMap[x * Chunk.SIZE_Z + z] = y + 1;
 				}
 				SpreadSkyLightRecursiveInChunk(chunk, x - 1, y, z, nextIndex);
 				SpreadSkyLightRecursiveInChunk(chunk, x + 1, y, z, nextIndex);
