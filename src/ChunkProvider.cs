@@ -48,10 +48,10 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
 
     void SaveGroupedChunks(List<Chunk> chunks, bool needRecycle = true)
     {
-        byte[] blockTypeData = new byte[32768];
-        byte[] blockMetaData = new byte[32768];
-        byte[] blockHeightData = new byte[16 * 16];
-        byte[] blockBiomeData = new byte[16 * 16];
+        byte[] blockTypeData = new byte[Chunk.BLOCKS_COUNT];
+        byte[] blockMetaData = new byte[Chunk.BLOCKS_COUNT];
+        byte[] blockHeightData = new byte[Chunk.SIZE_X * Chunk.SIZE_Z];
+        byte[] blockBiomeData = new byte[Chunk.SIZE_X * Chunk.SIZE_Z];
         byte[] buffer = new byte[BUFFER_SIZE];
 
         int chunkX = chunks[0].chunkX;
@@ -69,8 +69,8 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
 
     bool IsChunkGroupKeyEqual(Chunk chunk1, Chunk chunk2)
     {
-        return ((chunk1.chunkX >> 5) == (chunk2.chunkX >> 5)) &&
-                ((chunk1.chunkZ >> 5) == (chunk2.chunkZ >> 5));
+        return ((chunk1.chunkX >> REGION_SIZE_SHIFT_X) == (chunk2.chunkX >> REGION_SIZE_SHIFT_X)) &&
+                ((chunk1.chunkZ >> REGION_SIZE_SHIFT_Z) == (chunk2.chunkZ >> REGION_SIZE_SHIFT_Z));
     }
 
     List<List<Chunk>> GroupChunks(List<Chunk> chunks)
@@ -120,10 +120,10 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
 
     public void SaveChunk(Chunk chunk, bool needRecycle = true)
     {
-        byte[] blockTypeData = new byte[32768];
-        byte[] blockMetaData = new byte[32768];
-        byte[] blockHeightData = new byte[16 * 16];
-        byte[] blockBiomeData = new byte[16 * 16];
+        byte[] blockTypeData = new byte[Chunk.BLOCKS_COUNT];
+        byte[] blockMetaData = new byte[Chunk.BLOCKS_COUNT];
+        byte[] blockHeightData = new byte[Chunk.SIZE_X * Chunk.SIZE_Z];
+        byte[] blockBiomeData = new byte[Chunk.SIZE_X * Chunk.SIZE_Z];
         byte[] buffer = new byte[BUFFER_SIZE];
 
         RegionFile regionFile = new RegionFile(GetRegionFileName(chunk.chunkX, chunk.chunkZ));
@@ -138,19 +138,19 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
     {
         chunk.isBlockDirty = false;
 
-        if (blockTypeData == null || blockTypeData.Length != 32768)
+        if (blockTypeData == null || blockTypeData.Length != Chunk.BLOCKS_COUNT)
         {
-            blockTypeData = new byte[32768];
+            blockTypeData = new byte[Chunk.BLOCKS_COUNT];
         }
-        if (blockMetaData == null || blockMetaData.Length != 32768)
+        if (blockMetaData == null || blockMetaData.Length != Chunk.BLOCKS_COUNT)
         {
-            blockMetaData = new byte[32768];
+            blockMetaData = new byte[Chunk.BLOCKS_COUNT];
         }
-        if (blockHeightData == null || blockHeightData.Length != 256)
+        if (blockHeightData == null || blockHeightData.Length != Chunk.SIZE_X * Chunk.SIZE_Z)
         {
             blockHeightData = new byte[32768];
         }
-        if (blockBiomeData == null || blockBiomeData.Length != 256)
+        if (blockBiomeData == null || blockBiomeData.Length != Chunk.SIZE_X * Chunk.SIZE_Z)
         {
             blockBiomeData = new byte[32768];
         }
@@ -159,17 +159,17 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
             buffer = new byte[BUFFER_SIZE];
         }
 
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
             int xBase0 = x << 11;
             xBase0--;
             int xBase1 = x << 4;
             xBase1--;
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 ++xBase0;
                 ++xBase1;
-                for (int y = 0; y < 128; y++)
+                for (int y = 0; y < Chunk.SIZE_Y; y++)
                 {
                     int index0 = xBase0 | (y << 4);
                     int index1 = xBase1 | (y << 8);
@@ -179,11 +179,11 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
                 }
             }
         }
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
-                int index = x * 16 + z;
+                int index = x * Chunk.SIZE_Z + z;
                 blockHeightData[index] = (byte)chunk.GetHeight(x, z);
                 blockBiomeData[index] = (byte)chunk.GetBiomeAt(x, z);
             }
@@ -378,17 +378,17 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
             NbtByteArray nbtBlockBiomes = dataNbt.Get<NbtByteArray>("blockBiomes");
             NbtList nbtEntityList = dataNbt.Get<NbtList>("entities");
 
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
                 int xBase0 = x << 11;
                 xBase0--;
                 int xBase1 = x << 4;
                 xBase1--;
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
                     ++xBase0;
                     ++xBase1;
-                    for (int y = 0; y < 128; y++)
+                    for (int y = 0; y < Chunk.SIZE_Y; y++)
                     {
                         int index0 = xBase0 | (y << 4);
                         int index1 = xBase1 | (y << 8);
@@ -405,14 +405,14 @@ public class ChunkProvider : MonoInstance<ChunkProvider>
                 }
             }
 
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
-                    int index = x * 16 + z;
+                    int index = x * Chunk.SIZE_Z + z;
                     chunk.SetHeight(x, z, nbtBlockHeights.Value[index]);
 
-                    chunk.precipitationHeightMap[x * 16 + z] = -1;
+                    chunk.precipitationHeightMap[x * Chunk.SIZE_Z + z] = -1;
 
                     chunk.biomeList[index] = nbtBlockBiomes.Value[index];
                 }
