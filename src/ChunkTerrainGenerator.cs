@@ -85,14 +85,14 @@ public class ChunkTerrainGenerator
 
         for (int i = 0; i < biomeList.Length; i++)
         {
-            chunk.biomeList[i % 16 * 16 + i / 16] = biomeList[i];
+            chunk.biomeList[i % Chunk.SIZE_X * Chunk.SIZE_Z + i / Chunk.SIZE_X] = biomeList[i];
         }
 
         for (int x = 0; x < Chunk.SIZE_X; x++)
         {
             for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
-                int localPosition = x + z * 16;
+                int localPosition = x + z * Chunk.SIZE_X;
 
                 int top = MathHelper.FastFloor(topHeight[localPosition]) + baseLevel;
                 int terraintop = MathHelper.FastFloor(surfaceHeight[localPosition]) + baseLevel;
@@ -301,8 +301,8 @@ public class ChunkTerrainGenerator
             }
         }
 
-        int creatureX = chunk.chunkX * 16 + 8;
-        int creatureZ = chunk.chunkZ * 16 + 8;
+        int creatureX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 2;
+        int creatureZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 2;
         AnimalCreator.instance.SpawnAnimalsOnChunkLoaded(World.instance.map, rand, lastBiome,
             creatureX, creatureZ);
         
@@ -314,11 +314,11 @@ public class ChunkTerrainGenerator
     {
         if (chunkX == 1 || chunkX == 6 || chunkZ == 1 || chunkZ == 6)
         {
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
-                    for (int y = 0; y < 128; y++)
+                    for (int y = 0; y < Chunk.SIZE_Y; y++)
                     {
                         int blockIndex = (x << 11) + (y << 4) + z;
                         blockIdList[blockIndex] = Block.airWall.blockID;
@@ -334,16 +334,16 @@ public class ChunkTerrainGenerator
         }
 
         int height = 32;
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 if (chunkX == 2 || chunkX == 5 || chunkZ == 2 || chunkZ == 5)
                 {
-                    int noiseIdx = x + z * 16;
+                    int noiseIdx = x + z * Chunk.SIZE_X;
                     if (heightNoiseArray[noiseIdx] < 0)
                     {
-                        for (int y = 0; y < 128; y++)
+                        for (int y = 0; y < Chunk.SIZE_Y; y++)
                         {
                             int blockIndex = (x << 11) + (y << 4) + z;
                             blockIdList[blockIndex] = Block.airWall.blockID;
@@ -358,7 +358,7 @@ public class ChunkTerrainGenerator
                 var maxDValue = Mathf.Max(Mathf.Abs(decayValueX), Mathf.Abs(decayValueZ));
                 var decayValue = 15 + (int) (maxDValue * maxDValue);
 
-                for (int y = 0; y < 128; y++)
+                for (int y = 0; y < Chunk.SIZE_Y; y++)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
 
@@ -416,11 +416,11 @@ public class ChunkTerrainGenerator
 
         if (chunkX == -4 || chunkX == 3 || chunkZ == -4 || chunkZ == 3)
         {
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
-                    for (int y = 0; y < 128; y++)
+                    for (int y = 0; y < Chunk.SIZE_Y; y++)
                     {
                         int blockIndex = (x << 11) + (y << 4) + z;
                         blockIdList[blockIndex] = Block.airWall.blockID;
@@ -447,16 +447,16 @@ public class ChunkTerrainGenerator
             erosionNoise.Erosion(chunkX, chunkZ, heightNoiseArray);
         }
 
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 if (chunkX == -3 || chunkX == 2 || chunkZ == -3 || chunkZ == 2)
                 {
-                    int noiseIdx = x + z * 16;
+                    int noiseIdx = x + z * Chunk.SIZE_X;
                     if (heightNoiseArray[noiseIdx] < 0)
                     {
-                        for (int y = 0; y < 128; y++)
+                        for (int y = 0; y < Chunk.SIZE_Y; y++)
                         {
                             int blockIndex = (x << 11) + (y << 4) + z;
                             blockIdList[blockIndex] = Block.airWall.blockID;
@@ -466,7 +466,7 @@ public class ChunkTerrainGenerator
                 }
 
                 // generate terrain
-                int localPosition = x + z * 16;
+                int localPosition = x + z * Chunk.SIZE_X;
                 for (int y = 0; y < this.surfaceHeight[localPosition]; ++y)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
@@ -474,7 +474,7 @@ public class ChunkTerrainGenerator
                         1, 0);
                 }
 
-                for (int y = 120; y < 128; ++y)
+                for (int y = 120; y < Chunk.SIZE_Y; ++y)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
                     blockIdList[blockIndex] = Block.airWall.blockID;
