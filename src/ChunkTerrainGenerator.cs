@@ -85,14 +85,14 @@ public class ChunkTerrainGenerator
 
         for (int i = 0; i < biomeList.Length; i++)
         {
-            chunk.biomeList[i % 16 * 16 + i / 16] = biomeList[i];
+            chunk.biomeList[i % Chunk.SIZE_X * Chunk.SIZE_Z + i / Chunk.SIZE_X] = biomeList[i];
         }
 
         for (int x = 0; x < Chunk.SIZE_X; x++)
         {
             for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
-                int localPosition = x + z * 16;
+                int localPosition = x + z * Chunk.SIZE_X;
 
                 int top = MathHelper.FastFloor(topHeight[localPosition]) + baseLevel;
                 int terraintop = MathHelper.FastFloor(surfaceHeight[localPosition]) + baseLevel;
@@ -164,7 +164,7 @@ public class ChunkTerrainGenerator
             // River Generator 
             float riverZoneHeight = 14f * Mathf.Sqrt(Mathf.Abs(riverValue * 2.11f)) - 1.45f;
 
-            this.surfaceHeight[i] = (float)(seaLevel) + (float)(this.seaLevel) * ((baseNoiseArray[i] * 1.71f + 0.8f) / 2) * Mathf.Clamp01(riverZoneHeight * 0.1f);
+            this.surfaceHeight[i] = seaLevel + this.seaLevel * ((baseNoiseArray[i] * 1.71f + 0.8f) / 2) * Mathf.Clamp01(riverZoneHeight * 0.1f);
             this.topHeight[i] = this.surfaceHeight[i];
             
             // river
@@ -188,7 +188,7 @@ public class ChunkTerrainGenerator
                         biomeList[i] = Biome.sandMountain.id;
                         float sandHeight = Mathf.Clamp01(Mathf.Sqrt(16.11f * (tempValue - 0.3f)) - 0.08f);
                         riverZoneHeight -= 0.85f;
-                        this.topHeight[i] = (float)this.surfaceHeight[i] + 16f * sandHeight * Mathf.Clamp01(riverZoneHeight);
+                        this.topHeight[i] = this.surfaceHeight[i] + 16f * sandHeight * Mathf.Clamp01(riverZoneHeight);
                     }
                     else
                     {
@@ -247,7 +247,7 @@ public class ChunkTerrainGenerator
                         var v = riverZoneHeight * riverZoneHeight * riverZoneHeight;
 
                         riverZoneHeight = v / (v + (1.0f - riverZoneHeight) * (1.0f - riverZoneHeight) * (1.0f - riverZoneHeight));
-                        this.topHeight[i] = (float)this.surfaceHeight[i] + 32.0f * Mathf.Clamp01(tempValue3 * hValue3 * Mathf.Clamp01(riverZoneHeight) * hazerd);
+                        this.topHeight[i] = this.surfaceHeight[i] + 32.0f * Mathf.Clamp01(tempValue3 * hValue3 * Mathf.Clamp01(riverZoneHeight) * hazerd);
 
                         if (biomeList[i] == Biome.forest.id)
                         {
@@ -301,8 +301,8 @@ public class ChunkTerrainGenerator
             }
         }
 
-        int creatureX = chunk.chunkX * 16 + 8;
-        int creatureZ = chunk.chunkZ * 16 + 8;
+        int creatureX = chunk.chunkX * Chunk.SIZE_X + Chunk.SIZE_X / 2;
+        int creatureZ = chunk.chunkZ * Chunk.SIZE_Z + Chunk.SIZE_Z / 2;
         AnimalCreator.instance.SpawnAnimalsOnChunkLoaded(World.instance.map, rand, lastBiome,
             creatureX, creatureZ);
         
@@ -314,11 +314,11 @@ public class ChunkTerrainGenerator
     {
         if (chunkX == 1 || chunkX == 6 || chunkZ == 1 || chunkZ == 6)
         {
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
-                    for (int y = 0; y < 128; y++)
+                    for (int y = 0; y < Chunk.SIZE_Y; y++)
                     {
                         int blockIndex = (x << 11) + (y << 4) + z;
                         blockIdList[blockIndex] = Block.airWall.blockID;
@@ -334,16 +334,16 @@ public class ChunkTerrainGenerator
         }
 
         int height = 32;
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 if (chunkX == 2 || chunkX == 5 || chunkZ == 2 || chunkZ == 5)
                 {
-                    int noiseIdx = x + z * 16;
+                    int noiseIdx = x + z * Chunk.SIZE_X;
                     if (heightNoiseArray[noiseIdx] < 0)
                     {
-                        for (int y = 0; y < 128; y++)
+                        for (int y = 0; y < Chunk.SIZE_Y; y++)
                         {
                             int blockIndex = (x << 11) + (y << 4) + z;
                             blockIdList[blockIndex] = Block.airWall.blockID;
@@ -358,7 +358,7 @@ public class ChunkTerrainGenerator
                 var maxDValue = Mathf.Max(Mathf.Abs(decayValueX), Mathf.Abs(decayValueZ));
                 var decayValue = 15 + (int) (maxDValue * maxDValue);
 
-                for (int y = 0; y < 128; y++)
+                for (int y = 0; y < Chunk.SIZE_Y; y++)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
 
@@ -416,11 +416,11 @@ public class ChunkTerrainGenerator
 
         if (chunkX == -4 || chunkX == 3 || chunkZ == -4 || chunkZ == 3)
         {
-            for (int x = 0; x < 16; x++)
+            for (int x = 0; x < Chunk.SIZE_X; x++)
             {
-                for (int z = 0; z < 16; z++)
+                for (int z = 0; z < Chunk.SIZE_Z; z++)
                 {
-                    for (int y = 0; y < 128; y++)
+                    for (int y = 0; y < Chunk.SIZE_Y; y++)
                     {
                         int blockIndex = (x << 11) + (y << 4) + z;
                         blockIdList[blockIndex] = Block.airWall.blockID;
@@ -439,7 +439,7 @@ public class ChunkTerrainGenerator
 
         for (int i = 0; i < this.surfaceHeight.Length; i++)
         {
-            this.surfaceHeight[i] = (float)(seaLevel / 2) + (float)this.seaLevel * baseNoiseArray[i] * 0.44f;
+            this.surfaceHeight[i] = seaLevel / 2 + this.seaLevel * baseNoiseArray[i] * 0.44f;
         }
 
         if (chunkX == -3 || chunkX == 2 || chunkZ == -3 || chunkZ == 2)
@@ -447,16 +447,16 @@ public class ChunkTerrainGenerator
             erosionNoise.Erosion(chunkX, chunkZ, heightNoiseArray);
         }
 
-        for (int x = 0; x < 16; x++)
+        for (int x = 0; x < Chunk.SIZE_X; x++)
         {
-            for (int z = 0; z < 16; z++)
+            for (int z = 0; z < Chunk.SIZE_Z; z++)
             {
                 if (chunkX == -3 || chunkX == 2 || chunkZ == -3 || chunkZ == 2)
                 {
-                    int noiseIdx = x + z * 16;
+                    int noiseIdx = x + z * Chunk.SIZE_X;
                     if (heightNoiseArray[noiseIdx] < 0)
                     {
-                        for (int y = 0; y < 128; y++)
+                        for (int y = 0; y < Chunk.SIZE_Y; y++)
                         {
                             int blockIndex = (x << 11) + (y << 4) + z;
                             blockIdList[blockIndex] = Block.airWall.blockID;
@@ -466,15 +466,15 @@ public class ChunkTerrainGenerator
                 }
 
                 // generate terrain
-                int localPosition = x + z * 16;
-                for (int y = 0; (float)y < this.surfaceHeight[localPosition]; ++y)
+                int localPosition = x + z * Chunk.SIZE_X;
+                for (int y = 0; y < this.surfaceHeight[localPosition]; ++y)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
                     blockIdList[blockIndex] = Biome.biomeList[biomeID].GetSurfaceBlock(MathHelper.FastFloor(this.surfaceHeight[localPosition]) - y,
                         1, 0);
                 }
 
-                for (int y = 120; y < 128; ++y)
+                for (int y = 120; y < Chunk.SIZE_Y; ++y)
                 {
                     int blockIndex = (x << 11) + (y << 4) + z;
                     blockIdList[blockIndex] = Block.airWall.blockID;
