@@ -388,7 +388,7 @@ public class Block {
     }
 
     public virtual bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction) {
-        return (this.IsSolid22() && attachBlock.CanDigging()) || attachBlock.IsSolid22();
+        return (this.IsSolid() && attachBlock.CanDigging()) || attachBlock.IsSolid();
     }
 
     public virtual void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight) {
@@ -479,7 +479,7 @@ public class Block {
             || type == BlockType.Oven;
     }
 
-    public bool IsSolid22() {
+    public bool IsSolid() {
         return Block.IsSolid(this.type);
     }
 

@@ -336,12 +336,12 @@ public class BlockAdder
 		{
 			this.world.lightProcessor.RecalculateBlockLightAround(x, y, z, 11);
 		}
-		if (addBlock.IsSolid22())
+		if (addBlock.IsSolid())
 		{
 			this.world.lightProcessor.RecalculateBlockLightAround(x, y, z, 0);
 			chunk.SetSkyLight(localX, localY, localZ, 0);
 		}
-		if (addBlock.IsSolid22() || addBlock.type == BlockType.Fence || addBlock.type == BlockType.FenceGate)
+		if (addBlock.IsSolid() || addBlock.type == BlockType.Fence || addBlock.type == BlockType.FenceGate)
 		{
 			if (addBlock.type == BlockType.Fence)
 			{
@@ -355,7 +355,7 @@ public class BlockAdder
 					Block neighbor = this.map.GetBlock(x + BlockAdder.blockAdjacentOffset[dir].x, y + BlockAdder.blockAdjacentOffset[dir].y, z + BlockAdder.blockAdjacentOffset[dir].z);
 					if (addBlock.type == BlockType.Fence)
 					{
-						if (neighbor.IsSolid22() || neighbor.type == BlockType.Fence || neighbor.type == BlockType.FenceGate)
+						if (neighbor.IsSolid() || neighbor.type == BlockType.Fence || neighbor.type == BlockType.FenceGate)
 						{
 							int fenceMeta = this.map.GetBlockMetaData(x, y, z);
 							fenceMeta |= 1 << i;

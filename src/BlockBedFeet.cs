@@ -30,7 +30,7 @@ public class BlockBedFeet : Block {
     }
 
     public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction) {
-        if (direction == BlockFromDirection.Down && attachBlock.IsSolid22()) {
+        if (direction == BlockFromDirection.Down && attachBlock.IsSolid()) {
             return true;
         }
         return false;

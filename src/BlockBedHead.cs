@@ -34,7 +34,7 @@ public class BlockBedHead : Block {
     }
 
     public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction) {
-        if (direction == BlockFromDirection.Down && attachBlock.IsSolid22()) {
+        if (direction == BlockFromDirection.Down && attachBlock.IsSolid()) {
             return true;
         }
         return false;

@@ -19,7 +19,7 @@ public class BlockDirt : Block
 			return;
 		}
 		Block upBlock = chunk.GetBlock(x, y + 1, z);
-		if (upBlock.IsSolid22() || upBlock.IsWater() || upBlock.IsLava())
+		if (upBlock.IsSolid() || upBlock.IsWater() || upBlock.IsLava())
 		{
 			return;
 		}

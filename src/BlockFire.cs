@@ -16,7 +16,7 @@ public class BlockFire : Block
 
 	public bool DoesBlockHaveSolidTopSurface(Map map, int worldX, int worldY, int worldZ)
 	{
-		return map.IsBlockExist(worldX, worldY, worldZ) && map.GetBlock(worldX, worldY, worldZ).IsSolid22();
+		return map.IsBlockExist(worldX, worldY, worldZ) && map.GetBlock(worldX, worldY, worldZ).IsSolid();
 	}
 
 	private bool HasBurnableNeighbour(Map map, Vector3i blockPos)
@@ -65,7 +65,7 @@ public class BlockFire : Block
 
 	public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction)
 	{
-		return attachBlock.CanAttachFire() && (attachBlock.IsSolid22() || attachBlock.CanBurn());
+		return attachBlock.CanAttachFire() && (attachBlock.IsSolid() || attachBlock.CanBurn());
 	}
 
 	public override void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight)

@@ -56,7 +56,7 @@ public class BlockLavaStill : Block
 			}
 			map.SetBlockMetaData(pos.x, pos.y, pos.z, metaData);
 		}
-		else if (block.type == BlockType.LavaStill || block.IsSolid22() || block.type == BlockType.Glass || block.blockProperty.isCollideWithEntity)
+		else if (block.type == BlockType.LavaStill || block.IsSolid() || block.type == BlockType.Glass || block.blockProperty.isCollideWithEntity)
 		{
 			return false;
 		}

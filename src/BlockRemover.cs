@@ -162,7 +162,7 @@ public class BlockRemover
 		int offsetZ = 0;
 		if ((hitPoint.x & 15) == 0 && this.map.IsBlockExist(hitPoint.x - 1, hitPoint.y, hitPoint.z))
 		{
-			if (!this.map.GetBlock(hitPoint.x - 1, hitPoint.y, hitPoint.z).IsSolid22())
+			if (!this.map.GetBlock(hitPoint.x - 1, hitPoint.y, hitPoint.z).IsSolid())
 			{
 				this.map.GetChunk(chunkX - 1, chunkZ).markedUpdate = true;
 				offsetX = -1;
@@ -174,7 +174,7 @@ public class BlockRemover
 		}
 		else if ((hitPoint.x & 15) == 15 && this.map.IsBlockExist(hitPoint.x + 1, hitPoint.y, hitPoint.z))
 		{
-			if (!this.map.GetBlock(hitPoint.x + 1, hitPoint.y, hitPoint.z).IsSolid22())
+			if (!this.map.GetBlock(hitPoint.x + 1, hitPoint.y, hitPoint.z).IsSolid())
 			{
 				this.map.GetChunk(chunkX + 1, chunkZ).markedUpdate = true;
 				offsetX = 1;
@@ -186,7 +186,7 @@ public class BlockRemover
 		}
 		if ((hitPoint.z & 15) == 0 && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z - 1))
 		{
-			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z - 1).IsSolid22())
+			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z - 1).IsSolid())
 			{
 				this.map.GetChunk(chunkX, chunkZ - 1).markedUpdate = true;
 				offsetZ = -1;
@@ -198,7 +198,7 @@ public class BlockRemover
 		}
 		else if ((hitPoint.z & 15) == 15 && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z + 1))
 		{
-			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z + 1).IsSolid22())
+			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z + 1).IsSolid())
 			{
 				this.map.GetChunk(chunkX, chunkZ + 1).markedUpdate = true;
 				offsetZ = 1;
@@ -208,7 +208,7 @@ public class BlockRemover
 				this.map.GetChunk(chunkX, chunkZ + 1).markedUpdate = true;
 			}
 		}
-		if (offsetX != 0 && offsetZ != 0 && ((this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y, hitPoint.z + offsetZ) && !this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y, hitPoint.z + offsetZ).IsSolid22() && this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y - 1, hitPoint.z + offsetZ) && this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y - 1, hitPoint.z + offsetZ).IsSolid22()) || (this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y + 1, hitPoint.z + offsetZ) && this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y + 1, hitPoint.z + offsetZ).IsSolid22())))
+		if (offsetX != 0 && offsetZ != 0 && ((this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y, hitPoint.z + offsetZ) && !this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y, hitPoint.z + offsetZ).IsSolid() && this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y - 1, hitPoint.z + offsetZ) && this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y - 1, hitPoint.z + offsetZ).IsSolid()) || (this.map.IsBlockExist(hitPoint.x + offsetX, hitPoint.y + 1, hitPoint.z + offsetZ) && this.map.GetBlock(hitPoint.x + offsetX, hitPoint.y + 1, hitPoint.z + offsetZ).IsSolid())))
 		{
 			this.map.GetChunk(chunkX + offsetX, chunkZ + offsetZ).markedUpdate = true;
 		}
@@ -258,7 +258,7 @@ public class BlockRemover
 		{
 			Debug.LogError(ex.Message + "\n" + ex.StackTrace);
 		}
-		if (block.IsSolid22() || block.type == BlockType.Fence || block.type == BlockType.FenceGate)
+		if (block.IsSolid() || block.type == BlockType.Fence || block.type == BlockType.FenceGate)
 		{
 			for (int i = 0; i < 4; i++)
 			{

@@ -17,7 +17,7 @@ public class BlockTorch : Block
 
 	public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction)
 	{
-		return direction != BlockFromDirection.Up && attachBlock.IsSolid22();
+		return direction != BlockFromDirection.Up && attachBlock.IsSolid();
 	}
 
 	public override DiggingConvertType ConvertAfterDiggingAround(BlockFromDirection direction, int metaData)

@@ -10,7 +10,7 @@ public class BlockVine : Block
 
 	public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction)
 	{
-		return directionBits[(int)direction] != 0 && attachBlock.IsSolid22();
+		return directionBits[(int)direction] != 0 && attachBlock.IsSolid();
 	}
 
 	public override DiggingConvertType ConvertAfterDiggingAround(BlockFromDirection direction, int metaData)

@@ -15,7 +15,7 @@ public class BlockWaterFlow : BlockWaterStill
         else
         {
             var block = map.GetBlock(pos.x, pos.y, pos.z);
-            if (block.IsSolid22() || block.type == BlockType.Glass ||
+            if (block.IsSolid() || block.type == BlockType.Glass ||
                      block.blockProperty.isCollideWithEntity)
             {
                 return OccupyType.Forbid;

@@ -57,7 +57,7 @@ public class BlockWaterStill : Block
                     return OccupyType.Forbid;
                 }
             }
-            else if (block.IsSolid22() || block.type == BlockType.Glass ||
+            else if (block.IsSolid() || block.type == BlockType.Glass ||
                 block.blockProperty.isCollideWithEntity)
             {
                 return OccupyType.Forbid;

@@ -13,7 +13,7 @@ public class SaveTests : GameRun
 	{
 		Vector3 spot = world.player.transform.position;
 		int x = Mathf.FloorToInt(spot.x) + world.centerAxis.x, y = 2, z = Mathf.FloorToInt(spot.z) + world.centerAxis.z;
-		while (!world.map.GetBlock(x, y, z).IsSolid22())
+		while (!world.map.GetBlock(x, y, z).IsSolid())
 		{
 			x++;
 		}
