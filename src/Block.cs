@@ -509,7 +509,7 @@ public class Block {
             || type == BlockType.Oven;
     }
 
-    public bool IsLiquid22() {
+    public bool IsLiquidType() {
         return type == BlockType.Water;
     }
 
