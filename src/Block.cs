@@ -120,8 +120,7 @@ public class Block {
     public Block(BlockType type) {
         this.type = type;
         this.material = DiggingType.None;
-        int i = (byte)type;
-        if (Block.blocks[i] != null) {
+        if (Block.blocks[(byte)type] != null) {
             Debug.LogWarning("already exsit this id block:" + type);
             return;
         }
@@ -131,8 +130,7 @@ public class Block {
     public Block(BlockType type, DiggingType material) {
         this.type = type;
         this.material = material;
-        int i = (byte)type;
-        if (Block.blocks[i] != null) {
+        if (Block.blocks[(byte)type] != null) {
             Debug.LogWarning("already exsit this id block:" + type);
             return;
         }
