@@ -393,7 +393,7 @@ public class Block {
     }
 
     public bool CanDigging() {
-        return (byte)type != 0 && type != BlockType.AirWall && type != BlockType.PortalSpace && type != BlockType.Water
+        return type != BlockType.Air && type != BlockType.AirWall && type != BlockType.PortalSpace && type != BlockType.Water
             && type != BlockType.Fire && type != BlockType.WaterFlow && type != BlockType.WaterStill
             && type != BlockType.LavaFlow && type != BlockType.LavaStill;
     }
@@ -487,7 +487,7 @@ public class Block {
     }
 
     public bool CanAttachFire() {
-        return (byte)type != 0 && type != BlockType.Water && type != BlockType.WaterStill && type != BlockType.WaterFlow
+        return type != BlockType.Air && type != BlockType.Water && type != BlockType.WaterStill && type != BlockType.WaterFlow
             && type != BlockType.LavaStill && type != BlockType.LavaFlow && type != BlockType.Snow && type != BlockType.AirWall;
     }
 
@@ -512,7 +512,7 @@ public class Block {
     }
 
     public bool IsObstacle() {
-        return (byte)type != 0 && type != BlockType.Grass && type != BlockType.Water;
+        return type != BlockType.Air && type != BlockType.Grass && type != BlockType.Water;
     }
     public static bool IsTransparent(BlockType type) {
         return type == BlockType.Water;
@@ -523,7 +523,7 @@ public class Block {
     }
 
     public static bool IsObstacle(BlockType type) {
-        return (byte)type != 0 && type != BlockType.Grass && type != BlockType.Water
+        return type != BlockType.Air && type != BlockType.Grass && type != BlockType.Water
             && type != BlockType.WaterFlow
             && type != BlockType.Ladder && type != BlockType.Snow
             && type != BlockType.Flower && type != BlockType.Mushroom
