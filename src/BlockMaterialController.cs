@@ -14,7 +14,7 @@ public class BlockMaterialController : MonoInstance<BlockMaterialController>
 
 	private static bool hasInit;
 
-	public static BlockMaterial[] blockMaterials = new BlockMaterial[256];
+	public static BlockMaterial[] blockMaterials = new BlockMaterial[Block.MAX_COUNT];
 
 	public static void init()
 	{
