@@ -92,8 +92,8 @@ public class BlockWaterStill : Block
         bool canFlow = true;
         if (y > 0)
         {
-            var type1 = chunk.GetBlockType(x, y - 1, z);
-            canFlow = Block.IsSolid(type1) || type1 == BlockType.Water || type1 == BlockType.WaterStill;
+            var belowType = chunk.GetBlockType(x, y - 1, z);
+            canFlow = Block.IsSolid(belowType) || belowType == BlockType.Water || belowType == BlockType.WaterStill;
         }
         if (canFlow)
         {
