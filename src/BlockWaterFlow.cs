@@ -172,7 +172,7 @@ public class BlockWaterFlow : BlockWaterStill
 
     public Vector3 GetFlowDirection(Map map, int worldX, int worldY, int worldZ)
     {
-        Vector3 pos = Vector3.zero;
+        Vector3 flow = Vector3.zero;
 
         int metaData = map.GetBlockMetaData(worldX, worldY, worldZ);
         if (map.IsBlockExist(worldX, worldY + 1, worldZ))
@@ -215,11 +215,11 @@ public class BlockWaterFlow : BlockWaterStill
                 int decayDiff = 0;
                 //水流的衰减量越大，互相的影响越大
                 decayDiff = neighborMeta - metaData;
-                pos += new Vector3((neighborX - worldX) * decayDiff, 0.0f, (neighborZ - worldZ) * decayDiff);
+                flow += new Vector3((neighborX - worldX) * decayDiff, 0.0f, (neighborZ - worldZ) * decayDiff);
             }
         }
-        pos.Normalize();
-        return pos;
+        flow.Normalize();
+        return flow;
     }
 
     public override void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight)
