@@ -155,14 +155,12 @@ public class BlockWaterFlow : BlockWaterStill
                             world.blockRemover.RemoveBlockAt(neiblockPos.x, neiblockPos.y, neiblockPos.z, true); // 不影响数据网格
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.WaterFlow);
                             world.map.SetBlockMetaData(neiblockPos.x, neiblockPos.y, neiblockPos.z, metaData - 1);
-                            var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                            neiChunk.markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
                         }
                         else if (canDown == OccupyType.Stone)
                         {
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.Stone);
-                            var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                            neiChunk.markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
                         }
                     }
                 }

@@ -144,14 +144,12 @@ public class BlockWaterStill : Block
                         world.blockRemover.RemoveBlockAt(neiblockPos.x, neiblockPos.y, neiblockPos.z, true); // 不影响数据只影响网格
                         world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.WaterFlow);
                         world.map.SetBlockMetaData(neiblockPos.x, neiblockPos.y, neiblockPos.z, maxDecay - 1);
-                        var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                        neiChunk.markedUpdate = true;
+                        world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
                     }
                     else if (canDown == OccupyType.Stone)
                     {
                         world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.Stone);
-                        var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                        neiChunk.markedUpdate = true;
+                        world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
                     }
                 }
             }
