@@ -23,7 +23,7 @@ public class BlockDirt : Block
 		{
 			return;
 		}
-		Vector3i blockPos = new Vector3i((chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z);
+		Vector3i blockPos = new Vector3i((chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z);
 		for (int i = 0; i < directions.Length; i++)
 		{
 			for (int dy = -1; dy <= 1; dy++)

@@ -37,7 +37,7 @@ public class BlockDoorBottom : Block
 		}
 		int metaData = map.GetBlockMetaData(worldX, worldY, worldZ);
 		map.SetBlockMetaData(worldX, worldY, worldZ, toggledMetaData[metaData < toggledMetaData.Length ? metaData : 0]);
-		map.GetChunk(worldX >> 4, worldZ >> 4).markedUpdate = true;
+		map.GetChunk(worldX >> Chunk.SIZE_X_BITS, worldZ >> Chunk.SIZE_Z_BITS).markedUpdate = true;
 	}
 
 	public override void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight)

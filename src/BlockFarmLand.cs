@@ -15,7 +15,7 @@ public class BlockFarmLand : Block
 
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
 	{
-		int wet = IsNearWater(world.map, (chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z) ? 1 : 0;
+		int wet = IsNearWater(world.map, (chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z) ? 1 : 0;
 		if (chunk.GetBlockMetaData(x, y, z) != wet)
 		{
 			chunk.SetBlockMetaData(x, y, z, wet);

@@ -25,7 +25,7 @@ public class BlockFenceGate : Block
 			return false;
 		}
 		world.map.SetBlockMetaData(pos.x, pos.y, pos.z, metaData > 4 ? metaData - 4 : metaData + 4);
-		world.map.GetChunk(pos.x >> 4, pos.z >> 4).markedUpdate = true;
+		world.map.GetChunk(pos.x >> Chunk.SIZE_X_BITS, pos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
 		return true;
 	}
 

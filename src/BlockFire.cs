@@ -40,7 +40,7 @@ public class BlockFire : Block
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
 	{
 		Map map = world.map;
-		Vector3i blockPos = new Vector3i((chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z);
+		Vector3i blockPos = new Vector3i((chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z);
 		int age = chunk.GetBlockMetaData(x, y, z);
 		if (age >= MAX_AGE || (!DoesBlockHaveSolidTopSurface(map, blockPos.x, y - 1, blockPos.z) && !HasBurnableNeighbour(map, blockPos)))
 		{
@@ -60,7 +60,7 @@ public class BlockFire : Block
 		map.SetBlockType(pos.x, pos.y, pos.z, BlockType.Fire);
 		map.SetBlockMetaData(pos.x, pos.y, pos.z, 0);
 		world.lightProcessor.RecalculateBlockLightAround(pos.x, pos.y, pos.z, 15);
-		map.GetChunk(pos.x >> 4, pos.z >> 4).markedUpdate = true;
+		map.GetChunk(pos.x >> Chunk.SIZE_X_BITS, pos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
 	}
 
 	public override bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction)

@@ -41,7 +41,7 @@ public class BlockFurnance : Block
 
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z, int passedTicks)
 	{
-		ItemTimedConverter converter = world.itemConverterCtrl.GetItemConverterByPos(new Vector3i(x + (chunk.chunkX << 4), y, z + (chunk.chunkZ << 4)));
+		ItemTimedConverter converter = world.itemConverterCtrl.GetItemConverterByPos(new Vector3i(x + (chunk.chunkX << Chunk.SIZE_X_BITS), y, z + (chunk.chunkZ << Chunk.SIZE_Z_BITS)));
 		if (converter != null && converter.UpdateTick(passedTicks) != ItemTimedConverter.ConverterProcessingType.Stationary)
 		{
 			chunk.markedUpdate = true; //the front face shows the fire lit or out

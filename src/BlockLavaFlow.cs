@@ -8,7 +8,7 @@ public class BlockLavaFlow : BlockLavaStill
 
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
 	{
-		Vector3i blockPos = new Vector3i((chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z);
+		Vector3i blockPos = new Vector3i((chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z);
 		int metaData = chunk.GetBlockMetaData(x, y, z);
 		if (IsFed(world.map, blockPos, metaData))
 		{

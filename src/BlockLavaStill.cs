@@ -20,7 +20,7 @@ public class BlockLavaStill : Block
 
 	public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
 	{
-		Spread(world, new Vector3i((chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z), maxDecay);
+		Spread(world, new Vector3i((chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z), maxDecay);
 	}
 
 	protected void Spread(World world, Vector3i blockPos, int metaData)
@@ -66,7 +66,7 @@ public class BlockLavaStill : Block
 			map.SetBlockType(pos.x, pos.y, pos.z, BlockType.LavaFlow);
 			map.SetBlockMetaData(pos.x, pos.y, pos.z, metaData);
 		}
-		map.GetChunk(pos.x >> 4, pos.z >> 4).markedUpdate = true;
+		map.GetChunk(pos.x >> Chunk.SIZE_X_BITS, pos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
 		return true;
 	}
 

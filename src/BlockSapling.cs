@@ -25,8 +25,8 @@ public class BlockSapling : BlockFlower
 		{
 			return;
 		}
-		int worldX = (chunk.chunkX << 4) + x;
-		int worldZ = (chunk.chunkZ << 4) + z;
+		int worldX = (chunk.chunkX << Chunk.SIZE_X_BITS) + x;
+		int worldZ = (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z;
 		Biome biome = Biome.biomeList[chunk.GetBiomeAt(x, z)];
 		bool grown;
 		if (IsCorrodedGround(chunk.GetBlockType(x, y - 1, z)))

@@ -42,9 +42,9 @@ public class BlockWaterFlow : BlockWaterStill
 
     public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
     {
-        int worldX = (chunk.chunkX << 4) + x;
+        int worldX = (chunk.chunkX << Chunk.SIZE_X_BITS) + x;
         int worldY = y;
-        int worldZ = (chunk.chunkZ << 4) + z;
+        int worldZ = (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z;
         var blockPos = new Vector3i(worldX, worldY, worldZ);
         int metaData = chunk.GetBlockMetaData(x, y, z);
 
@@ -155,12 +155,12 @@ public class BlockWaterFlow : BlockWaterStill
                             world.blockRemover.RemoveBlockAt(neiblockPos.x, neiblockPos.y, neiblockPos.z, true); // 不影响数据网格
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.WaterFlow);
                             world.map.SetBlockMetaData(neiblockPos.x, neiblockPos.y, neiblockPos.z, metaData - 1);
-                            world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                         }
                         else if (canDown == OccupyType.Stone)
                         {
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.Stone);
-                            world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                         }
                     }
                 }

@@ -84,9 +84,9 @@ public class BlockWaterStill : Block
 
     public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
     {
-        int worldX = (chunk.chunkX << 4) + x;
+        int worldX = (chunk.chunkX << Chunk.SIZE_X_BITS) + x;
         int worldY = y;
-        int worldZ = (chunk.chunkZ << 4) + z;
+        int worldZ = (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z;
         var blockPos = new Vector3i(worldX, worldY, worldZ);
 
         bool canFlow = true;
@@ -144,12 +144,12 @@ public class BlockWaterStill : Block
                         world.blockRemover.RemoveBlockAt(neiblockPos.x, neiblockPos.y, neiblockPos.z, true); // 不影响数据只影响网格
                         world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.WaterFlow);
                         world.map.SetBlockMetaData(neiblockPos.x, neiblockPos.y, neiblockPos.z, maxDecay - 1);
-                        world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
+                        world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                     }
                     else if (canDown == OccupyType.Stone)
                     {
                         world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.Stone);
-                        world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4).markedUpdate = true;
+                        world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                     }
                 }
             }
