@@ -120,8 +120,7 @@ public class Block {
     public Block(BlockType type) {
         this.type = type;
         this.material = DiggingType.None;
-        int i = (byte)type;
-        if (Block.blocks[i] != null) {
+        if (Block.blocks[(byte)type] != null) {
             Debug.LogWarning("already exsit this id block:" + type);
             return;
         }
@@ -131,8 +130,7 @@ public class Block {
     public Block(BlockType type, DiggingType material) {
         this.type = type;
         this.material = material;
-        int i = (byte)type;
-        if (Block.blocks[i] != null) {
+        if (Block.blocks[(byte)type] != null) {
             Debug.LogWarning("already exsit this id block:" + type);
             return;
         }
@@ -388,14 +386,14 @@ public class Block {
     }
 
     public virtual bool CanPlaceBlockAt(Block attachBlock, BlockFromDirection direction) {
-        return (this.IsSolid22() && attachBlock.CanDigging()) || attachBlock.IsSolid22();
+        return (this.IsSolid() && attachBlock.CanDigging()) || attachBlock.IsSolid();
     }
 
     public virtual void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight) {
     }
 
     public bool CanDigging() {
-        return (byte)type != 0 && type != BlockType.AirWall && type != BlockType.PortalSpace && type != BlockType.Water
+        return type != BlockType.Air && type != BlockType.AirWall && type != BlockType.PortalSpace && type != BlockType.Water
             && type != BlockType.Fire && type != BlockType.WaterFlow && type != BlockType.WaterStill
             && type != BlockType.LavaFlow && type != BlockType.LavaStill;
     }
@@ -479,7 +477,7 @@ public class Block {
             || type == BlockType.Oven;
     }
 
-    public bool IsSolid22() {
+    public bool IsSolid() {
         return Block.IsSolid(this.type);
     }
 
@@ -489,7 +487,7 @@ public class Block {
     }
 
     public bool CanAttachFire() {
-        return (byte)type != 0 && type != BlockType.Water && type != BlockType.WaterStill && type != BlockType.WaterFlow
+        return type != BlockType.Air && type != BlockType.Water && type != BlockType.WaterStill && type != BlockType.WaterFlow
             && type != BlockType.LavaStill && type != BlockType.LavaFlow && type != BlockType.Snow && type != BlockType.AirWall;
     }
 
@@ -509,12 +507,12 @@ public class Block {
             || type == BlockType.Oven;
     }
 
-    public bool IsLiquid22() {
+    public bool IsLiquidType() {
         return type == BlockType.Water;
     }
 
     public bool IsObstacle() {
-        return (byte)type != 0 && type != BlockType.Grass && type != BlockType.Water;
+        return type != BlockType.Air && type != BlockType.Grass && type != BlockType.Water;
     }
     public static bool IsTransparent(BlockType type) {
         return type == BlockType.Water;
@@ -525,7 +523,7 @@ public class Block {
     }
 
     public static bool IsObstacle(BlockType type) {
-        return (byte)type != 0 && type != BlockType.Grass && type != BlockType.Water
+        return type != BlockType.Air && type != BlockType.Grass && type != BlockType.Water
             && type != BlockType.WaterFlow
             && type != BlockType.Ladder && type != BlockType.Snow
             && type != BlockType.Flower && type != BlockType.Mushroom

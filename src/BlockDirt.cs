@@ -19,11 +19,11 @@ public class BlockDirt : Block
 			return;
 		}
 		Block upBlock = chunk.GetBlock(x, y + 1, z);
-		if (upBlock.IsSolid22() || upBlock.IsWater() || upBlock.IsLava())
+		if (upBlock.IsSolid() || upBlock.IsWater() || upBlock.IsLava())
 		{
 			return;
 		}
-		Vector3i blockPos = new Vector3i((chunk.chunkX << 4) + x, y, (chunk.chunkZ << 4) + z);
+		Vector3i blockPos = new Vector3i((chunk.chunkX << Chunk.SIZE_X_BITS) + x, y, (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z);
 		for (int i = 0; i < directions.Length; i++)
 		{
 			for (int dy = -1; dy <= 1; dy++)

@@ -15,7 +15,7 @@ public class BlockWaterFlow : BlockWaterStill
         else
         {
             var block = map.GetBlock(pos.x, pos.y, pos.z);
-            if (block.IsSolid22() || block.type == BlockType.Glass ||
+            if (block.IsSolid() || block.type == BlockType.Glass ||
                      block.blockProperty.isCollideWithEntity)
             {
                 return OccupyType.Forbid;
@@ -42,9 +42,9 @@ public class BlockWaterFlow : BlockWaterStill
 
     public override void UpdateTick(World world, Chunk chunk, int x, int y, int z)
     {
-        int worldX = (chunk.chunkX << 4) + x;
+        int worldX = (chunk.chunkX << Chunk.SIZE_X_BITS) + x;
         int worldY = y;
-        int worldZ = (chunk.chunkZ << 4) + z;
+        int worldZ = (chunk.chunkZ << Chunk.SIZE_Z_BITS) + z;
         var blockPos = new Vector3i(worldX, worldY, worldZ);
         int metaData = chunk.GetBlockMetaData(x, y, z);
 
@@ -155,14 +155,12 @@ public class BlockWaterFlow : BlockWaterStill
                             world.blockRemover.RemoveBlockAt(neiblockPos.x, neiblockPos.y, neiblockPos.z, true); // 不影响数据网格
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.WaterFlow);
                             world.map.SetBlockMetaData(neiblockPos.x, neiblockPos.y, neiblockPos.z, metaData - 1);
-                            var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                            neiChunk.markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                         }
                         else if (canDown == OccupyType.Stone)
                         {
                             world.map.SetBlockType(neiblockPos.x, neiblockPos.y, neiblockPos.z, BlockType.Stone);
-                            var neiChunk = world.map.GetChunk(neiblockPos.x >> 4, neiblockPos.z >> 4);
-                            neiChunk.markedUpdate = true;
+                            world.map.GetChunk(neiblockPos.x >> Chunk.SIZE_X_BITS, neiblockPos.z >> Chunk.SIZE_Z_BITS).markedUpdate = true;
                         }
                     }
                 }
@@ -172,7 +170,7 @@ public class BlockWaterFlow : BlockWaterStill
 
     public Vector3 GetFlowDirection(Map map, int worldX, int worldY, int worldZ)
     {
-        Vector3 pos = Vector3.zero;
+        Vector3 flow = Vector3.zero;
 
         int metaData = map.GetBlockMetaData(worldX, worldY, worldZ);
         if (map.IsBlockExist(worldX, worldY + 1, worldZ))
@@ -215,11 +213,11 @@ public class BlockWaterFlow : BlockWaterStill
                 int decayDiff = 0;
                 //水流的衰减量越大，互相的影响越大
                 decayDiff = neighborMeta - metaData;
-                pos += new Vector3((neighborX - worldX) * decayDiff, 0.0f, (neighborZ - worldZ) * decayDiff);
+                flow += new Vector3((neighborX - worldX) * decayDiff, 0.0f, (neighborZ - worldZ) * decayDiff);
             }
         }
-        pos.Normalize();
-        return pos;
+        flow.Normalize();
+        return flow;
     }
 
     public override void GenBlockMesh(MeshGenerator meshGenerator, Map map, int blockX, int blockY, int blockZ, Chunk chunk, int x, int y, int z, byte blockLight)
