@@ -67,14 +67,14 @@ public class NewUITabItems : NewUITabBase
 		}
 		for (int j = 6; j < this.uiPackage.itemPackage.currentCapacity; j++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.itemScrollView.gameObject, this.prefabItem);
-			this.itemEntrys[j] = gameObject.GetComponent<NewUIItemPackageEntry>();
+			GameObject entryObject = NGUITools.AddChild(this.itemScrollView.gameObject, this.prefabItem);
+			this.itemEntrys[j] = entryObject.GetComponent<NewUIItemPackageEntry>();
 			this.itemEntrys[j].imgBt.GetComponent<UIPackageItemSelectEvent>().uiTabItems = this;
-			int num = j - 6;
-			this.SetItemPos(gameObject.transform, num);
-			gameObject.name = "item" + num;
+			int bagIndex = j - 6;
+			this.SetItemPos(entryObject.transform, bagIndex);
+			entryObject.name = "item" + bagIndex;
 		}
-		if (this.itemEntrys.Length == 56)
+		if (this.itemEntrys.Length == ItemPackage.MAX_CAPACITY)
 		{
 			UnityEngine.Object.Destroy(this.ojAddItemPackage);
 		}
@@ -90,21 +90,21 @@ public class NewUITabItems : NewUITabBase
 		{
 			return;
 		}
-		NewUIItemPackageEntry[] array = new NewUIItemPackageEntry[this.uiPackage.itemPackage.currentCapacity];
+		NewUIItemPackageEntry[] newEntrys = new NewUIItemPackageEntry[this.uiPackage.itemPackage.currentCapacity];
 		for (int i = 0; i < this.itemEntrys.Length; i++)
 		{
-			array[i] = this.itemEntrys[i];
+			newEntrys[i] = this.itemEntrys[i];
 		}
 		for (int j = this.itemEntrys.Length; j < this.uiPackage.itemPackage.currentCapacity; j++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.itemScrollView.gameObject, this.prefabItem);
-			array[j] = gameObject.GetComponent<NewUIItemPackageEntry>();
-			array[j].imgBt.GetComponent<UIPackageItemSelectEvent>().uiTabItems = this;
-			int num = j - 6;
-			this.SetItemPos(gameObject.transform, num);
-			gameObject.name = "item" + num;
+			GameObject entryObject = NGUITools.AddChild(this.itemScrollView.gameObject, this.prefabItem);
+			newEntrys[j] = entryObject.GetComponent<NewUIItemPackageEntry>();
+			newEntrys[j].imgBt.GetComponent<UIPackageItemSelectEvent>().uiTabItems = this;
+			int bagIndex = j - 6;
+			this.SetItemPos(entryObject.transform, bagIndex);
+			entryObject.name = "item" + bagIndex;
 		}
-		if (array.Length == 56)
+		if (newEntrys.Length == ItemPackage.MAX_CAPACITY)
 		{
 			UnityEngine.Object.Destroy(this.ojAddItemPackage);
 		}
@@ -112,16 +112,16 @@ public class NewUITabItems : NewUITabBase
 		{
 			this.SetItemPos(this.ojAddItemPackage.transform, this.uiPackage.itemPackage.currentCapacity - 6);
 		}
-		this.itemEntrys = array;
+		this.itemEntrys = newEntrys;
 		this.RefreshPackage();
 		this.scrollViewPanel.RebuildAllDrawCalls();
 	}
 
 	private void SetItemPos(Transform trans, int index)
 	{
-		int num = index / 10;
-		int num2 = index % 10;
-		trans.localPosition = this.firstItemPos.localPosition + new Vector3((float)num2 * this.itemPosOffset.x, (float)num * this.itemPosOffset.y, trans.localPosition.z);
+		int row = index / ITEM_COUNT_X;
+		int column = index % ITEM_COUNT_X;
+		trans.localPosition = this.firstItemPos.localPosition + new Vector3(column * this.itemPosOffset.x, row * this.itemPosOffset.y, trans.localPosition.z);
 	}
 
 	public override void Show()
@@ -177,17 +177,17 @@ public class NewUITabItems : NewUITabBase
 		}
 		else
 		{
-			int num = this.currentSelect;
+			int previousSelect = this.currentSelect;
 			this.currentSelect = i;
-			if (num == this.currentSelect)
+			if (previousSelect == this.currentSelect)
 			{
 				this.ClearSelect();
 			}
 			else
 			{
-				if (num >= 0)
+				if (previousSelect >= 0)
 				{
-					this.itemEntrys[num].SetUnselected();
+					this.itemEntrys[previousSelect].SetUnselected();
 				}
 				this.itemEntrys[this.currentSelect].SetSelected();
 				ItemPackageEntry itemPackageEntry = this.uiPackage.itemPackage.GetItemPackageEntry(i);
@@ -204,19 +204,19 @@ public class NewUITabItems : NewUITabBase
 					this.itemDescription.enabled = true;
 					this.SetItemSpecific(Item.itemPropertyList[itemPackageEntry.id].description.specific);
 				}
-				if (num != -1)
+				if (previousSelect != -1)
 				{
-					if (this.uiPackage.itemPackage.GetItemPackageEntry(num) != null)
+					if (this.uiPackage.itemPackage.GetItemPackageEntry(previousSelect) != null)
 					{
-						if (num >= 6 && this.currentSelect < 6)
+						if (previousSelect >= 6 && this.currentSelect < 6)
 						{
-							this.uiPackage.itemPackage.SwitchItem(num, this.currentSelect);
+							this.uiPackage.itemPackage.SwitchItem(previousSelect, this.currentSelect);
 							this.RefreshPackage();
 							this.ClearSelect();
 						}
-						else if (num < 6 && this.currentSelect >= 6)
+						else if (previousSelect < 6 && this.currentSelect >= 6)
 						{
-							this.uiPackage.itemPackage.SwitchItem(num, this.currentSelect);
+							this.uiPackage.itemPackage.SwitchItem(previousSelect, this.currentSelect);
 							this.RefreshPackage();
 							this.ClearSelect();
 						}
@@ -243,7 +243,7 @@ public class NewUITabItems : NewUITabBase
 						if (itemPackageEntry.maxDurability > 0 && itemPackageEntry.maxDurability != itemPackageEntry.durability)
 						{
 							this.itemEntrys[i].durabilityBar.Show();
-							this.itemEntrys[i].durabilityBar.SetDurability((float)itemPackageEntry.durability / (float)itemPackageEntry.maxDurability);
+							this.itemEntrys[i].durabilityBar.SetDurability((float)itemPackageEntry.durability / itemPackageEntry.maxDurability);
 						}
 						else
 						{
@@ -274,23 +274,20 @@ public class NewUITabItems : NewUITabBase
 	{
 		if (itemSpecific == null || itemSpecific.Count == 0)
 		{
-			UISprite[] array = this.itemAttributeTitleArray;
-			for (int i = 0; i < array.Length; i++)
+			UISprite[] sprites = this.itemAttributeTitleArray;
+			for (int i = 0; i < sprites.Length; i++)
 			{
-				UISprite uisprite = array[i];
-				uisprite.enabled = false;
+				sprites[i].enabled = false;
 			}
-			array = this.itemAttributeArrayFore;
-			for (int j = 0; j < array.Length; j++)
+			sprites = this.itemAttributeArrayFore;
+			for (int j = 0; j < sprites.Length; j++)
 			{
-				UISprite uisprite2 = array[j];
-				uisprite2.enabled = false;
+				sprites[j].enabled = false;
 			}
-			array = this.itemAttributeArrayBack;
-			for (int k = 0; k < array.Length; k++)
+			sprites = this.itemAttributeArrayBack;
+			for (int k = 0; k < sprites.Length; k++)
 			{
-				UISprite uisprite3 = array[k];
-				uisprite3.enabled = false;
+				sprites[k].enabled = false;
 			}
 		}
 		else
@@ -309,11 +306,10 @@ public class NewUITabItems : NewUITabBase
 			}
 			for (int m = itemSpecific.Count; m < this.itemAttributeArrayBack.Length; m++)
 			{
-				UISprite uisprite4 = this.itemAttributeTitleArray[m];
-				bool flag = false;
-				this.itemAttributeArrayFore[m].enabled = flag;
-				this.itemAttributeArrayBack[m].enabled = flag;
-				uisprite4.enabled = flag;
+				UISprite title = this.itemAttributeTitleArray[m];
+				this.itemAttributeArrayFore[m].enabled = false;
+				this.itemAttributeArrayBack[m].enabled = false;
+				title.enabled = false;
 			}
 		}
 	}
