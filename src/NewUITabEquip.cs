@@ -63,20 +63,20 @@ public class NewUITabEquip : NewUITabBase
 		{
 			return;
 		}
-		NewUIItemPackageEntry[] array = new NewUIItemPackageEntry[count];
+		NewUIItemPackageEntry[] newEntrys = new NewUIItemPackageEntry[count];
 		for (int i = 0; i < this.armorPackage.Length; i++)
 		{
-			array[i] = this.armorPackage[i];
+			newEntrys[i] = this.armorPackage[i];
 		}
 		for (int j = this.armorPackage.Length; j < count; j++)
 		{
-			GameObject gameObject = NGUITools.AddChild(this.itemListView.gameObject, this.armorItemPrefab);
-			gameObject.transform.localPosition = this.itemFirstPos.localPosition + new Vector3(this.offset.x * (float)(j % 2), this.offset.y * (float)(j / 2), 0f);
-			NewUIItemPackageEntry component = gameObject.GetComponent<NewUIItemPackageEntry>();
-			array[j] = component;
-			component.imgBack.GetComponent<UIEquipArmorSelectEvent>().uiTabEquip = this;
+			GameObject entryObject = NGUITools.AddChild(this.itemListView.gameObject, this.armorItemPrefab);
+			entryObject.transform.localPosition = this.itemFirstPos.localPosition + new Vector3(this.offset.x * (j % 2), this.offset.y * (j / 2), 0f);
+			NewUIItemPackageEntry entry = entryObject.GetComponent<NewUIItemPackageEntry>();
+			newEntrys[j] = entry;
+			entry.imgBack.GetComponent<UIEquipArmorSelectEvent>().uiTabEquip = this;
 		}
-		this.armorPackage = array;
+		this.armorPackage = newEntrys;
 	}
 
 	public void SelectArmorType(NewUIItemPackageEntry itemEntry)
@@ -135,7 +135,7 @@ public class NewUITabEquip : NewUITabBase
 				if (packageEntry != null && packageEntry.maxDurability > 0 && packageEntry.maxDurability != packageEntry.durability)
 				{
 					this.equipedArmor[i].durabilityBar.Show();
-					this.equipedArmor[i].durabilityBar.SetDurability((float)packageEntry.durability / (float)packageEntry.maxDurability);
+					this.equipedArmor[i].durabilityBar.SetDurability((float)packageEntry.durability / packageEntry.maxDurability);
 				}
 				else
 				{
@@ -147,7 +147,7 @@ public class NewUITabEquip : NewUITabBase
 
 	private void RefreshPackage()
 	{
-		int num = 0;
+		int armorCount = 0;
 		for (int i = 0; i < this.uiPackage.itemPackage.currentCapacity; i++)
 		{
 			ItemPackageEntry itemPackageEntry = this.uiPackage.itemPackage.GetItemPackageEntry(i);
@@ -157,58 +157,58 @@ public class NewUITabEquip : NewUITabBase
 				if (itemProperty != null && itemProperty.itemType == ItemType.Armor)
 				{
 					ItemToolProperty itemToolProperty = itemProperty as ItemToolProperty;
-					if ((int)itemToolProperty.toolType == 6 + this.selectedArmor)
+					if ((int)itemToolProperty.toolType == (int)ToolType.Helmet + this.selectedArmor)
 					{
-						num++;
+						armorCount++;
 					}
 				}
 			}
 		}
-		if (num != this.armorPackage.Length)
+		if (armorCount != this.armorPackage.Length)
 		{
-			this.InstanceItems(num);
+			this.InstanceItems(armorCount);
 		}
-		int num2 = 0;
+		int shownCount = 0;
 		int j;
 		for (j = 0; j < this.uiPackage.itemPackage.currentCapacity; j++)
 		{
-			if (num2 >= this.armorPackage.Length)
+			if (shownCount >= this.armorPackage.Length)
 			{
 				break;
 			}
-			ItemPackageEntry itemPackageEntry2 = this.uiPackage.itemPackage.GetItemPackageEntry(j);
-			if (itemPackageEntry2 != null)
+			ItemPackageEntry itemPackageEntry = this.uiPackage.itemPackage.GetItemPackageEntry(j);
+			if (itemPackageEntry != null)
 			{
-				ItemCommonProperty itemProperty2 = Item.GetItemProperty(itemPackageEntry2.id);
-				if (itemProperty2 != null && itemProperty2.itemType == ItemType.Armor)
+				ItemCommonProperty itemProperty = Item.GetItemProperty(itemPackageEntry.id);
+				if (itemProperty != null && itemProperty.itemType == ItemType.Armor)
 				{
-					ItemToolProperty itemToolProperty2 = itemProperty2 as ItemToolProperty;
-					if ((int)itemToolProperty2.toolType == 6 + this.selectedArmor)
+					ItemToolProperty itemToolProperty = itemProperty as ItemToolProperty;
+					if ((int)itemToolProperty.toolType == (int)ToolType.Helmet + this.selectedArmor)
 					{
-						this.armorPackage[num2].ShowAll();
-						this.armorPackage[num2].Show();
-						this.armorPackage[num2].imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[itemPackageEntry2.id];
-						this.armorPackage[num2].txtNum.text = itemPackageEntry2.count.ToString();
-						if (itemPackageEntry2.maxDurability > 0 && itemPackageEntry2.maxDurability != itemPackageEntry2.durability)
+						this.armorPackage[shownCount].ShowAll();
+						this.armorPackage[shownCount].Show();
+						this.armorPackage[shownCount].imgBt.spriteName = MonoInstance<UIItemIconFactory>.instance.spriteNames[itemPackageEntry.id];
+						this.armorPackage[shownCount].txtNum.text = itemPackageEntry.count.ToString();
+						if (itemPackageEntry.maxDurability > 0 && itemPackageEntry.maxDurability != itemPackageEntry.durability)
 						{
-							this.armorPackage[num2].durabilityBar.Show();
-							this.armorPackage[num2].durabilityBar.SetDurability((float)itemPackageEntry2.durability / (float)itemPackageEntry2.maxDurability);
+							this.armorPackage[shownCount].durabilityBar.Show();
+							this.armorPackage[shownCount].durabilityBar.SetDurability((float)itemPackageEntry.durability / itemPackageEntry.maxDurability);
 						}
 						else
 						{
-							this.armorPackage[num2].durabilityBar.Hide();
+							this.armorPackage[shownCount].durabilityBar.Hide();
 						}
-						this.armorPackageEntry[num2] = itemPackageEntry2;
-						num2++;
+						this.armorPackageEntry[shownCount] = itemPackageEntry;
+						shownCount++;
 					}
 				}
 			}
 			else
 			{
-				this.armorPackageEntry[num2] = ItemPackageEntry.emptyPackageEntry;
+				this.armorPackageEntry[shownCount] = ItemPackageEntry.emptyPackageEntry;
 			}
 		}
-		for (int i = num2; i < this.armorPackage.Length; i++)
+		for (int i = shownCount; i < this.armorPackage.Length; i++)
 		{
 			if (i < 8)
 			{
