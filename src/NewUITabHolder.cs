@@ -27,7 +27,7 @@ public class NewUITabHolder : MonoBehaviour
 		}
 		else
 		{
-			int num = this.currentSelect;
+			int previousSelect = this.currentSelect;
 			this.currentSelect = index;
 			for (int i = 0; i < this.btTabs.Length; i++)
 			{
@@ -58,7 +58,7 @@ public class NewUITabHolder : MonoBehaviour
 			}
 			if (this.eventChangeTab != null)
 			{
-				this.eventChangeTab(num, this.currentSelect);
+				this.eventChangeTab(previousSelect, this.currentSelect);
 			}
 		}
 	}
