@@ -82,7 +82,7 @@ public class ArmorManager : MonoBehaviour
 				UnequipArmor(index);
 				return;
 			}
-			if ((int)((ItemToolProperty)itemProperty).toolType != 6 + index)
+			if ((int)((ItemToolProperty)itemProperty).toolType != (int)ToolType.Helmet + index)
 			{
 				UnequipArmor(index);
 				return;
