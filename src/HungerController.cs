@@ -22,7 +22,7 @@ public class HungerController : UnityEngine.MonoBehaviour {
     }
     private void Awake() {
         foodLevel = maxFoodLevel;
-        foodSaturationLevel = 5f;
+        foodSaturationLevel = INITIAL_FOOD_SATURATION;
         foodTickTimer = new Regulator(4f);
         foodExhuastionLevel = 0f;
     }
@@ -73,7 +73,7 @@ public class HungerController : UnityEngine.MonoBehaviour {
         if (foodLevelAmount >= 0 && foodSaturationAmount >= 0f) {
             int previousFoodLevel = foodLevel;
             foodLevel = UnityEngine.Mathf.Min((foodLevel + foodLevelAmount), maxFoodLevel);
-            foodSaturationLevel = UnityEngine.Mathf.Min((foodSaturationLevel + foodSaturationAmount), ((float)(foodLevel)));
+            foodSaturationLevel = UnityEngine.Mathf.Min((foodSaturationLevel + foodSaturationAmount), foodLevel);
             uiPlayerStatus.SetFoodLevel(foodLevel);
             if (previousFoodLevel < RECOVERY_FOOD_LEVEL && foodLevel >= RECOVERY_FOOD_LEVEL) {
                 foodTickTimer.Reset();
@@ -82,7 +82,7 @@ public class HungerController : UnityEngine.MonoBehaviour {
     }
     public void OnRecoveryAll() {
         foodLevel = maxFoodLevel;
-        foodSaturationLevel = 5f;
+        foodSaturationLevel = INITIAL_FOOD_SATURATION;
         uiPlayerStatus.SetFoodLevel(foodLevel);
     }
 }
