@@ -31,7 +31,7 @@ public class CameraController : MonoInstance<CameraController>
         if (cameraHolder == null)
             cameraHolder = transform;
 
-        SetSensitivity(sensitivityLevel[(int)GlobalData.sensitivityLevel]);
+        SetSensitivity(sensitivityLevel[GlobalData.sensitivityLevel]);
     }
 
     public void SetSensitivity(float factor)
