@@ -39,7 +39,7 @@ public class HoldToolWeaponState : HandState
                 {
                     if (toolProperty.toolType == ToolType.Hoe)
                     {
-                        if (info.blockEntityUnion.id == 22 || info.blockEntityUnion.id == 1)
+                        if (info.blockEntityUnion.id == (int)BlockType.GrassLand || info.blockEntityUnion.id == (int)BlockType.Dirt)
                         {
                             MonoInstance<World>.instance.SetDirtToFarmland(info.point + ray.direction.normalized * 0.01f);
                             player.OnActionComplete(PlayerAction.Dig, 1);
