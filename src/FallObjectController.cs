@@ -106,7 +106,7 @@ public class FallObjectController : MonoInstance<FallObjectController>
         {
             fallObject = CreateFallObjectPlane(id);
         }
-        else if (id < 256)
+        else if (id < Block.MAX_COUNT)
         {
             fallObject = CreateFallObjectBlock(id);
         }
@@ -215,7 +215,7 @@ public class FallObjectController : MonoInstance<FallObjectController>
 			storePool = storedFallObjectPlanes;
 			usePool = usingFallObjectPlanes;
 		}
-		else if (fallObject.itemID < 256) {
+		else if (fallObject.itemID < Block.MAX_COUNT) {
 			storePool = storedFallObjectBlocks;
 			usePool = usingFallObjectBlocks;
 		}
