@@ -30,16 +30,16 @@ public class UIChestPackage : MonoBehaviour
 		{
 			return;
 		}
-		NewUIItemPackageEntry[] array = new NewUIItemPackageEntry[itemPackage.currentCapacity];
-		itemEntrys.CopyTo(array, 0);
-		for (int i = itemEntrys.Length; i < array.Length; i++)
+		NewUIItemPackageEntry[] newEntrys = new NewUIItemPackageEntry[itemPackage.currentCapacity];
+		itemEntrys.CopyTo(newEntrys, 0);
+		for (int i = itemEntrys.Length; i < newEntrys.Length; i++)
 		{
 			GameObject item = NGUITools.AddChild(itemScrollView.gameObject, prefabItem);
 			item.transform.localPosition = firstItemPos.localPosition + new Vector3(i % itemCountX * itemPosOffset.x, i / itemCountX * itemPosOffset.y, 0f);
-			array[i] = item.GetComponent<NewUIItemPackageEntry>();
-			AddSelectEvent(array[i]);
+			newEntrys[i] = item.GetComponent<NewUIItemPackageEntry>();
+			AddSelectEvent(newEntrys[i]);
 		}
-		itemEntrys = array;
+		itemEntrys = newEntrys;
 	}
 
 	protected virtual void AddSelectEvent(NewUIItemPackageEntry itemEntry)
