@@ -22,9 +22,9 @@ public class CompundTable {
 		furnanceCompoundCount = 0;
 
 		if(GlobalData.isTutorial) {
-			AddCompound(new Compound(252, 1, 33, 4, false, false, false, -1));
-			AddCompound(new Compound(33, 4, 5, 1, false, false, false, -1));
-			AddCompound(new Compound(Item.woodSword.id, 1, new int[]{Item.woodStick.id, 33}, new int[]{1, 2}, true, false, false, -1));
+			AddCompound(new Compound((int)BlockType.CraftingTable, 1, (int)BlockType.WoodPlank, 4, false, false, false, -1));
+			AddCompound(new Compound((int)BlockType.WoodPlank, 4, (int)BlockType.Wood, 1, false, false, false, -1));
+			AddCompound(new Compound(Item.woodSword.id, 1, new int[]{Item.woodStick.id, (int)BlockType.WoodPlank}, new int[]{1, 2}, true, false, false, -1));
 			AddCompound(new Compound(Item.bread.id, 1, Item.ripeWheat.id, 4, false, false, true, -1));
 		}
 		else if(!ItemFileReader.SetItemCompound()) {
@@ -43,7 +43,7 @@ public class CompundTable {
 			{
 				availableCompounds.Add(compounds[i]);
 				int type = (int)Item.itemPropertyList[compounds[i].itemTo].itemType;
-				if (type > 2) type--;
+				if (type > (int)ItemType.Tool) type--;
 				typedCompoundList[type].Add(compounds[i]);
 			}
 		}
