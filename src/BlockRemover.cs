@@ -52,11 +52,11 @@ public class BlockRemover
 				return null;
 			}
 			this.diggingLocation = targetLocation;
-			int chunkX = targetLocation.x >> 4;
-			int chunkZ = targetLocation.z >> 4;
-			int localX = targetLocation.x & 15;
+			int chunkX = targetLocation.x >> Chunk.SIZE_X_BITS;
+			int chunkZ = targetLocation.z >> Chunk.SIZE_Z_BITS;
+			int localX = targetLocation.x & Chunk.SIZE_X_MASK;
 			int localY = targetLocation.y;
-			int localZ = targetLocation.z & 15;
+			int localZ = targetLocation.z & Chunk.SIZE_Z_MASK;
 			this.digPercentage = 0f;
 			this.targetBlock = this.map.GetChunk(chunkX, chunkZ).GetBlock(localX, localY, localZ);
 			float blockHardness = this.targetBlock.GetBlockHardness();
@@ -70,7 +70,7 @@ public class BlockRemover
 			}
 			this.digSpeed = 1f / blockHardness * 66.666f;
 		}
-		else if (time - this.lastDigTime > 0.5f)
+		else if (time - this.lastDigTime > BlockRemover.DIG_COOL_TIME)
 		{
 			this.digPercentage = 0f;
 		}
@@ -115,8 +115,8 @@ public class BlockRemover
 				}
 			}
 			this.digPercentage += speed * Time.deltaTime;
-			MonoInstance<GameSceneController>.instance.diggingProgress.SetProgress(this.digPercentage / 100f);
-			if (this.digPercentage >= 100f)
+			MonoInstance<GameSceneController>.instance.diggingProgress.SetProgress(this.digPercentage / BlockRemover.DIG_MAX_PERCENTAGE);
+			if (this.digPercentage >= BlockRemover.DIG_MAX_PERCENTAGE)
 			{
 				this.DigBlockAt(targetLocation);
 			}
@@ -131,11 +131,11 @@ public class BlockRemover
 		{
 			return;
 		}
-		int chunkX = hitPoint.x >> 4;
-		int chunkZ = hitPoint.z >> 4;
-		int localX = hitPoint.x & 15;
+		int chunkX = hitPoint.x >> Chunk.SIZE_X_BITS;
+		int chunkZ = hitPoint.z >> Chunk.SIZE_Z_BITS;
+		int localX = hitPoint.x & Chunk.SIZE_X_MASK;
 		int localY = hitPoint.y;
-		int localZ = hitPoint.z & 15;
+		int localZ = hitPoint.z & Chunk.SIZE_Z_MASK;
 		Chunk chunk = this.map.GetChunk(chunkX, chunkZ);
 		Block block = chunk.GetBlock(localX, localY, localZ);
 		ItemToolProperty holdToolProperty = this.world.handHolder.HoldToolProperty;
@@ -160,50 +160,50 @@ public class BlockRemover
 		chunk.isBlockDirty = true;
 		int offsetX = 0;
 		int offsetZ = 0;
-		if ((hitPoint.x & 15) == 0 && this.map.IsBlockExist(hitPoint.x - 1, hitPoint.y, hitPoint.z))
+		if ((hitPoint.x & Chunk.SIZE_X_MASK) == 0 && this.map.IsBlockExist(hitPoint.x - 1, hitPoint.y, hitPoint.z))
 		{
 			if (!this.map.GetBlock(hitPoint.x - 1, hitPoint.y, hitPoint.z).IsSolid22())
 			{
 				this.map.GetChunk(chunkX - 1, chunkZ).markedUpdate = true;
 				offsetX = -1;
 			}
-			else if (hitPoint.y < 127 && this.map.GetBlockType(hitPoint.x - 1, hitPoint.y + 1, hitPoint.z) == BlockType.Snow)
+			else if (hitPoint.y < Chunk.SIZE_Y_MASK && this.map.GetBlockType(hitPoint.x - 1, hitPoint.y + 1, hitPoint.z) == BlockType.Snow)
 			{
 				this.map.GetChunk(chunkX - 1, chunkZ).markedUpdate = true;
 			}
 		}
-		else if ((hitPoint.x & 15) == 15 && this.map.IsBlockExist(hitPoint.x + 1, hitPoint.y, hitPoint.z))
+		else if ((hitPoint.x & Chunk.SIZE_X_MASK) == Chunk.SIZE_X_MASK && this.map.IsBlockExist(hitPoint.x + 1, hitPoint.y, hitPoint.z))
 		{
 			if (!this.map.GetBlock(hitPoint.x + 1, hitPoint.y, hitPoint.z).IsSolid22())
 			{
 				this.map.GetChunk(chunkX + 1, chunkZ).markedUpdate = true;
 				offsetX = 1;
 			}
-			else if (hitPoint.y < 127 && this.map.GetBlockType(hitPoint.x + 1, hitPoint.y + 1, hitPoint.z) == BlockType.Snow)
+			else if (hitPoint.y < Chunk.SIZE_Y_MASK && this.map.GetBlockType(hitPoint.x + 1, hitPoint.y + 1, hitPoint.z) == BlockType.Snow)
 			{
 				this.map.GetChunk(chunkX + 1, chunkZ).markedUpdate = true;
 			}
 		}
-		if ((hitPoint.z & 15) == 0 && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z - 1))
+		if ((hitPoint.z & Chunk.SIZE_Z_MASK) == 0 && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z - 1))
 		{
 			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z - 1).IsSolid22())
 			{
 				this.map.GetChunk(chunkX, chunkZ - 1).markedUpdate = true;
 				offsetZ = -1;
 			}
-			else if (hitPoint.y < 127 && this.map.GetBlockType(hitPoint.x, hitPoint.y + 1, hitPoint.z - 1) == BlockType.Snow)
+			else if (hitPoint.y < Chunk.SIZE_Y_MASK && this.map.GetBlockType(hitPoint.x, hitPoint.y + 1, hitPoint.z - 1) == BlockType.Snow)
 			{
 				this.map.GetChunk(chunkX, chunkZ - 1).markedUpdate = true;
 			}
 		}
-		else if ((hitPoint.z & 15) == 15 && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z + 1))
+		else if ((hitPoint.z & Chunk.SIZE_Z_MASK) == Chunk.SIZE_Z_MASK && this.map.IsBlockExist(hitPoint.x, hitPoint.y, hitPoint.z + 1))
 		{
 			if (!this.map.GetBlock(hitPoint.x, hitPoint.y, hitPoint.z + 1).IsSolid22())
 			{
 				this.map.GetChunk(chunkX, chunkZ + 1).markedUpdate = true;
 				offsetZ = 1;
 			}
-			else if (hitPoint.y < 127 && this.map.GetBlockType(hitPoint.x, hitPoint.y + 1, hitPoint.z + 1) == BlockType.Snow)
+			else if (hitPoint.y < Chunk.SIZE_Y_MASK && this.map.GetBlockType(hitPoint.x, hitPoint.y + 1, hitPoint.z + 1) == BlockType.Snow)
 			{
 				this.map.GetChunk(chunkX, chunkZ + 1).markedUpdate = true;
 			}
@@ -231,11 +231,11 @@ public class BlockRemover
 
 	public void RemoveBlockAt(int worldX, int worldY, int worldZ, bool usedSpecifiedTool)
 	{
-		int chunkX = worldX >> 4;
-		int chunkZ = worldZ >> 4;
-		int localX = worldX & 15;
+		int chunkX = worldX >> Chunk.SIZE_X_BITS;
+		int chunkZ = worldZ >> Chunk.SIZE_Z_BITS;
+		int localX = worldX & Chunk.SIZE_X_MASK;
 		int localY = worldY;
-		int localZ = worldZ & 15;
+		int localZ = worldZ & Chunk.SIZE_Z_MASK;
 		Chunk chunk = this.map.GetChunk(chunkX, chunkZ);
 		Block block = chunk.GetBlock(localX, localY, localZ);
 		int blockMetaData = chunk.GetBlockMetaData(localX, localY, localZ);
