@@ -158,7 +158,7 @@ public class BlockAdder
 		}
 		if (addBlock.type == BlockType.WoodDoor || addBlock.type == BlockType.IronDoor)
 		{
-			if (y < 127 && this.map.GetBlockType(x, y + 1, z) != BlockType.None)
+			if (y < Chunk.SIZE_Y_MASK && this.map.GetBlockType(x, y + 1, z) != BlockType.None)
 			{
 				return false;
 			}
@@ -221,11 +221,11 @@ public class BlockAdder
 				}
 			}
 		}
-		int chunkX = x >> 4;
-		int chunkZ = z >> 4;
-		int localX = x & 15;
+		int chunkX = x >> Chunk.SIZE_X_BITS;
+		int chunkZ = z >> Chunk.SIZE_Z_BITS;
+		int localX = x & Chunk.SIZE_X_MASK;
 		int localY = y;
-		int localZ = z & 15;
+		int localZ = z & Chunk.SIZE_Z_MASK;
 		Chunk chunk = this.map.GetChunk(chunkX, chunkZ);
 		hitBlock = chunk.GetBlock(localX, localY, localZ);
 		if (!hitBlock.IsReplaceable() || addBlock.type == hitBlock.type)
@@ -375,22 +375,22 @@ public class BlockAdder
 		chunk.isBlockDirty = true;
 		int chunkOffsetX = 0;
 		int chunkOffsetZ = 0;
-		if ((x & 15) == 0)
+		if ((x & Chunk.SIZE_X_MASK) == 0)
 		{
 			this.map.GetChunk(chunkX - 1, chunkZ).markedUpdate = true;
 			chunkOffsetX = -1;
 		}
-		else if ((x & 15) == 15)
+		else if ((x & Chunk.SIZE_X_MASK) == Chunk.SIZE_X_MASK)
 		{
 			this.map.GetChunk(chunkX + 1, chunkZ).markedUpdate = true;
 			chunkOffsetX = 1;
 		}
-		if ((z & 15) == 0)
+		if ((z & Chunk.SIZE_Z_MASK) == 0)
 		{
 			this.map.GetChunk(chunkX, chunkZ - 1).markedUpdate = true;
 			chunkOffsetZ = -1;
 		}
-		else if ((z & 15) == 15)
+		else if ((z & Chunk.SIZE_Z_MASK) == Chunk.SIZE_Z_MASK)
 		{
 			this.map.GetChunk(chunkX, chunkZ + 1).markedUpdate = true;
 			chunkOffsetZ = 1;

@@ -40,8 +40,8 @@ public class ChestPackageController
         usingPackageDictionary.Add(key, package);
 
         //Record to chunk
-        int chunkX = key.x >> 4;
-        int chunkZ = key.z >> 4;
+        int chunkX = key.x >> Chunk.SIZE_X_BITS;
+        int chunkZ = key.z >> Chunk.SIZE_Z_BITS;
 
         Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
         chunk.AddChestPackage(key, package);
@@ -70,8 +70,8 @@ public class ChestPackageController
         }
 
         //Remove from chunk
-        int chunkX = key.x >> 4;
-        int chunkZ = key.z >> 4;
+        int chunkX = key.x >> Chunk.SIZE_X_BITS;
+        int chunkZ = key.z >> Chunk.SIZE_Z_BITS;
 
         Chunk chunk = MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ);
         chunk.RemoveChestPackage(key, package);
