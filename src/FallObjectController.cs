@@ -76,26 +76,26 @@ public class FallObjectController : MonoInstance<FallObjectController>
 
 	private EntityFallObject CreateFallObjectPlane(int id)
 	{
-		EntityFallObject blockFallObject = null;
+		EntityFallObject planeFallObject = null;
 		if (storedFallObjectPlanes.Count == 0) {
 			// create new
 			GameObject go = Instantiate (prefabFallObjectPlane) as GameObject;
-			blockFallObject = go.GetComponent<EntityFallObject> ();
-			blockFallObject.itemID = id;
-			MonoInstance<World>.instance.itemMeshGenerator.GenPlaneMesh(id, blockFallObject.modelMeshFilter, ItemMeshGenerator.PlaneType.Normal);
+			planeFallObject = go.GetComponent<EntityFallObject> ();
+			planeFallObject.itemID = id;
+			MonoInstance<World>.instance.itemMeshGenerator.GenPlaneMesh(id, planeFallObject.modelMeshFilter, ItemMeshGenerator.PlaneType.Normal);
 			go.transform.parent = transform;
 		}
 		else {
 			// reuse
-			blockFallObject = storedFallObjectPlanes [0];
+			planeFallObject = storedFallObjectPlanes [0];
 			storedFallObjectPlanes.RemoveAt (0);
-			if (blockFallObject.itemID != id) {
-				blockFallObject.itemID = id;
-				MonoInstance<World>.instance.itemMeshGenerator.GenPlaneMesh(id, blockFallObject.modelMeshFilter, ItemMeshGenerator.PlaneType.Normal);
+			if (planeFallObject.itemID != id) {
+				planeFallObject.itemID = id;
+				MonoInstance<World>.instance.itemMeshGenerator.GenPlaneMesh(id, planeFallObject.modelMeshFilter, ItemMeshGenerator.PlaneType.Normal);
 			}
 		}
-		usingFallObjectPlanes.Add (blockFallObject);
-		return blockFallObject;
+		usingFallObjectPlanes.Add (planeFallObject);
+		return planeFallObject;
 	}
 
 	private EntityFallObject PrepareObject(int id, int amount, int durability) {
