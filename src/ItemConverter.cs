@@ -352,9 +352,9 @@ public class ItemConverterController {
 
 	public ItemTimedConverter AddItemConverter(ItemPackage itemPackage)
 	{
-		ItemTimedConverter temp = new ItemTimedConverter(itemPackage);
-		converters.Add(temp);
-		return temp;
+		ItemTimedConverter converter = new ItemTimedConverter(itemPackage);
+		converters.Add(converter);
+		return converter;
 	}
 	public List<ItemTimedConverter> GetConverters()
 	{
