@@ -9,7 +9,7 @@ public class UIPackageButtonEvent : MonoBehaviour
         GetComponent<UIEventListener>().onClick = ButtonClick;
     }
 
-    private void ButtonClick(GameObject gameObject)
+    private void ButtonClick(GameObject go)
     {
         uiPlaying.ShowUIPackage();
     }
