@@ -141,19 +141,19 @@ public abstract class Entity : MonoBehaviour
 		}
 		if (!IsStaticEntity())
 		{
-			float num = Time.deltaTime;
-			if (num > 0.06f)
+			float deltaTime = Time.deltaTime;
+			if (deltaTime > 0.06f)
 			{
-				num = 0.06f;
+				deltaTime = 0.06f;
 			}
-			bool flag = false;
+			bool inFlowingWater = false;
 			int x = MathHelper.FastFloor(pos.x) + MonoInstance<World>.instance.centerAxis.x;
 			int y = MathHelper.FastFloor(pos.y);
 			int z = MathHelper.FastFloor(pos.z) + MonoInstance<World>.instance.centerAxis.z;
 			if (MonoInstance<World>.instance.map.IsBlockExist(x, y, z))
 			{
 				Block block = MonoInstance<World>.instance.map.GetBlock(x, y, z);
-				flag = block.type == BlockType.WaterFlow;
+				inFlowingWater = block.type == BlockType.WaterFlow;
 				if (block.IsWater())
 				{
 					isOnWater = true;
@@ -172,20 +172,20 @@ public abstract class Entity : MonoBehaviour
 					isInWater = false;
 				}
 			}
-			Vector3 zero = Vector3.zero;
-			if (flag)
+			Vector3 flowDirection = Vector3.zero;
+			if (inFlowingWater)
 			{
-				zero = Block.waterFlow.GetFlowDirection(MonoInstance<World>.instance.map, x, y, z);
+				flowDirection = Block.waterFlow.GetFlowDirection(MonoInstance<World>.instance.map, x, y, z);
 			}
-			if (isOnWater || isInWater || flag)
+			if (isOnWater || isInWater || inFlowingWater)
 			{
 				lastGroundHeight = MathHelper.FastFloor(pos.y);
 			}
-			MoveEntity((velocity.x - zero.x) * num, (velocity.y - zero.y) * num, (velocity.z - zero.z) * num);
+			MoveEntity((velocity.x - flowDirection.x) * deltaTime, (velocity.y - flowDirection.y) * deltaTime, (velocity.z - flowDirection.z) * deltaTime);
 			pos = nextPosition;
 			if (isGravity)
 			{
-				velocity.y -= gravity * num;
+				velocity.y -= gravity * deltaTime;
 				if (velocity.y < -100f)
 				{
 					velocity.y = -100f;
@@ -200,8 +200,7 @@ public abstract class Entity : MonoBehaviour
 		if (selfMaterial != null)
 		{
 			clonedMaterial = Object.Instantiate(selfMaterial) as Material;
-			MeshRenderer[] array = selfRenderers;
-			foreach (MeshRenderer meshRenderer in array)
+			foreach (MeshRenderer meshRenderer in selfRenderers)
 			{
 				meshRenderer.material = clonedMaterial;
 			}
@@ -225,24 +224,24 @@ public abstract class Entity : MonoBehaviour
 
 	protected void UpdateSavedChunk()
 	{
-		Vector3 vector = (lastPosition = pos);
+		Vector3 position = (lastPosition = pos);
 		lastRotation = base.transform.rotation;
 		if (!isRecycled && !MonoInstance<World>.instance.isInBossStage)
 		{
-			int num = (MathHelper.FastFloor(vector.x) + MonoInstance<World>.instance.centerAxis.x) >> 4;
-			int num2 = (MathHelper.FastFloor(vector.z) + MonoInstance<World>.instance.centerAxis.z) >> 4;
-			if (!MonoInstance<World>.instance.map.IsChunkExist(num, num2))
+			int chunkX = (MathHelper.FastFloor(position.x) + MonoInstance<World>.instance.centerAxis.x) >> 4;
+			int chunkZ = (MathHelper.FastFloor(position.z) + MonoInstance<World>.instance.centerAxis.z) >> 4;
+			if (!MonoInstance<World>.instance.map.IsChunkExist(chunkX, chunkZ))
 			{
 				return;
 			}
 			if (!savedInChunk)
 			{
-				MonoInstance<World>.instance.map.GetChunk(num, num2).AddEntity(this);
+				MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ).AddEntity(this);
 			}
-			else if (MonoInstance<World>.instance.map.IsChunkExist(savedChunkX, savedChunkZ) && (num != savedChunkX || num2 != savedChunkZ))
+			else if (MonoInstance<World>.instance.map.IsChunkExist(savedChunkX, savedChunkZ) && (chunkX != savedChunkX || chunkZ != savedChunkZ))
 			{
 				MonoInstance<World>.instance.map.GetChunk(savedChunkX, savedChunkZ).RemoveEntity(this);
-				MonoInstance<World>.instance.map.GetChunk(num, num2).AddEntity(this);
+				MonoInstance<World>.instance.map.GetChunk(chunkX, chunkZ).AddEntity(this);
 			}
 		}
 	}
@@ -259,10 +258,10 @@ public abstract class Entity : MonoBehaviour
 			nextPosition = aabb.getPos();
 			return;
 		}
-		float num = x;
-		float num2 = y;
-		float num3 = z;
-		AABB aABB = aabb.copy();
+		float oldX = x;
+		float oldY = y;
+		float oldZ = z;
+		AABB originalAabb = aabb.copy();
 		List<PhysicsHelper.CollideInfo> collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, aabb.AddCoord(x, y, z), false, true, CollideLayer.All);
 		for (int i = 0; i < collidingAABBs.Count && y != 0f; i++)
 		{
@@ -283,62 +282,62 @@ public abstract class Entity : MonoBehaviour
 		{
 			velocity.y = swimSpeed;
 		}
-		bool flag = canAutoSwing && (isGrounded || isInWater);
-		if (!flag)
+		bool canStep = canAutoSwing && (isGrounded || isInWater);
+		if (!canStep)
 		{
-			flag = GlobalData.autoJump && !canAutoSwing && !isInWater && isGrounded;
+			canStep = GlobalData.autoJump && !canAutoSwing && !isInWater && isGrounded;
 		}
-		bool flag2 = false;
-		if (StepHeight > 0.1f && flag && (!Mathf.Approximately(x, num) || !Mathf.Approximately(z, num3)))
+		bool jumped = false;
+		if (StepHeight > 0.1f && canStep && (!Mathf.Approximately(x, oldX) || !Mathf.Approximately(z, oldZ)))
 		{
-			AABB aABB2 = aABB.copy();
-			collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, aABB2.Offset(Mathf.Approximately(x, num) ? 0f : num, StepHeight + 0.01f, Mathf.Approximately(z, num3) ? 0f : num3), false, true, CollideLayer.All);
+			AABB stepAabb = originalAabb.copy();
+			collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, stepAabb.Offset(Mathf.Approximately(x, oldX) ? 0f : oldX, StepHeight + 0.01f, Mathf.Approximately(z, oldZ) ? 0f : oldZ), false, true, CollideLayer.All);
 			if (collidingAABBs.Count == 0)
 			{
 				velocity.y = jumpSpeed;
-				flag2 = true;
+				jumped = true;
 			}
 		}
 		nextPosition = aabb.getPos();
-		isCollidedHorizontally = !Mathf.Approximately(num, x) || !Mathf.Approximately(num3, z);
-		isCollidedVertically = !Mathf.Approximately(num2, y);
-		isGrounded = !Mathf.Approximately(num2, y) && num2 < 0f;
-		Vector3i vector3i = (Vector3i)nextPosition;
-		vector3i.x += MonoInstance<World>.instance.centerAxis.x;
-		vector3i.z += MonoInstance<World>.instance.centerAxis.z;
-		if (isCollidedVertically && MonoInstance<World>.instance.map.IsBlockExist(vector3i.x, vector3i.y - 1, vector3i.z) && MonoInstance<World>.instance.map.GetBlockType(vector3i.x, vector3i.y - 1, vector3i.z) == BlockType.Cactus)
+		isCollidedHorizontally = !Mathf.Approximately(oldX, x) || !Mathf.Approximately(oldZ, z);
+		isCollidedVertically = !Mathf.Approximately(oldY, y);
+		isGrounded = !Mathf.Approximately(oldY, y) && oldY < 0f;
+		Vector3i blockPos = (Vector3i)nextPosition;
+		blockPos.x += MonoInstance<World>.instance.centerAxis.x;
+		blockPos.z += MonoInstance<World>.instance.centerAxis.z;
+		if (isCollidedVertically && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x, blockPos.y - 1, blockPos.z) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x, blockPos.y - 1, blockPos.z) == BlockType.Cactus)
 		{
 			OnDamage(DamageType.Cactus, 1f);
 		}
-		if (!Mathf.Approximately(x, num))
+		if (!Mathf.Approximately(x, oldX))
 		{
 			velocity.x = 0f;
-			if (x > 0f && MonoInstance<World>.instance.map.IsBlockExist(vector3i.x + 1, vector3i.y, vector3i.z) && MonoInstance<World>.instance.map.GetBlockType(vector3i.x + 1, vector3i.y, vector3i.z) == BlockType.Cactus)
+			if (x > 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x + 1, blockPos.y, blockPos.z) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x + 1, blockPos.y, blockPos.z) == BlockType.Cactus)
 			{
 				OnDamage(DamageType.Cactus, 1f);
 			}
-			else if (x <= 0f && MonoInstance<World>.instance.map.IsBlockExist(vector3i.x - 1, vector3i.y, vector3i.z) && MonoInstance<World>.instance.map.GetBlockType(vector3i.x - 1, vector3i.y, vector3i.z) == BlockType.Cactus)
+			else if (x <= 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x - 1, blockPos.y, blockPos.z) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x - 1, blockPos.y, blockPos.z) == BlockType.Cactus)
 			{
 				OnDamage(DamageType.Cactus, 1f);
 			}
 		}
-		if (!Mathf.Approximately(y, num2) && !flag2)
+		if (!Mathf.Approximately(y, oldY) && !jumped)
 		{
 			velocity.y = 0f;
 		}
-		if (!Mathf.Approximately(z, num3))
+		if (!Mathf.Approximately(z, oldZ))
 		{
 			velocity.z = 0f;
-			if (z > 0f && MonoInstance<World>.instance.map.IsBlockExist(vector3i.x, vector3i.y, vector3i.z + 1) && MonoInstance<World>.instance.map.GetBlockType(vector3i.x, vector3i.y, vector3i.z + 1) == BlockType.Cactus)
+			if (z > 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x, blockPos.y, blockPos.z + 1) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x, blockPos.y, blockPos.z + 1) == BlockType.Cactus)
 			{
 				OnDamage(DamageType.Cactus, 1f);
 			}
-			else if (z <= 0f && MonoInstance<World>.instance.map.IsBlockExist(vector3i.x, vector3i.y, vector3i.z - 1) && MonoInstance<World>.instance.map.GetBlockType(vector3i.x, vector3i.y, vector3i.z - 1) == BlockType.Cactus)
+			else if (z <= 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x, blockPos.y, blockPos.z - 1) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x, blockPos.y, blockPos.z - 1) == BlockType.Cactus)
 			{
 				OnDamage(DamageType.Cactus, 1f);
 			}
 		}
-		if (flag2)
+		if (jumped)
 		{
 			isGrounded = false;
 		}
@@ -375,15 +374,14 @@ public abstract class Entity : MonoBehaviour
 			{
 				continue;
 			}
-			Vector3 vector = entity.pos - pos;
-			if (vector == Vector3.zero)
+			Vector3 offset = entity.pos - pos;
+			if (offset == Vector3.zero)
 			{
-				vector.x = 0.01f;
+				offset.x = 0.01f;
 			}
-			float magnitude = vector.magnitude;
-			float num = Mathf.Clamp(1f / magnitude, 1f, 5f);
-			Entity entity2 = entity;
-			entity2.pushVelocity += vector.normalized * 1.2f * num;
+			float magnitude = offset.magnitude;
+			float strength = Mathf.Clamp(1f / magnitude, 1f, 5f);
+			entity.pushVelocity += offset.normalized * 1.2f * strength;
 		}
 	}
 
@@ -413,8 +411,8 @@ public abstract class Entity : MonoBehaviour
 
 	public void Transport(Vector3 newPos)
 	{
-		Vector3 vector = pos;
-		aabb.Offset(newPos.x - vector.x, newPos.y - vector.y, newPos.z - vector.z);
+		Vector3 oldPos = pos;
+		aabb.Offset(newPos.x - oldPos.x, newPos.y - oldPos.y, newPos.z - oldPos.z);
 		nextPosition = aabb.getPos();
 		pos = nextPosition;
 	}
@@ -459,64 +457,64 @@ public abstract class Entity : MonoBehaviour
 
 	protected void RefreshAABB()
 	{
-		Vector3 vector = pos;
-		Vector3 vector2 = base.transform.forward;
-		Vector3 vector3 = base.transform.right;
-		Vector3 vector4 = vector - vector3 * (Width * 0.5f) + vector2 * (length * 0.5f);
-		Vector3 vector5 = vector + vector3 * (Width * 0.5f) + vector2 * (length * 0.5f);
-		Vector3 vector6 = vector - vector3 * (Width * 0.5f) - vector2 * (length * 0.5f);
-		Vector3 vector7 = vector + vector3 * (Width * 0.5f) - vector2 * (length * 0.5f);
-		float minX = vector4.x;
-		if (minX > vector5.x)
+		Vector3 center = pos;
+		Vector3 forward = base.transform.forward;
+		Vector3 right = base.transform.right;
+		Vector3 frontLeft = center - right * (Width * 0.5f) + forward * (length * 0.5f);
+		Vector3 frontRight = center + right * (Width * 0.5f) + forward * (length * 0.5f);
+		Vector3 backLeft = center - right * (Width * 0.5f) - forward * (length * 0.5f);
+		Vector3 backRight = center + right * (Width * 0.5f) - forward * (length * 0.5f);
+		float minX = frontLeft.x;
+		if (minX > frontRight.x)
 		{
-			minX = vector5.x;
+			minX = frontRight.x;
 		}
-		if (minX > vector6.x)
+		if (minX > backLeft.x)
 		{
-			minX = vector6.x;
+			minX = backLeft.x;
 		}
-		if (minX > vector7.x)
+		if (minX > backRight.x)
 		{
-			minX = vector7.x;
+			minX = backRight.x;
 		}
-		float minZ = vector4.z;
-		if (minZ > vector5.z)
+		float minZ = frontLeft.z;
+		if (minZ > frontRight.z)
 		{
-			minZ = vector5.z;
+			minZ = frontRight.z;
 		}
-		if (minZ > vector6.z)
+		if (minZ > backLeft.z)
 		{
-			minZ = vector6.z;
+			minZ = backLeft.z;
 		}
-		if (minZ > vector7.z)
+		if (minZ > backRight.z)
 		{
-			minZ = vector7.z;
+			minZ = backRight.z;
 		}
-		float maxX = vector4.x;
-		if (maxX < vector5.x)
+		float maxX = frontLeft.x;
+		if (maxX < frontRight.x)
 		{
-			maxX = vector5.x;
+			maxX = frontRight.x;
 		}
-		if (maxX < vector6.x)
+		if (maxX < backLeft.x)
 		{
-			maxX = vector6.x;
+			maxX = backLeft.x;
 		}
-		if (maxX < vector7.x)
+		if (maxX < backRight.x)
 		{
-			maxX = vector7.x;
+			maxX = backRight.x;
 		}
-		float maxZ = vector4.z;
-		if (maxZ < vector5.z)
+		float maxZ = frontLeft.z;
+		if (maxZ < frontRight.z)
 		{
-			maxZ = vector5.z;
+			maxZ = frontRight.z;
 		}
-		if (maxZ < vector6.z)
+		if (maxZ < backLeft.z)
 		{
-			maxZ = vector6.z;
+			maxZ = backLeft.z;
 		}
-		if (maxZ < vector7.z)
+		if (maxZ < backRight.z)
 		{
-			maxZ = vector7.z;
+			maxZ = backRight.z;
 		}
 		aabb.MinX = minX;
 		aabb.MaxX = maxX;
