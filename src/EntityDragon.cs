@@ -18,16 +18,16 @@ public class EntityDragon : EntityBoss
 
 	protected override void AddExtraBevTreeNode()
 	{
-		BevNodeLoopSelector bevNodeLoopSelector = new BehaviorTree.BevNodeLoopSelector(bevRoot, 3, true);
-		bevRoot.AddChildNode(bevNodeLoopSelector);
-		BevNode bevNode = new AnimalBehavior_DragonAttackTarget(bevNodeLoopSelector, magicSpawnPosition, hitTime, attackDuration, cooltime);
-		bevNodeLoopSelector.AddChildNode(bevNode);
-		BevNodeWeightedRandomSelector bevNodeWeightedRandomSelector = new BehaviorTree.BevNodeWeightedRandomSelector(bevRoot);
-		bevRoot.AddChildNode(bevNodeWeightedRandomSelector);
-		BevNode bevNode2 = new AnimalBehavior_Fly(bevNodeWeightedRandomSelector, FlyType.Fly, new Vector2(3f, 6f), new Vector2(35f, 50f));
-		bevNodeWeightedRandomSelector.AddChildNode(bevNode2, 2f);
-		BevNode bevNode3 = new AnimalBehavior_Fly(bevNodeWeightedRandomSelector, FlyType.Glide, new Vector2(4f, 6f), new Vector2(35f, 50f));
-		bevNodeWeightedRandomSelector.AddChildNode(bevNode3, 1f);
+		BevNodeLoopSelector loopSelector = new BehaviorTree.BevNodeLoopSelector(bevRoot, 3, true);
+		bevRoot.AddChildNode(loopSelector);
+		BevNode dragonAttackTarget = new AnimalBehavior_DragonAttackTarget(loopSelector, magicSpawnPosition, hitTime, attackDuration, cooltime);
+		loopSelector.AddChildNode(dragonAttackTarget);
+		BevNodeWeightedRandomSelector randomSelector = new BehaviorTree.BevNodeWeightedRandomSelector(bevRoot);
+		bevRoot.AddChildNode(randomSelector);
+		BevNode fly = new AnimalBehavior_Fly(randomSelector, FlyType.Fly, new Vector2(3f, 6f), new Vector2(35f, 50f));
+		randomSelector.AddChildNode(fly, 2f);
+		BevNode glide = new AnimalBehavior_Fly(randomSelector, FlyType.Glide, new Vector2(4f, 6f), new Vector2(35f, 50f));
+		randomSelector.AddChildNode(glide, 1f);
 	}
 
 	public override void DropItems()

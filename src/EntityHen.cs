@@ -5,20 +5,20 @@ public class EntityHen : EntityLiving
 {
 	protected override void AddExtraBevTreeNode()
 	{
-		BevNode bevNode = new AnimalBehavior_Panic(bevRoot);
-		bevRoot.AddChildNode(bevNode);
-		BevNode bevNode2 = new BevNodeLoopSelector(bevRoot, 3, true);
-		bevRoot.AddChildNode(bevNode2);
-		BevNode bevNode3 = new AnimalBehavior_Escape(bevNode2);
-		bevNode2.AddChildNode(bevNode3);
-		BevNodeWeightedRandomSelector bevNodeWeightedRandomSelector = new BehaviorTree.BevNodeWeightedRandomSelector(bevRoot);
-		bevRoot.AddChildNode(bevNodeWeightedRandomSelector);
-		BevNode bevNode4 = new AnimalBehavior_Wander(bevNodeWeightedRandomSelector, new Vector2(3f, 6f));
-		bevNodeWeightedRandomSelector.AddChildNode(bevNode4, 9f);
-		BevNode bevNode5 = new AnimalBehavior_Idle(bevNodeWeightedRandomSelector, new Vector2(2f, 4f), AnimalBehavior_Idle.IdleAnimationType.Idle);
-		bevNodeWeightedRandomSelector.AddChildNode(bevNode5, 3f);
-		BevNode bevNode6 = new AnimalBehavior_Idle(bevNodeWeightedRandomSelector, new Vector2(2.2f, 2.5f), AnimalBehavior_Idle.IdleAnimationType.Eat);
-		bevNodeWeightedRandomSelector.AddChildNode(bevNode6, 1f);
+		BevNode panic = new AnimalBehavior_Panic(bevRoot);
+		bevRoot.AddChildNode(panic);
+		BevNode loopSelector = new BevNodeLoopSelector(bevRoot, 3, true);
+		bevRoot.AddChildNode(loopSelector);
+		BevNode escape = new AnimalBehavior_Escape(loopSelector);
+		loopSelector.AddChildNode(escape);
+		BevNodeWeightedRandomSelector randomSelector = new BehaviorTree.BevNodeWeightedRandomSelector(bevRoot);
+		bevRoot.AddChildNode(randomSelector);
+		BevNode wander = new AnimalBehavior_Wander(randomSelector, new Vector2(3f, 6f));
+		randomSelector.AddChildNode(wander, 9f);
+		BevNode idle = new AnimalBehavior_Idle(randomSelector, new Vector2(2f, 4f), AnimalBehavior_Idle.IdleAnimationType.Idle);
+		randomSelector.AddChildNode(idle, 3f);
+		BevNode eat = new AnimalBehavior_Idle(randomSelector, new Vector2(2.2f, 2.5f), AnimalBehavior_Idle.IdleAnimationType.Eat);
+		randomSelector.AddChildNode(eat, 1f);
 	}
 
 	protected override void SpawnFavorParticle()
