@@ -66,32 +66,27 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
         maxAnimalCount *= multiplier;
     }
     private void Update() {
-        System.Collections.Generic.Queue<EntityLiving> recycleQueue = recycleRequest;
-        lock (recycleQueue)
+        lock (recycleRequest)
         {
             while (recycleRequest.Count > 0) {
                 Recycle(recycleRequest.Dequeue());
             }
         }
-        System.Collections.Generic.Queue<AnimalCreateRequest> createQueue = createRequest;
-        lock (createQueue)
+        lock (createRequest)
         {
             while (createRequest.Count > 0) {
-                AnimalCreateRequest request = createRequest.Dequeue();
-                Create(request);
+                Create(createRequest.Dequeue());
             }
         }
     }
     public void AddCreateRequest(AnimalCreateRequest request ) {
-        System.Collections.Generic.Queue<AnimalCreateRequest> createQueue = createRequest;
-        lock (createQueue)
+        lock (createRequest)
         {
             createRequest.Enqueue(request);
         }
     }
     public void AddRecycleRequest(EntityLiving entity ) {
-        System.Collections.Generic.Queue<EntityLiving> recycleQueue = recycleRequest;
-        lock (recycleQueue)
+        lock (recycleRequest)
         {
             recycleRequest.Enqueue(entity);
         }
@@ -113,10 +108,10 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
         }
         if (request.checkAxis) {
             request.centerAxis -= MonoInstance<World>.instance.centerAxis;
-            request.position = new UnityEngine.Vector3((request.position.x + ((float)(request.centerAxis.x))), request.position.y, (request.position.z + ((float)(request.centerAxis.z))));
+            request.position = new UnityEngine.Vector3((request.position.x + request.centerAxis.x), request.position.y, (request.position.z + request.centerAxis.z));
         }
         entity.pos = request.position;
-        ((UnityEngine.Component)entity).transform.rotation = request.rotation;
+        entity.transform.rotation = request.rotation;
         entity.Reset();
         entity.SetHealth(request.health);
         entity.lastTimeTick = request.lastTimeTick;
@@ -126,7 +121,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
         if (request.setTamingFlag) {
             entity.SetTamingState(request.favorability, request.probability);
         }
-        ((UnityEngine.Component)entity).gameObject.SetActiveRecursively(true);
+        entity.gameObject.SetActiveRecursively(true);
         usingList.Add(entity);
         return entity;
     }
@@ -134,7 +129,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
         int typeIndex = ((int)(entity.animalType));
         System.Collections.Generic.List<EntityLiving> usingList = usingEntityTable[typeIndex];
         System.Collections.Generic.List<EntityLiving> storedList = storedEntityTable[typeIndex];
-        ((UnityEngine.Component)entity).gameObject.SetActiveRecursively(false);
+        entity.gameObject.SetActiveRecursively(false);
         entity.buffController.ResetAllEffect();
         usingList.Remove(entity);
         storedList.Add(entity);
@@ -212,8 +207,8 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
                 }
                 spawnX -= MonoInstance<World>.instance.centerAxis.x;
                 spawnZ -= MonoInstance<World>.instance.centerAxis.z;
-                UnityEngine.Vector3 spawnPosition = new UnityEngine.Vector3(((float)(spawnX) + ((float)(random.Next(100)) / 100f)), ((float)(spawnY)), ((float)(spawnZ) + ((float)(random.Next(100)) / 100f)));
-                AnimalCreateRequest request = new AnimalCreateRequest(template.animalType, spawnPosition, UnityEngine.Quaternion.identity, ((float)(template.maxHealth)), template.lastTimeTick);
+                UnityEngine.Vector3 spawnPosition = new UnityEngine.Vector3((spawnX + (random.Next(100) / 100f)), spawnY, (spawnZ + (random.Next(100) / 100f)));
+                AnimalCreateRequest request = new AnimalCreateRequest(template.animalType, spawnPosition, UnityEngine.Quaternion.identity, template.maxHealth, template.lastTimeTick);
                 AddCreateRequest(request);
             }
         }
@@ -238,7 +233,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
             bool hasRiding = false;
             for (int j = 0; (j < usingEntityTable[i].Count); j++) {
                 if (!(usingEntityTable[i][j].isRiding)) {
-                    ((UnityEngine.Component)usingEntityTable[i][j]).gameObject.SetActiveRecursively(false);
+                    usingEntityTable[i][j].gameObject.SetActiveRecursively(false);
                     storedEntityTable[i].Add(usingEntityTable[i][j]);
                 }
                 else {
@@ -262,7 +257,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
     }
     public EntityBoss SpawnBoss(int entityID , UnityEngine.Vector3 position , System.Collections.Generic.List<DropoutUnion> dropoutItems , float healthRadio , float damageRadio , float defenseRadio ) {
         EntityLiving template = MonoInstance<EntityFactory>.instance.GetEntityByID(entityID) as EntityLiving;
-        EntityBoss boss = Create(new AnimalCreateRequest(template.animalType, position, UnityEngine.Quaternion.identity, ((float)(template.maxHealth)), template.lastTimeTick)) as EntityBoss;
+        EntityBoss boss = Create(new AnimalCreateRequest(template.animalType, position, UnityEngine.Quaternion.identity, template.maxHealth, template.lastTimeTick)) as EntityBoss;
         boss.dropoutItems = dropoutItems;
         boss.ResetByRadio(healthRadio, damageRadio, defenseRadio);
         return boss;
