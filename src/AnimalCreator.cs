@@ -179,15 +179,15 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
             if (random.Next(1000) >= spawnList[i].probabilityPermillage) {
                 continue;
             }
-            int groupX = (worldX + random.Next(16) + 8);
-            int groupZ = (worldZ + random.Next(16) + 8);
+            int groupX = (worldX + random.Next(Chunk.SIZE_X) + 8);
+            int groupZ = (worldZ + random.Next(Chunk.SIZE_Z) + 8);
             for (int j = random.Next(spawnList[i].minGroupCount, (spawnList[i].maxGroupCount + 1)); (j > 0); j--) {
                 int spawnX = (groupX + (random.Next(4) - random.Next(4)));
                 int spawnZ = (groupZ + (random.Next(4) - random.Next(4)));
                 int spawnY = (map.GetHeight(spawnX, spawnZ) + 1);
                 bool blocked = false;
                 while (true) {
-                    if (spawnY == 128) {
+                    if (spawnY == Chunk.SIZE_Y) {
                         blocked = true;
                         break;
                     }
@@ -202,7 +202,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
                     }
                     break;
                 }
-                if ((spawnY == 128 || blocked)) {
+                if ((spawnY == Chunk.SIZE_Y || blocked)) {
                     continue;
                 }
                 spawnX -= MonoInstance<World>.instance.centerAxis.x;
