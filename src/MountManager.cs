@@ -295,7 +295,7 @@ public class TamedEntityManager
             return 0;
         }
 
-        return (float)this.entitiesCanBeTamed[index].summoningFavorability / (float)this.entitiesCanBeTamed[index].maxSummoningFavorability;
+        return this.entitiesCanBeTamed[index].summoningFavorability / this.entitiesCanBeTamed[index].maxSummoningFavorability;
     }
 
     public void SetSummonedEntity(EntityLiving entity)

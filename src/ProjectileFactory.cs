@@ -89,8 +89,7 @@ public class ProjectileFactory : MonoInstance<ProjectileFactory>
 		int typeInt = (int)type;
 		GameObject prefab = projectilePrefabs [typeInt];
 		if (storedOjs[typeInt].Count == 0) {
-			GameObject go = Instantiate (prefab) as GameObject;
-			projectile = go;
+			projectile = Instantiate (prefab) as GameObject;
 		}
 		else {
 			projectile = storedOjs[typeInt] [0];
