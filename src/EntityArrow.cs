@@ -94,10 +94,10 @@ public class EntityArrow : EntityProjectile
 		var pos = new Vector3(entityCompound.Get<NbtFloat>("x").Value, entityCompound.Get<NbtFloat>("y").Value,
 			entityCompound.Get<NbtFloat>("z").Value);
 
-		var cx = Vector3i.Zero;
+		var oldCenterAxis = Vector3i.Zero;
 		try
 		{
-			cx = new Vector3i(entityCompound.Get<NbtInt>("cx").Value, 0, entityCompound.Get<NbtInt>("cz").Value);
+			oldCenterAxis = new Vector3i(entityCompound.Get<NbtInt>("cx").Value, 0, entityCompound.Get<NbtInt>("cz").Value);
 		}
 		catch
 		{
@@ -106,12 +106,12 @@ public class EntityArrow : EntityProjectile
 		var rot = new Quaternion(entityCompound.Get<NbtFloat>("rotX").Value, entityCompound.Get<NbtFloat>("rotY").Value,
 			entityCompound.Get<NbtFloat>("rotZ").Value, entityCompound.Get<NbtFloat>("rotW").Value);
 
-		var size = new Vector3(entityCompound.Get<NbtFloat>("sX").Value, entityCompound.Get<NbtFloat>("sY").Value,
+		var sourcePos = new Vector3(entityCompound.Get<NbtFloat>("sX").Value, entityCompound.Get<NbtFloat>("sY").Value,
 			entityCompound.Get<NbtFloat>("sZ").Value);
 
 		MonoInstance<ProjectileFactory>.instance.AddCreateRequest(new ProjectileCreateRequest(projectileType, pos, rot,
 			entityCompound.Get<NbtFloat>("speed").Value,
-			entityCompound.Get<NbtFloat>("damage").Value, (CollideLayer) entityCompound.Get<NbtInt>("layer").Value, size, cx,0));
+			entityCompound.Get<NbtFloat>("damage").Value, (CollideLayer) entityCompound.Get<NbtInt>("layer").Value, sourcePos, oldCenterAxis,0));
 	}
 
 	public override void Recycle(bool removeFromChunk = false)

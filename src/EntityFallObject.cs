@@ -179,10 +179,10 @@ public class EntityFallObject : Entity
 		var pos = new Vector3(entityCompound.Get<NbtFloat>("x").Value, entityCompound.Get<NbtFloat>("y").Value,
 			entityCompound.Get<NbtFloat>("z").Value);
 
-		var cx = Vector3i.Zero;
+		var oldCenterAxis = Vector3i.Zero;
 		try
 		{
-			cx = new Vector3i(entityCompound.Get<NbtInt>("cx").Value, 0, entityCompound.Get<NbtInt>("cz").Value);
+			oldCenterAxis = new Vector3i(entityCompound.Get<NbtInt>("cx").Value, 0, entityCompound.Get<NbtInt>("cz").Value);
 		}
 		catch
 		{
@@ -193,7 +193,7 @@ public class EntityFallObject : Entity
 			entityCompound.Get<NbtInt>("itemID").Value,
 			entityCompound.Get<NbtInt>("amount").Value,
 			entityCompound.Get<NbtInt>("durability").Value,
-			cx
+			oldCenterAxis
 		));
 	}
 

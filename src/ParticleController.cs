@@ -109,9 +109,9 @@ public class ParticleController : MonoInstance<ParticleController>
         }
         else
         {
-            GameObject obj = Instantiate(prefabList[t]) as GameObject;
-            obj.transform.parent = transform;
-            particle = obj.transform.particleSystem;
+            GameObject particleObject = Instantiate(prefabList[t]) as GameObject;
+            particleObject.transform.parent = transform;
+            particle = particleObject.transform.particleSystem;
         }
 
         particle.transform.position = pos;
