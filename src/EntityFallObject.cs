@@ -99,7 +99,7 @@ public class EntityFallObject : Entity
 		nextPosition = aabb.getPos();
 		isCollidedHorizontally = ((Mathf.Approximately(oldx, x) && Mathf.Approximately(oldz, z)) ? false : true);
 		isCollidedVertically = ((Mathf.Approximately(oldy, y) == false) ? true : false);
-		isGrounded = ((Mathf.Approximately(oldy, y) == false && (double) oldy < 0.0) ?  true : false);
+		isGrounded = ((Mathf.Approximately(oldy, y) == false && oldy < 0.0) ?  true : false);
 	}
 
 	protected void Collect()
