@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class KillCounter
 {
-	public int[] killCount = new int[19];
+	public int[] killCount = new int[AnimalCreator.ANIMAL_COUNT];
 
 	public KillCounter ()
 	{

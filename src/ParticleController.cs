@@ -40,7 +40,7 @@ public class ParticleController : MonoInstance<ParticleController>
 
     public void ResetRecycleDistance(int width)
     {
-        recycleRadius = (width / 2 + 2) * 16;
+        recycleRadius = (width / 2 + 2) * Chunk.SIZE_X;
     }
 
     private List<Vector3i> particlesToRemove;
