@@ -500,11 +500,11 @@ public class EntityLiving : Entity
 			return;
 		}
 
-		int flag = 0;
+		int processedMask = 0;
 		for(int i = 0; i < dropoutItems.Count; i++)
 		{
 			// check if the index has been processed
-			if((flag & (1 << i)) != 0)
+			if((processedMask & (1 << i)) != 0)
 			{
 				continue;
 			}
@@ -519,7 +519,7 @@ public class EntityLiving : Entity
 					{
 						count ++;
 					}
-					flag |= 1 << (j & 31);
+					processedMask |= 1 << (j & 31);
 				}
 			}
 			
