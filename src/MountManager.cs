@@ -503,16 +503,16 @@ public class TamedEntityModel : MonoBehaviour
         BevNodeWeightedRandomSelector root = new BevNodeWeightedRandomSelector(null);
         this.bevRoot = root;
 
-        BevNode step1 = new MountAnimalBehavior_Wander(root, new Vector2(6, 9));
-        root.AddChildNode(step1, 9);
+        BevNode wander = new MountAnimalBehavior_Wander(root, new Vector2(6, 9));
+        root.AddChildNode(wander, 9);
 
-        BevNode step2 = new MountAnimalBehavior_Idle(root, new Vector2(2, 4));
-        root.AddChildNode(step2, 3);
+        BevNode idle = new MountAnimalBehavior_Idle(root, new Vector2(2, 4));
+        root.AddChildNode(idle, 3);
 
         if (this.hasEatAnimation == true)
         {
-            BevNode step3 = new MountAnimalBehavior_Idle(root, eatTimeInternal, MountAnimalBehavior_Idle.IdleAnimationType.Eat);
-            root.AddChildNode(step3, 1);
+            BevNode eat = new MountAnimalBehavior_Idle(root, eatTimeInternal, MountAnimalBehavior_Idle.IdleAnimationType.Eat);
+            root.AddChildNode(eat, 1);
         }
 
         this.bevInputData = new MountBevInputData();
