@@ -56,7 +56,7 @@ public class AnimalBehavior_EscapeForSunLight : BevNodeTerminal
             return false;
         if (thisEntity.IsAwayFromPlayer())
             return true;
-        Vector3i posi = (Vector3i)thisEntity.pos;
+        Vector3i posi = thisEntity.pos;
         posi.x += MonoInstance<World>.instance.centerAxis.x;
         posi.z += MonoInstance<World>.instance.centerAxis.z;
         return posi.y >= MonoInstance<World>.instance.map.GetHeight(posi.x, posi.z);

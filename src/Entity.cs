@@ -302,7 +302,7 @@ public abstract class Entity : MonoBehaviour
 		isCollidedHorizontally = !Mathf.Approximately(oldX, x) || !Mathf.Approximately(oldZ, z);
 		isCollidedVertically = !Mathf.Approximately(oldY, y);
 		isGrounded = !Mathf.Approximately(oldY, y) && oldY < 0f;
-		Vector3i blockPos = (Vector3i)nextPosition;
+		Vector3i blockPos = nextPosition;
 		blockPos.x += MonoInstance<World>.instance.centerAxis.x;
 		blockPos.z += MonoInstance<World>.instance.centerAxis.z;
 		if (isCollidedVertically && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x, blockPos.y - 1, blockPos.z) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x, blockPos.y - 1, blockPos.z) == BlockType.Cactus)

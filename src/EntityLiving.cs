@@ -304,7 +304,7 @@ public class EntityLiving : Entity
 	protected void Update()
 	{
         // unload entity if index is wrong.
-        Vector3i posi = (Vector3i)pos;
+        Vector3i posi = pos;
         posi.x += World.instance.centerAxis.x;
         posi.z += World.instance.centerAxis.z;
         if (!World.instance.map.IsBlockExist(posi.x, posi.y, posi.z) && animalType != AnimalType.dragon)
@@ -749,7 +749,7 @@ public class EntityLiving : Entity
 			return false;
 		}
 
-		Vector3i localPos = (Vector3i)pos;
+		Vector3i localPos = pos;
 		localPos.x += World.instance.centerAxis.x;
 		localPos.z += World.instance.centerAxis.z;
 		int chunkX = localPos.x >> 4;

@@ -34,7 +34,7 @@ public class EntityMagic : EntityProjectile
         }
 
         // unload entity if index is wrong.
-        Vector3i posi = (Vector3i)pos;
+        Vector3i posi = pos;
         posi.x += World.instance.centerAxis.x;
         posi.z += World.instance.centerAxis.z;
         if (!World.instance.map.IsBlockExist(posi.x, posi.y, posi.z))
