@@ -208,8 +208,7 @@ public class AnimalCreator : MonoInstance<AnimalCreator> {
                 spawnX -= MonoInstance<World>.instance.centerAxis.x;
                 spawnZ -= MonoInstance<World>.instance.centerAxis.z;
                 UnityEngine.Vector3 spawnPosition = new UnityEngine.Vector3((spawnX + (random.Next(100) / 100f)), spawnY, (spawnZ + (random.Next(100) / 100f)));
-                AnimalCreateRequest request = new AnimalCreateRequest(template.animalType, spawnPosition, UnityEngine.Quaternion.identity, template.maxHealth, template.lastTimeTick);
-                AddCreateRequest(request);
+                AddCreateRequest(new AnimalCreateRequest(template.animalType, spawnPosition, UnityEngine.Quaternion.identity, template.maxHealth, template.lastTimeTick));
             }
         }
     }

@@ -379,8 +379,7 @@ public abstract class Entity : MonoBehaviour
 			{
 				offset.x = 0.01f;
 			}
-			float magnitude = offset.magnitude;
-			float strength = Mathf.Clamp(1f / magnitude, 1f, 5f);
+			float strength = Mathf.Clamp(1f / offset.magnitude, 1f, 5f);
 			entity.pushVelocity += offset.normalized * 1.2f * strength;
 		}
 	}
