@@ -304,7 +304,7 @@ public class EntityLiving : Entity
 	protected void Update()
 	{
         // unload entity if index is wrong.
-        Vector3i posi = (Vector3i)pos;
+        Vector3i posi = pos;
         posi.x += World.instance.centerAxis.x;
         posi.z += World.instance.centerAxis.z;
         if (!World.instance.map.IsBlockExist(posi.x, posi.y, posi.z) && animalType != AnimalType.dragon)
@@ -500,11 +500,11 @@ public class EntityLiving : Entity
 			return;
 		}
 
-		int flag = 0;
+		int processedMask = 0;
 		for(int i = 0; i < dropoutItems.Count; i++)
 		{
 			// check if the index has been processed
-			if((flag & (1 << i)) != 0)
+			if((processedMask & (1 << i)) != 0)
 			{
 				continue;
 			}
@@ -519,7 +519,7 @@ public class EntityLiving : Entity
 					{
 						count ++;
 					}
-					flag |= 1 << (j & 31);
+					processedMask |= 1 << (j & 31);
 				}
 			}
 			
@@ -749,7 +749,7 @@ public class EntityLiving : Entity
 			return false;
 		}
 
-		Vector3i localPos = (Vector3i)pos;
+		Vector3i localPos = pos;
 		localPos.x += World.instance.centerAxis.x;
 		localPos.z += World.instance.centerAxis.z;
 		int chunkX = localPos.x >> 4;
