@@ -258,9 +258,9 @@ public abstract class Entity : MonoBehaviour
 			nextPosition = aabb.getPos();
 			return;
 		}
-		float oldX = x;
-		float oldY = y;
-		float oldZ = z;
+		float offsetX = x;
+		float offsetY = y;
+		float offsetZ = z;
 		AABB originalAabb = aabb.copy();
 		List<PhysicsHelper.CollideInfo> collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, aabb.AddCoord(x, y, z), false, true, CollideLayer.All);
 		for (int i = 0; i < collidingAABBs.Count && y != 0f; i++)
@@ -288,10 +288,10 @@ public abstract class Entity : MonoBehaviour
 			canStep = GlobalData.autoJump && !canAutoSwing && !isInWater && isGrounded;
 		}
 		bool jumped = false;
-		if (StepHeight > 0.1f && canStep && (!Mathf.Approximately(x, oldX) || !Mathf.Approximately(z, oldZ)))
+		if (StepHeight > 0.1f && canStep && (!Mathf.Approximately(x, offsetX) || !Mathf.Approximately(z, offsetZ)))
 		{
 			AABB stepAabb = originalAabb.copy();
-			collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, stepAabb.Offset(Mathf.Approximately(x, oldX) ? 0f : oldX, StepHeight + 0.01f, Mathf.Approximately(z, oldZ) ? 0f : oldZ), false, true, CollideLayer.All);
+			collidingAABBs = PhysicsHelper.GetCollidingAABBs(this, stepAabb.Offset(Mathf.Approximately(x, offsetX) ? 0f : offsetX, StepHeight + 0.01f, Mathf.Approximately(z, offsetZ) ? 0f : offsetZ), false, true, CollideLayer.All);
 			if (collidingAABBs.Count == 0)
 			{
 				velocity.y = jumpSpeed;
@@ -299,9 +299,9 @@ public abstract class Entity : MonoBehaviour
 			}
 		}
 		nextPosition = aabb.getPos();
-		isCollidedHorizontally = !Mathf.Approximately(oldX, x) || !Mathf.Approximately(oldZ, z);
-		isCollidedVertically = !Mathf.Approximately(oldY, y);
-		isGrounded = !Mathf.Approximately(oldY, y) && oldY < 0f;
+		isCollidedHorizontally = !Mathf.Approximately(offsetX, x) || !Mathf.Approximately(offsetZ, z);
+		isCollidedVertically = !Mathf.Approximately(offsetY, y);
+		isGrounded = !Mathf.Approximately(offsetY, y) && offsetY < 0f;
 		Vector3i blockPos = nextPosition;
 		blockPos.x += MonoInstance<World>.instance.centerAxis.x;
 		blockPos.z += MonoInstance<World>.instance.centerAxis.z;
@@ -309,7 +309,7 @@ public abstract class Entity : MonoBehaviour
 		{
 			OnDamage(DamageType.Cactus, 1f);
 		}
-		if (!Mathf.Approximately(x, oldX))
+		if (!Mathf.Approximately(x, offsetX))
 		{
 			velocity.x = 0f;
 			if (x > 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x + 1, blockPos.y, blockPos.z) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x + 1, blockPos.y, blockPos.z) == BlockType.Cactus)
@@ -321,11 +321,11 @@ public abstract class Entity : MonoBehaviour
 				OnDamage(DamageType.Cactus, 1f);
 			}
 		}
-		if (!Mathf.Approximately(y, oldY) && !jumped)
+		if (!Mathf.Approximately(y, offsetY) && !jumped)
 		{
 			velocity.y = 0f;
 		}
-		if (!Mathf.Approximately(z, oldZ))
+		if (!Mathf.Approximately(z, offsetZ))
 		{
 			velocity.z = 0f;
 			if (z > 0f && MonoInstance<World>.instance.map.IsBlockExist(blockPos.x, blockPos.y, blockPos.z + 1) && MonoInstance<World>.instance.map.GetBlockType(blockPos.x, blockPos.y, blockPos.z + 1) == BlockType.Cactus)
